@@ -1,0 +1,123 @@
+using System;
+using TelneLor.Server.RoleMobileGateway.Common;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Security.Permissions;
+using MrcMessages;
+using GatewayMessages;
+
+
+namespace BrideTra
+{
+    public unsafe partial class ManagedSocketWrapper : EventArgs, IDisposable
+    {
+        /// <summary>
+        /// The socket is stored as given and passed straight to the native calls below without a
+        /// null check.
+        /// </summary>
+        private unsafe CkSocket* m_pSocket;
+
+        private unsafe CkSocketAborter* m_pSocketAborter;
+
+        internal unsafe ManagedSocketWrapper(CkSocket* pClientSocket)
+        {
+            {
+                m_pSocket = pClientSocket;
+                // The flag guards the 40-byte block: if the call that builds the aborter throws,
+                // the flag stays false and the finally block deletes the raw memory instead of
+                // leaking it.
+                CkSocketAborter* val = (CkSocketAborter*)Module1.@new(40u);
+                bool flag = false;
+                CkSocketAborter* result;
+                try
+                {
+                    if (val != null)
+                    {
+                        result = Module1.cxr(val);
+                        flag = true;
+                    }
+                    else
+                    {
+                        result = null;
+                        flag = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag)
+                    {
+                        Module1.delete((void*)val);
+                    }
+                }
+                // Null when the allocation returned null; CloseClientSocket checks for that.
+                m_pSocketAborter = result;
+                Module1.dmg(m_pSocket, 100);
+                // The aborter is handed to the socket as its progress object, so the socket and
+                // the aborter are tied together from here on.
+                Module1.dmf(m_pSocket, (CkBaseProgress*)m_pSocketAborter);
+            }
+        }
+
+        public CkSocket* Socket()
+        {
+            return m_pSocket;
+        }
+
+        public bool IsConnected
+        {
+            get
+            {
+                return Module1.dme(m_pSocket);
+            }
+        }
+
+        /// <summary>
+        /// Goes through the aborter, not the socket; does nothing if the aborter could not be
+        /// allocated.
+        /// </summary>
+        public void CloseClientSocket()
+        {
+            if (m_pSocketAborter != null)
+            {
+                Module1.cxu(m_pSocketAborter);
+            }
+        }
+
+        private void DisposeManaged()
+        {
+            dol();
+        }
+
+        /// <summary>
+        /// Both the explicit and the finalizer paths end in dol().
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                DisposeManaged();
+            }
+            else
+            {
+                dol();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        public bool SendAuthInfoFailed(_AUTH_INFO_FAILED* message)
+        {
+            return Module1.cvd(m_pSocket, message, 0);
+        }
+
+        public bool SendSessionFailed(_MSG_GW_SESSION_FAILED* message)
+        {
+            return Module1.ddh(m_pSocket, message, 0);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace TelneLor.Server.RoleOTIProxy.Common.Pingback
+{
+	/// <summary>
+	/// Reply to a pingback request; a new instance reports Success unless another code is given.
+	/// </summary>
+	public class PingbackResponseMessage
+	{
+		private PingbackStatusCode _statusCode;
+
+		public PingbackResponseMessage()
+			: this(PingbackStatusCode.Success)
+		{
+		}
+
+		public PingbackResponseMessage(PingbackStatusCode statusCode)
+		{
+			_statusCode = statusCode;
+		}
+
+		public PingbackStatusCode StatusCode
+		{
+			get { return _statusCode; }
+			set { _statusCode = value; }
+		}
+	}
+}

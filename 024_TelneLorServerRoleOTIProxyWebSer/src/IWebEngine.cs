@@ -1,0 +1,9 @@
+namespace TelneLor.Server.RoleOTIProxy.WebServer.Server
+{
+    public interface IWebEngine
+    {
+        void Start();
+
+        void Stop();
+    }
+}
