@@ -37,6 +37,15 @@ namespace TelneLor.Server.Common.EventLogger
             TopLevelAdministrationConsole = 6,
             TopLevelChannelEvent = 7,
             TopLevelRecoveryEvent = 8,
+            RecoveryEvent = 9,
+            Startup = 10,
+            Setting = 11,
+            SERVICE_ERROR = 12,
+            InstallerGeneral = 13,
+            ApiAuthentication = 14,
+            OtiAuthorize = 15,
+            FWD_2_CENTRAL_SERVER_SUCCESS = 16,
+            FWD_2_CENTRAL_SERVER_FAILURES = 17,
             
             //1000-1999      - Mobile Gateway
             //Mobile Gateway
@@ -47,6 +56,18 @@ namespace TelneLor.Server.Common.EventLogger
             MobileGatewaySessionsEvent = 1004,
             MobileGatewaySummaryEvent = 1005,
             MobileGatewayChannelEvent = 1006,
+            Running = 1007,
+            MobileGateway_ClientConnection = 1008,
+            MobileGateway_ClientAuthentication = 1009,
+            IdentityAuthenticationSuccess = 1010,
+            IdentityAuthenticationFailed = 1011,
+            MobileClientSessionGetFailed = 1012,
+            MobileClientSessionTerminated = 1013,
+            MobileClientSessionTerminationFailed = 1014,
+            UserGetFailed = 1015,
+            RoleAvailabilityGetFailed = 1016,
+            FailedToRetrieveAppServersSummary = 1017,
+            StartExecutableFailed = 1018,
 
             //2000-2999      - Central Server
             //Central Server
@@ -64,6 +85,33 @@ namespace TelneLor.Server.Common.EventLogger
             CentralServerUnattendedAgentsEvent = 2011,
             CentralServerUnattendedCertificatesEvent = 2012,
             CentralServerUnattendedAgentsApprovalEvent = 2013,
+            WAR2009SynchronizationStoppedUnexpectedly = 2009,
+            W2010_Db_ConnectionError = 2010,
+            RoleCentralServer = 2014,
+            DWS_EXECUTIVE = 2015,
+            DWS_COMMUNICATION_OPENED = 2016,
+            DWS_COMMUNICATION_CLOSED = 2017,
+            AuthSuccessful = 2018,
+            DalMessage = 2019,
+            CentralServer_DALError = 2020,
+            CentralRoleDataAccessErrors = 2021,
+            CentralRoleSQLErrors = 2022,
+            SW_ERROR_DATABASE = 2023,
+            RCSDbNotAvailable = 2024,
+            RCSSummaryFetchError = 2025,
+            CalcStats_ExceptionInExecution = 2026,
+            CentralServerGenericException = 2027,
+            UnhandledException = 2028,
+            OperationFailed = 2029,
+            LicenseManager_LicenseLoadFailure = 2030,
+            SourceSynchronization = 2031,
+            SyncSourceDALException = 2032,
+            SyncGroupDALException = 2033,
+            ERROR_FETCHING_AGENTS_LIST = 2034,
+            FailedPerformingOperationInUnattendedAgentDataSource = 2035,
+            UnattendedAgentApprovalTicketDALException = 2036,
+            UnattendedAgentApprovalTicketSaveError = 2037,
+            RemoteAgentProcessingErrorException = 2038,
 
 
             //3000-3999      - OTI Proxy
@@ -75,6 +123,13 @@ namespace TelneLor.Server.Common.EventLogger
             OTIProxyChannelEvent = 3004,
             OTIProxyLongPollEvent = 3005,
             OTIProxyPackageGeneratorEvent = 3006,
+            Id3005LongPollTransferError = 3005,
+            ServerStarted = 3007,
+            PairingServiceStarted = 3008,
+            RegularMessageId = 3009,
+            OtiSessionDalProcessor = 3010,
+            ProxyUnattendedGenerationError = 3011,
+            UnknownWarning = 3012,
         };
 
         //Used to create the singleton instance if one hasn't already been created.
@@ -118,6 +173,14 @@ namespace TelneLor.Server.Common.EventLogger
             }
         }
 
+        /// <summary>
+        /// Logs an informational message under the executive's event id.
+        /// </summary>
+        public void LogInfo(string message)
+        {
+            LogInfo(message, EventId.TopLevelExecutiveEvent);
+        }
+
         //Logs only warning log messages.
         public void LogWarning(string message, EventId eventId)
         {
@@ -146,6 +209,14 @@ namespace TelneLor.Server.Common.EventLogger
             {
                 eventLogWriter.WriteEntry(message, EventLogEntryType.Error, (int) eventId);
             }
+        }
+
+        /// <summary>
+        /// Logs an error message under the executive's event id.
+        /// </summary>
+        public void LogError(string message)
+        {
+            LogError(message, EventId.TopLevelExecutiveEvent);
         }
 
         /// <summary>

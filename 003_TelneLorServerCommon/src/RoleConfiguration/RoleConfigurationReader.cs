@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.Logging;
 using TelneLor.Server.Common.EventLogger;
 using Csla.Data;
 

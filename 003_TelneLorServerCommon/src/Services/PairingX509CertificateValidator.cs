@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.Utils;
 
 namespace TelneLor.Server.Common.Services
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ServiceModel;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.Utils;
 using TelneLor.Server.Strings;
 
 namespace TelneLor.Server.Common.Services

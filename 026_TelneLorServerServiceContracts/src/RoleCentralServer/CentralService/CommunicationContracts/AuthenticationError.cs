@@ -51,7 +51,9 @@ namespace TelneLor.Server.ServiceContracts.RoleCentralServer.CentralService.Comm
             }
         }
 
+        [DataMember]
         private AuthenticationErrorCode code;
+        [DataMember]
         private string message = string.Empty;
 
         /// <summary>
