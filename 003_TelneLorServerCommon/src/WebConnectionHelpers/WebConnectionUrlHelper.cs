@@ -60,9 +60,8 @@ namespace TelneLor.Server.Common.WebConnectionHelpers
         private static bool TryCreateUrl(string baseUrl, string urlPart, out Uri url)
         {
             url = null;
-            // RelativeOrAbsolute accepts relative strings here, but UriBuilder below needs an
-            // absolute Uri and throws for a relative one.
-            if (Uri.TryCreate(baseUrl, UriKind.RelativeOrAbsolute, out Uri baseUri))
+            // UriBuilder below needs an absolute Uri, so anything else gives false.
+            if (Uri.TryCreate(baseUrl, UriKind.Absolute, out Uri baseUri))
             {
                 UriBuilder builder = new UriBuilder(baseUri);
                 builder.Path += baseUri.AbsolutePath.EndsWith("/", StringComparison.InvariantCultureIgnoreCase)
