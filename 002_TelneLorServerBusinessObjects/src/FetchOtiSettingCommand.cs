@@ -1,7 +1,6 @@
 using System;
 using Csla;
 using TelneLor.Server.Common;
-using TelneLor.Server.Interfaces.SessionProxy;
 
 namespace TelneLor.Server.BusinessObjects
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Csla;
 using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.Interfaces.SessionProxy;
 
 namespace TelneLor.Server.BusinessObjects
 {

@@ -57,7 +57,7 @@ namespace TelneLor.Server.BusinessObjects
             // value on each call.
             T identity = DataPortal.Fetch<T>(new Csla.Security.UsernameCriteria(userName, password()));
 
-            if (identity.ResultCode == AuthenticationResultCode.Success)
+            if (identity.ResultCode == AuthenticationResultCode.AccessGranted)
             {
                 string userAuthenticatedMessage = string.Format("Authenticate: Successfully authenticated UserName: '{0}', Type: '{1}'", identity.LoginName, identity.GetType().FullName);
                 log.InfoFormat(userAuthenticatedMessage);
@@ -108,7 +108,7 @@ namespace TelneLor.Server.BusinessObjects
             // The thumbprint is passed as the fetch criteria in place of user name and password.
             T identity = DataPortal.Fetch<T>(serverCertificateThumbprint);
 
-            if (identity.ResultCode == AuthenticationResultCode.Success)
+            if (identity.ResultCode == AuthenticationResultCode.AccessGranted)
             {
                 string userAuthenticatedMessage = string.Format("Authenticate: Successfully authenticated UserName: '{0}', Type: '{1}'", identity.LoginName, identity.GetType().FullName);
                 log.InfoFormat(userAuthenticatedMessage);

@@ -855,7 +855,7 @@ namespace TelneLor.Server.BusinessObjects
                     var config = new PortForwardConfiguration();
                     switch (_type)
                     {
-                        case MrcForwardingType.Forward:
+                        case MrcForwardingType.CentralServer:
                             {
                                 var _otiPort = GetSetting(CommonConstants.OTIProxy_TcpServerPort);
                                 var _remoteProxy = GetSetting(CommonConstants.CentralServer_RemoteProxyConfigured);
@@ -887,7 +887,7 @@ namespace TelneLor.Server.BusinessObjects
                                 }
                             }
                             break;
-                        case MrcForwardingType.Standard:
+                        case MrcForwardingType.OTIProxy:
                             {
                                 // In Standard mode the central server TCP port takes the OTI proxy
                                 // port directly, and only the old forwarding rule is removed.
@@ -903,7 +903,7 @@ namespace TelneLor.Server.BusinessObjects
 
                             }
                             break;
-                        case MrcForwardingType.None:
+                        case MrcForwardingType.Router:
                             {
                                 // Only removes the rule on the old listening port. The TCP port
                                 // and address settings keep their current values.
@@ -962,7 +962,7 @@ namespace TelneLor.Server.BusinessObjects
                     var config = new PortForwardConfiguration();
                     switch (_type)
                     {
-                        case MrcForwardingType.Forward:
+                        case MrcForwardingType.CentralServer:
                             {
                                 var _otiBaseUrl = GetSetting(CommonConstants.OtiProxy_WebConnectivityBaseUrl);
                                 string _otiPort = new Uri(_otiBaseUrl.Value).Port.ToString(); // get port from bae url
@@ -991,7 +991,7 @@ namespace TelneLor.Server.BusinessObjects
                                 }
                             }
                             break;
-                        case MrcForwardingType.Standard:
+                        case MrcForwardingType.OTIProxy:
                             {
                                 var _tcpAddress = GetSetting(CommonConstants.CentralServer_UnattendedAgentListeningIpAddress);
                                 _tcpAddress.Value = Environment.MachineName;
@@ -1001,7 +1001,7 @@ namespace TelneLor.Server.BusinessObjects
 
                             }
                             break;
-                        case MrcForwardingType.None:
+                        case MrcForwardingType.Router:
                             {
                                 config.RemovePortForwarding(oldListeningPort.ToString());
                             }

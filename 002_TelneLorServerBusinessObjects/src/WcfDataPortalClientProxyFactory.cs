@@ -4,6 +4,7 @@ using Csla.DataPortalClient;
 using Csla.Reflection;
 using System.Security.Principal;
 using TelneLor.Server.Common.ServiceProvider;
+using TelneLor.Server.Common;
 using TelneLor.Server.Common.EventLogger;
 
 namespace TelneLor.Server.BusinessObjects

@@ -228,6 +228,8 @@ namespace TelneLor.Server.Common
                 process.Kill();
                 throw new TimeoutException(string.Format("Process wait timeout expired for process checking for ipv6 installation process {0} and arguments='{1}'", _netshExeName, arguments));
             }
+            // The timed wait can return before the last output lines arrive; this one waits for them.
+            process.WaitForExit();
 
             // Starts true so that only the marker line or a non-zero exit code can make it false.
             result = true;
@@ -293,6 +295,8 @@ namespace TelneLor.Server.Common
                 process.Kill();
                 throw new TimeoutException(string.Format("Process wait timeout expired for ipv6 installation process {0} and arguments='{1}'", _netshExeName, arguments));
             }
+            // The timed wait can return before the last output lines arrive; this one waits for them.
+            process.WaitForExit();
 
             logger.DebugFormat("Process output: {0}", outputData.ToString());
 

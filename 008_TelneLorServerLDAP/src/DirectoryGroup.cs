@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using TelneLor.Server.Interfaces.LDAP;
 
 namespace TelneLor.Server.LDAP
 {

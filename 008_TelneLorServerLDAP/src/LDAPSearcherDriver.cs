@@ -1,5 +1,4 @@
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.Extension;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.LDAP.Filtering;
 using TelneLor.Server.LDAP.Interfaces;

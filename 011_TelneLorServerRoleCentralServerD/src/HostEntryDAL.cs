@@ -382,7 +382,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
             command.Parameters.Add(Database.CreateParameter("HostName", SqlDbType.NVarChar, hostName));
             command.Parameters.Add(Database.CreateParameter("DisplayName", SqlDbType.NVarChar, displayName));
             command.Parameters.Add(Database.CreateParameter("IpAddress", SqlDbType.NVarChar, ipAddress));
-            command.Parameters.Add(Database.CreateParameter("Protocol", SqlDbType.Int, protocol));
+            command.Parameters.Add(Database.CreateParameter("Protocol", SqlDbType.Int, 4, protocol));
             // A null unattendedId is passed as is; how it becomes a database NULL depends on
             // Database.CreateParameter.
             command.Parameters.Add(Database.CreateParameter("UnattendedId", SqlDbType.UniqueIdentifier, unattendedId));

@@ -77,7 +77,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
                     command.Parameters.Add(Database.CreateParameter("Id", SqlDbType.UniqueIdentifier, id));
                     command.Parameters.Add(Database.CreateParameter("Name", SqlDbType.NVarChar, folderName));
                     command.Parameters.Add(Database.CreateParameter("ParentId", SqlDbType.UniqueIdentifier, parentId == Guid.Empty ? (Guid?) null : parentId));
-                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, listType));
+                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, 4, listType));
                     command.Parameters.Add(Database.CreateParameter("Owner", SqlDbType.UniqueIdentifier, owner));
 
                     // A zero count means no row has this Id; it is only logged.
@@ -118,7 +118,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
 
                 using (IDbCommand command = Database.CreateCommand(sqlQueryText, connection))
                 {
-                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, type));
+                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, 4, type));
                     command.Parameters.Add(Database.CreateParameter("Owner", SqlDbType.UniqueIdentifier, owner));
 
                     // COUNT(*) comes back as a boxed int on SQL Server, so the direct cast works.
@@ -158,7 +158,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
                     // An empty parent becomes NULL. The root checks and lookups depend on NULL,
                     // not on an all-zero Guid.
                     command.Parameters.Add(Database.CreateParameter("ParentId", SqlDbType.UniqueIdentifier, parentId == Guid.Empty ? (Guid?) null : parentId));
-                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, listType));
+                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, 4, listType));
                     command.Parameters.Add(Database.CreateParameter("Owner", SqlDbType.UniqueIdentifier, owner));
 
                     int rowsDeletedCount = command.ExecuteNonQuery();
@@ -279,7 +279,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
 
                 using (IDbCommand command = Database.CreateCommand(sqlQueryText, connection))
                 {
-                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, listType));
+                    command.Parameters.Add(Database.CreateParameter("ListType", SqlDbType.Int, 4, listType));
                     command.Parameters.Add(Database.CreateParameter("Owner", SqlDbType.UniqueIdentifier, owner));
 
                     using (IDataReader reader = command.ExecuteReader())

@@ -4,13 +4,8 @@ using System.Runtime.CompilerServices;
 using Csla;
 using System.Security.Principal;
 using TelneLor.Server.BusinessObjects;
-using TelneLor.Server.BusinessObjects.Common.ClientProxy;
-using TelneLor.Server.BusinessObjects.Security;
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.Enums;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.RoleOTIProxy.Common.SecurityConfiguration;
-using TelneLor.Server.RoleOTIProxy.Common.SecurityConfiguration.Interfaces;
 
 namespace TelneLor.Server.RoleOTIProxy.BusinessObjects
 {

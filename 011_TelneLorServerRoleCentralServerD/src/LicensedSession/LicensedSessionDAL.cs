@@ -144,7 +144,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer.LicensedSession
                     using (IDbCommand command = Database.CreateCommand(sqlText, connection))
                     {
                         command.Parameters.Add(Database.CreateParameter("Ticket", SqlDbType.UniqueIdentifier, ticket));
-                        command.Parameters.Add(Database.CreateParameter("ConsoleType", SqlDbType.Int, consoleType));
+                        command.Parameters.Add(Database.CreateParameter("ConsoleType", SqlDbType.Int, 4, consoleType));
                         command.Parameters.Add(Database.CreateParameter("UserId", SqlDbType.UniqueIdentifier, userId));
                         command.Parameters.Add(Database.CreateParameter("ComputerName", SqlDbType.NVarChar, computerName));
                         command.Parameters.Add(Database.CreateParameter("ComputerId", SqlDbType.VarBinary, computerId));
@@ -220,7 +220,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer.LicensedSession
                     using (IDbCommand command = Database.CreateCommand(sqlText, connection))
                     {
                         command.Parameters.Add(Database.CreateParameter("Ticket", SqlDbType.UniqueIdentifier, ticket));
-                        command.Parameters.Add(Database.CreateParameter("ConsoleType", SqlDbType.Int, consoleType));
+                        command.Parameters.Add(Database.CreateParameter("ConsoleType", SqlDbType.Int, 4, consoleType));
                         command.Parameters.Add(Database.CreateParameter("UserId", SqlDbType.UniqueIdentifier, userId));
                         command.Parameters.Add(Database.CreateParameter("ComputerName", SqlDbType.NVarChar, computerName));
                         command.Parameters.Add(Database.CreateParameter("ComputerId", SqlDbType.VarBinary, computerId));
@@ -344,7 +344,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer.LicensedSession
             command.Parameters.Clear();
             for (int index = 0; index < consoleTypes.Count; index++)
             {
-                command.Parameters.Add(Database.CreateParameter("ConsoleType" + index, SqlDbType.Int, consoleTypes[index]));
+                command.Parameters.Add(Database.CreateParameter("ConsoleType" + index, SqlDbType.Int, 4, consoleTypes[index]));
             }
 
             log.DebugFormat("SQL query: {0}", command.CommandText);
@@ -390,7 +390,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer.LicensedSession
             command.Parameters.Clear();
             for (int index = 0; index < licenseTypes.Count; index++)
             {
-                command.Parameters.Add(Database.CreateParameter("LicenseType" + index, SqlDbType.Int, licenseTypes[index]));
+                command.Parameters.Add(Database.CreateParameter("LicenseType" + index, SqlDbType.Int, 4, licenseTypes[index]));
             }
 
             log.DebugFormat("SQL query: {0}", command.CommandText);

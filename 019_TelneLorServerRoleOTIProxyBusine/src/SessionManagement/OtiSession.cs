@@ -12,10 +12,8 @@ using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionEngi
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionGeneration;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionGeneration.Interfaces;
 using TelneLor.Server.RoleOTIProxy.Common.MrcAgent.Interfaces;
-using TelneLor.Server.RoleOTIProxy.Common.WebConnection;
 using TelneLor.Server.Common.ServiceProvider;
 using TelneLor.Server.Common.WebConnectionHelpers;
-using TelneLor.Server.ProtobufSerialization;
 using TelneLor.Server.BusinessObjects.OTIProxy.DataAccess;
 using System.Threading.Tasks;
 using System.Threading;
@@ -23,8 +21,6 @@ using System.IO;
 using TelneLor.Server.Common;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionEngine.Interfaces;
 using TelneLor.Server.Strings;
-using TelneLor.Server.ProtobufSerializationAccess;
-using TelneLor.Server.BusinessObjects.DomainAccess;
 using System.Net.NetworkInformation;
 
 namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement

@@ -2,7 +2,6 @@ using System;
 using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.BusinessObjects;
-using TelneLor.Server.BusinessObjects.Security;
 using Csla;
 using Csla.Serialization;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.OtiUSessionManagement.SessionEngine;

@@ -1,19 +1,13 @@
 using System;
 using Csla;
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.Exceptions;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.BusinessObjects.Security;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.DataAccess.Interfaces;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionEngine;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionGeneration;
 using TelneLor.Server.BusinessObjects;
-using TelneLor.Server.BusinessObjects.Common.ClientProxy;
-using TelneLor.Server.Common.Enums;
 using TelneLor.Server.Common.ServiceProvider;
-using TelneLor.Server.RoleOTIProxy.Common.SecurityConfiguration.Interfaces;
 using System.Linq;
-using TelneLor.Server.Common.StateChangeHistoryLog;
 using ISWLogger = TelneLor.Server.Interfaces.ISWLogger;
 
 namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement

@@ -34,7 +34,7 @@ namespace TelneLor.Server.Configuration.Tools
                 var result = ServerPrincipal.Authenticate<CertificateIdentity>(certificateThumbprint, host, port);
                 _logger.InfoFormat("Authentication result: {0}.", result);
 
-                return result == AuthenticationResultCode.NoError;
+                return result == AuthenticationResultCode.AccessGranted;
             }
             catch (EndpointNotFoundException enfEx)
             {

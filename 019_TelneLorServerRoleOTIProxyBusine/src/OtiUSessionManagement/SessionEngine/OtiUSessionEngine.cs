@@ -206,7 +206,7 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.OtiUSessionManagement.Ses
                     {
                         client_certificate = certData
                     },
-                    type = ServerCompositeMessage.Type.set_cert
+                    type = ServerCompositeMessage.Type.SET_CERT
                 };
 
                 var message2 = ProtobufHelper.Serialize(serverMessage);
@@ -261,7 +261,7 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.OtiUSessionManagement.Ses
                                                       {
                                                           oti_url = message.Link
                                                       },
-                                        type = ServerCompositeMessage.Type.connect_oti
+                                        type = ServerCompositeMessage.Type.CONNECT_OTI
                                     };
 
                 var message2 = ProtobufHelper.Serialize(serverMessage);
@@ -319,23 +319,23 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.OtiUSessionManagement.Ses
             switch (reasonToDisconnect)
             {
                 case LongPoll.BlockAgentServerMessage.DisconnectReason.Unknown:
-                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.Unknown;
+                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.UNKNOWN;
                     break;
                 case LongPoll.BlockAgentServerMessage.DisconnectReason.AgentBlocked:
-                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.AgentBlocked;
+                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.AGENT_BLOCKED;
                     break;
                 case LongPoll.BlockAgentServerMessage.DisconnectReason.AgentRemoved:
-                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.AgentRemoved;
+                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.AGENT_REMOVED;
                     break;
                 case LongPoll.BlockAgentServerMessage.DisconnectReason.LongPollDown:
-                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.LongPollDown;
+                    message.disconnect_agent.reason = global::TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf.DisconnectAgent.DisconnectReason.LONGPOLL_DOWN;
                     break;
                 default:
                     _logger.ErrorFormat("Unknown disconnect type [{0}]", reasonToDisconnect);
                     throw new ArgumentException("Unknown disconnect type");
             }
             
-            message.type = ServerCompositeMessage.Type.disconnect_agent;
+            message.type = ServerCompositeMessage.Type.DISCONNECT_AGENT;
 
             var messageSerialized = ProtobufHelper.Serialize(message);
             connectionInfo.Send(messageSerialized);

@@ -1,12 +1,7 @@
 using System;
 using System.ComponentModel;
-using TelneLor.Server.BusinessObjects.Entities;
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.Constants;
-using TelneLor.Server.Common.DataConnection;
-using TelneLor.Server.Common.SQL.StoredProcedures;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.ServiceContracts.Contracts;
 
 namespace TelneLor.Server.Configuration.Tools.Services
 {

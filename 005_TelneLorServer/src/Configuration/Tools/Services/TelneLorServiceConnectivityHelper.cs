@@ -76,7 +76,7 @@ namespace TelneLor.Server.Configuration.Tools.Services
                     var isTestSuccess = methodCaller(service.Channel);
                     // A call that returns false is reported as an authentication error; transport
                     // failures are handled in the catch block instead.
-                    status = isTestSuccess ? ConnectionResult.Success : ConnectionResult.AuthenticationError;
+                    status = isTestSuccess ? ConnectionResult.Success : ConnectionResult.PairingPasswordInvalid;
 
                     if (!isTestSuccess)
                     {

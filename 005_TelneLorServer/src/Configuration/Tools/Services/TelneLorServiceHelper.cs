@@ -1,19 +1,12 @@
 using System;
-using TelneLor.Server.BusinessObjects.Entities;
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.Constants;
-using TelneLor.Server.Common.DataConnection;
-using TelneLor.Server.Common.SQL.StoredProcedures;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.ServiceContracts.Contracts;
 using System.ServiceProcess;
 using System.Collections.Generic;
 using TelneLor.Server.Configuration.Tools.Registry;
 using TelneLor.Server.Configuration.Tools.ServerComponents;
 using TelneLor.Server.Common.Configuration;
 using System.Configuration.Install;
-using TelneLor.Server.BusinessObjects.Interface;
-using TelneLor.Server.Common.Constants.ApplicationRegistry;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 

@@ -1,11 +1,7 @@
 using System;
-using TelneLor.Server.BusinessObjects.Entities;
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.Constants;
-using TelneLor.Server.Common.DataConnection;
 using TelneLor.Server.Interfaces;
 using System.Net;
-using TelneLor.Server.Common.SQL.StoredProcedures;
 using System.Data;
 using System.Data.SqlServerCe;
 using Microsoft.Win32;

@@ -1,11 +1,7 @@
 using System.Data;
 using System.Data.SqlServerCe;
 using System.Net;
-using TelneLor.Server.BusinessObjects.Entities;
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.Constants.ApplicationRegistry;
-using TelneLor.Server.Common.DataConnection;
-using TelneLor.Server.Common.SQL.StoredProcedures;
 using TelneLor.Server.Interfaces;
 
 namespace TelneLor.Server.Configuration.Tools.UserManagement
