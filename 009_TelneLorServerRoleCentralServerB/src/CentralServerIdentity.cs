@@ -15,12 +15,15 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects {
     internal CentralServerIdentity()
       : base() {
       using (this.BypassPropertyChecks) {
-        this.LoadProperty<AuthenticationResultCode>(ResultCodeProp, AuthenticationResultCode.Failure);
+        this.LoadProperty<AuthenticationResultCode>(ResultCodeProp, AuthenticationResultCode.InvalidCredentials);
         this.LoadProperty<Version>(HostVersionProp, Assembly.GetExecutingAssembly().GetName().Version);
 
         this.IsAdministrator = true;
         this.LoginName = "InternalCentralServerIdentity";
       }
+    }
+
+    protected override void DataPortal_Fetch(Csla.Security.UsernameCriteria criteria) {
     }
 
     /// <summary>

@@ -559,7 +559,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                 IpAddress = host.IpAddress,
                 ParentId = host.ParentId,
                 UnattendedId = host.UnattendedId,
-                HostType = host.UnattendedId.HasValue ? HostType.Unattended : HostType.Persistent,
+                HostType = host.UnattendedId.HasValue ? HostType.UnattendedHost : HostType.Host,
                 Protocol = ProtocolTypeFromBoToDtoMap[host.Protocol],
             };
         }

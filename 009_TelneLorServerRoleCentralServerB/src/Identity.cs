@@ -41,12 +41,12 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
             this.UserId = Guid.Empty;
             LoadProperty(HostNameProp, string.Empty);
             // ServerConfigurationError is the result unless a later step replaces it.
-            LoadProperty(ResultCodeProp, AuthenticationResultCode.ServerConfigurationError);
+            LoadProperty(ResultCodeProp, AuthenticationResultCode.InvalidCredentials);
             var role = Role.GetRole();
             // Without an enabled role no authentication is tried.
             if (role == null || !role.Enabled)
             {
-                LoadProperty(ResultCodeProp, AuthenticationResultCode.CentralServerServiceNotStarted);
+                LoadProperty(ResultCodeProp, AuthenticationResultCode.CentralServerIsNotEnabled);
                 return;
             }
 
@@ -66,7 +66,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
             // we have set robust scope here intentionaly because we should bypass any restrictions on property accessors.
             using (BypassPropertyChecks)
             {
-                if (authResult.Code == AuthenticationResultCode.Success)
+                if (authResult.Code == AuthenticationResultCode.AccessGranted)
                 {
                     var usr = authType ? LicensedUser.GetLicensedUser(sid) : LicensedUser.FindByLoginName(criteria.Username);
                     // The user is looked up again after authentication succeeds and is assumed to
@@ -83,7 +83,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                     // their user details stay loaded.
                     if (!usr.Admin)
                     {
-                        LoadProperty(ResultCodeProp, AuthenticationResultCode.InsufficicientRights);
+                        LoadProperty(ResultCodeProp, AuthenticationResultCode.AccountIsNotAdministrator);
                     }
 
                     // The success message is logged even when the result was changed to

@@ -45,7 +45,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
             switch (this.LayerSecurity)
             {
                 case SecurityLayerType.LDAPS:
-                    type = LDAPSecurityLayerType.SSLTLS;
+                    type = LDAPSecurityLayerType.LDAPS;
                     break;
                 case SecurityLayerType.StartTLS:
                     type = LDAPSecurityLayerType.StartTLS;

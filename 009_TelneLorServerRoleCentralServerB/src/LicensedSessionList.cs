@@ -160,7 +160,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                     // User counts are grouped by license type, not console type; DMRC licenses
                     // feed the MRC users count.
                     input.UsersCountPerLicenseTypeFilter.LicenseTypesOfInterest
-                        = new[] { (int)EServerLicenseType.DRS, (int)EServerLicenseType.DMRC };
+                        = new[] { (int)LicensedUser.UserLicenseType.DRS, (int)LicensedUser.UserLicenseType.MRC };
                     CalcSummaryResult result = dal.CalcSummary(input);
                     // The start value is never used; TryGetValue always overwrites count.
                     int count = int.MinValue;
@@ -174,11 +174,11 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                     {
                         summaryBuilder.ConnectedMrcConsolesCount = count;
                     }
-                    if (result.UsersCountPerLicenseType.TryGetValue((int)EServerLicenseType.DRS, out count))
+                    if (result.UsersCountPerLicenseType.TryGetValue((int)LicensedUser.UserLicenseType.DRS, out count))
                     {
                         summaryBuilder.ConnectedDrsUsersCount = count;
                     }
-                    if (result.UsersCountPerLicenseType.TryGetValue((int)EServerLicenseType.DMRC, out count))
+                    if (result.UsersCountPerLicenseType.TryGetValue((int)LicensedUser.UserLicenseType.MRC, out count))
                     {
                         summaryBuilder.ConnectedMrcUsersCount = count;
                     }

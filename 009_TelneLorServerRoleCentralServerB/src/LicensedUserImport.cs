@@ -320,7 +320,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                         "ImportUser", ex.GetType(), ex.Message, ex.StackTrace
                         );
 
-                    if (ex is Common.Licensing.UsersCountExceededLicenseException || ex is Common.Licensing.UsersCountFullLicenseException)
+                    if (ex is TelneLor.Server.Common.Licensing.UsersCountExceededLicenseException || ex is TelneLor.Server.Common.Licensing.UsersCountFullLicenseException)
                     {
                         if (!enabled)
                         {
@@ -351,8 +351,8 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                         operation, ex.GetType(), ex.Message, ex.StackTrace
                         );
 
-                if ((ex is Common.Licensing.UsersCountExceededLicenseException) ||
-                            (ex is Common.Licensing.UsersCountFullLicenseException))
+                if ((ex is TelneLor.Server.Common.Licensing.UsersCountExceededLicenseException) ||
+                            (ex is TelneLor.Server.Common.Licensing.UsersCountFullLicenseException))
                 {
                     return true;
                 }

@@ -58,20 +58,20 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
 
                 // Only the DRS licence status is checked; other licence types do not block the
                 // gateway.
-                if (license.LicenseStatusDRS == LicenseStatus.NotFound)
+                if (license.LicenseStatusDRS == LicenseStatus.LicenseNotFound)
                 {
                     throw new LicenseNotFoundException();
                 }
 
                 //Check to see if we Exceed our license
-                if (license.LicenseStatusDRS == LicenseStatus.LicenseUserCountExceeded)
+                if (license.LicenseStatusDRS == LicenseStatus.UsersCountExceeded)
                 {
                     throw new UsersCountExceededLicenseException();
                 }
 
                 using (BypassPropertyChecks)
                 {
-                    LoadProperty(ResultCodeProp, AuthenticationResultCode.Valid);
+                    LoadProperty(ResultCodeProp, AuthenticationResultCode.AccessGranted);
                     LoadProperty(HostVersionProp, Assembly.GetExecutingAssembly().GetName().Version);
                     LoadProperty(LicenseInfoProp, license.LicenseInformationDRS);
                     // A matching certificate gives administrator rights under a fixed login name.

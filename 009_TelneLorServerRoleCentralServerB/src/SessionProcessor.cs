@@ -148,7 +148,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                 {
                     var licenseInfo = LicenseTypeToLicensePropertiesMap[targetLicenseType].Item1(license);
                     var licenseStatus = LicenseTypeToLicensePropertiesMap[targetLicenseType].Item2(license);
-                    if (null != licenseInfo && LicenseStatus.NoLicense != licenseStatus && LicenseStatus.Unregistered != licenseStatus)
+                    if (null != licenseInfo && LicenseStatus.LicenseNotFound != licenseStatus)
                     {
                         if (licenseTypesLog.Length != 0)
                         {

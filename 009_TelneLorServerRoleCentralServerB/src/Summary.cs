@@ -109,7 +109,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
             LicensedUser.UserLicenseType userLicenseType)
         {
             var licenseSummary = new LicenseSummary();
-            licenseSummary.IsAvailable = (LicenseStatus.NoLicense != licenseStatus);
+            licenseSummary.IsAvailable = (LicenseStatus.LicenseNotFound != licenseStatus);
             if (licenseSummary.IsAvailable)
             {
                 licenseSummary.LicenseSeatsCount = licenseInfo.MaxEnabledUsers;

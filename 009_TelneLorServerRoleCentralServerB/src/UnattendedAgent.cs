@@ -638,7 +638,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                         var msg = new LongPoll.BlockAgentServerMessage
                         {
                             AgentId = agentId.ToString("D"),
-                            Reason = LongPoll.BlockAgentServerMessage.DisconnectReason.AdminBlockedAgent
+                            Reason = LongPoll.BlockAgentServerMessage.DisconnectReason.AgentBlocked
                         };
                         LongPoll.SendMessageToProxy(msg);
                     }
@@ -718,7 +718,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                         var msg = new LongPoll.BlockAgentServerMessage
                         {
                             AgentId = agentID.ToString("D"),
-                            Reason = LongPoll.BlockAgentServerMessage.DisconnectReason.AgentDeleted
+                            Reason = LongPoll.BlockAgentServerMessage.DisconnectReason.AgentRemoved
                         };
                         LongPoll.SendMessageToProxy(msg);
                     }

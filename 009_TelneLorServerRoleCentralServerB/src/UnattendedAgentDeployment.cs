@@ -8,7 +8,6 @@ using TelneLor.Server.Common;
 using TelneLor.Server.Common.EventLogger;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement;
-using TelneLor.Server.RoleOTIProxy.BusinessObjects.ProtoBuf;
 
 namespace TelneLor.Server.RoleCentralServer.BusinessObjects
 {

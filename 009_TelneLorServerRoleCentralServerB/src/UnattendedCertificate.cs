@@ -252,7 +252,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
 		/// <param name="type">The certificate type.</param>
 		/// <param name="certificateBytes">The certificate bytes.</param>
 		/// <returns>A reference to the <see cref="UnattendedCertificate"/> that represents a new unattended-certificate.</returns>
-        public static UnattendedCertificate NewUnattendedCertificate(CertificateTypes type, byte[] certificateBytes)
+        public static UnattendedCertificate NewUnattendedCertificate(CertificateTypes type, byte[] certificateBytes = null)
         {
             _log.DebugFormat("Central Server: NewUnattendedCertificate () type: [{0}] certificateBytes: [{1}]", type, certificateBytes);
 			// DataPortal_Create runs locally and assigns a fresh Guid as the ID.

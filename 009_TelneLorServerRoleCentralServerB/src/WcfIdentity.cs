@@ -37,7 +37,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                 this.LastPasswordChange = licUser.PasswordLastModifiedUtc;
                 this.LoginName = licUser.LoginName;
                 this.UserId = licUser.UserId;
-                this.LoadProperty<AuthenticationResultCode>(ResultCodeProp, AuthenticationResultCode.Success);
+                this.LoadProperty<AuthenticationResultCode>(ResultCodeProp, AuthenticationResultCode.AccessGranted);
                 this.LoadProperty<string>(IdentityBase.HostNameProp, Environment.MachineName);
                 // Reports the version of the assembly containing this class.
                 this.LoadProperty<Version>(IdentityBase.HostVersionProp, Assembly.GetExecutingAssembly().GetName().Version);

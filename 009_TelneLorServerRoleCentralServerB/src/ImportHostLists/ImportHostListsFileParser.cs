@@ -24,7 +24,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists
                 {
                     {FileFormatEnum.xml, new HostListsXMLParseStrategy()},
                     {FileFormatEnum.csv, new HostListsCSVParseStrategy()},
-                    {FileFormatEnum.json, new HostListsJSONParseStrategy(
+                    {FileFormatEnum.dwhl, new HostListsJSONParseStrategy(
                                                 new JsonNodeParserManager(
                                                                             new HostListsJsonNodeParsingStrategy(logger)
                                                                             , logger
@@ -73,7 +73,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists
             // When parsing fails, format is set to default, which the check below treats as none.
             Enum.TryParse<FileFormatEnum>(ext, true, out format);
 
-            if (format == FileFormatEnum.none)
+            if (format == FileFormatEnum.notSupported)
             {
                 logger.WarnFormat("[{0}] file format is not supported by HostList import functionality", ext);
             }

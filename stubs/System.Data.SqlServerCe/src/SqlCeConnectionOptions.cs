@@ -83,7 +83,9 @@ namespace System.Data.SqlServerCe
             {
                 throw new InvalidOperationException("The ConnectionString property has not been initialized.");
             }
-            string result = "Data Source=" + DataSource + ";Version=3;Pooling=False";
+            // Enlist=N: a connection never joins an ambient System.Transactions scope (the product uses
+            // none, and Mono's ServiceHost.Open can leave one behind on its thread).
+            string result = "Data Source=" + DataSource + ";Version=3;Pooling=False;Enlist=N";
             if (ReadOnly)
             {
                 result += ";Read Only=True";

@@ -4,7 +4,7 @@ using System.ServiceModel;
 using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.BusinessObjects;
-using TelneLor.Server.BusinessObjects.CslaSecurityHelper;
+using static TelneLor.Server.BusinessObjects.CslaSecurityHelper;
 using TelneLor.Server.Common.ServiceProvider;
 
 namespace TelneLor.Server.Executive

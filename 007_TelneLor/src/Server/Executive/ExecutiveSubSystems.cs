@@ -14,6 +14,7 @@ using ServiceProvider = TelneLor.Server.Common.ServiceProvider;
 using System.Reflection;
 using System.IO;
 using TelneLor.Server.Common.Configuration;
+using ValteMex.Licensing.Framework;
 
 namespace TelneLor.Server.Executive
 {

@@ -5,7 +5,6 @@ using System.Security.Principal;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.Common;
 using System.Security.AccessControl;
-using TelneLor.Server.BusinessObjects.Common;
 using System.IO;
 using System.Diagnostics;
 

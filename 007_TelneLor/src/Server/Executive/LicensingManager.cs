@@ -1,11 +1,10 @@
 using System;
 using System.Linq;
 using System.Threading;
-using TelneLor.Server.BusinessObjects.Common;
 using ValteMex.Licensing.Framework;
 using ValteMex.Licensing.Framework.Interfaces;
 using TelneLor.Server.Common.Licensing;
-using LicensingUtility = TelneLor.Server.Common.Extensions.LicensingUtility;
+using LicenseType = TelneLor.Server.Common.Licensing.LicenseType;
 using TelneLor.Server.Common;
 using System.Collections.Generic;
 using TelneLor.Server.Interfaces;
@@ -186,7 +185,7 @@ namespace TelneLor.Server.Executive
                 }
 
                 string activationKey = string.Empty;
-                LicenseType licenseType = LicenseType.Unknown;
+                LicenseType licenseType = default(LicenseType);
                 bool isAtLeastOneValidLicenseFound = false;
                 UInt64 maxEnabledUsers = 0;
                 int maintenanceExpDays = 0;
@@ -236,7 +235,7 @@ namespace TelneLor.Server.Executive
 
                         maxEnabledUsers = maxEnabledUsers + maxEnabledUsersFromLicense;
                         // The type comes from the last counted licence, not the highest one.
-                        licenseType = license.LicenseType;
+                        licenseType = (LicenseType)license.LicenseType;
 
                         // For multiple licenses we will give the user the greatest (MAX) value
                         if (license.Expiration > licenseExpirationDate)
