@@ -88,6 +88,14 @@ namespace Csla.DataPortalClient
         private DataPortalResult Call(Func<IWcfPortal, WcfResponse> operation)
         {
             var factory = GetChannelFactory();
+            // Windows transport credentials are the process user's own; Mono's HTTP channel wants
+            // that user's name given before it sends.
+            var http = factory.Endpoint.Binding as BasicHttpBinding;
+            if (http != null && http.Security.Transport.ClientCredentialType == HttpClientCredentialType.Windows
+                && string.IsNullOrEmpty(factory.Credentials.UserName.UserName))
+            {
+                factory.Credentials.UserName.UserName = Environment.UserName;
+            }
             WcfResponse response;
             try
             {
