@@ -14,7 +14,6 @@ using Csla;
 using TelneLor.Server.Common;
 using TelneLor.Server.Common.Actions;
 using TelneLor.Server.Common.Configuration;
-using TelneLor.Server.Common.Diagnostics;
 using TelneLor.Server.Common.EventLogger;
 using TelneLor.Server.Common.Repository;
 using TelneLor.Server.Common.RoleConfiguration;
@@ -37,19 +36,16 @@ using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.TrafficLogg
 using TelneLor.Server.RoleOTIProxy.Common;
 using TelneLor.Server.RoleOTIProxy.Common.MrcAgent;
 using TelneLor.Server.RoleOTIProxy.Common.MrcAgent.Interfaces;
-using TelneLor.Server.RoleOTIProxy.Common.MrcAgent.Models;
 using TelneLor.Server.RoleOTIProxy.Common.SignalR;
-using TelneLor.Server.RoleOTIProxy.Common.SignalR.Exceptions;
 using TelneLor.Server.RoleOTIProxy.Common.SignalR.Interfaces;
 using TelneLor.Server.RoleOTIProxy.Common.WebServer;
 using TelneLor.Server.RoleOTIProxy.Common.WebServer.Interfaces;
-using TelneLor.Server.RoleOTIProxy.Common.WebServer.Messages;
 using TelneLor.Server.RoleOTIProxy.Services.Implementation;
 using TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService;
 using TelneLor.Server.RoleOTIProxy.Services.Implementation.PingbackService;
-using TelneLor.Server.RoleOTIProxy.SignalRServer.Server.Permissions;
 using TelneLor.Server.ServiceContracts.Shared.CommunicationContracts;
 using Setting = TelneLor.Server.BusinessObjects.Setting;
+using ExecutiveClient = TelneLor.Server.RoleOTIProxy.BusinessObjects.ExecutiveClient;
 
 namespace TelneLor.Server.RoleOTIProxy.Executive
 {

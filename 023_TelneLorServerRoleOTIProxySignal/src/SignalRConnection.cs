@@ -9,7 +9,7 @@ using System.Collections.Concurrent;
 using System.Text.RegularExpressions;
 using TelneLor.Server.Common.Actions;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement.LongPoll;
+using static TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement.LongPoll;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionEngine.Interfaces;
 using TelneLor.Server.RoleOTIProxy.Common;
@@ -92,7 +92,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
                 {
                     var session = SessionEngine.GetSessionConnectionInfo(sessionId);
 
-                    responseMessage.StatusCode = session != null ? PingbackStatusCode.Ok : PingbackStatusCode.NoSession;
+                    responseMessage.StatusCode = session != null ? PingbackStatusCode.Ok : PingbackStatusCode.SessionNotExists;
                 }
                 else
                 {
@@ -140,12 +140,12 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
                     // With result of SendUnattendedLinkToAgentServerMessage.ResultType.SessionKeyWasUsed
                     // MRC is expected to connect after that and the session state should become connected
                     OtiUSynchronizer.Instance.SetResultForToken(sessionId, 
-                                                                SendUnattendedLinkToAgentServerMessage.ResultType.SessionKeyWasUsed);
+                                                                SendUnattendedLinkToAgentServerMessage.ResultType.Connected);
 
                     // Waiting till MRC is online
                     DateTime stamp = DateTime.Now;
                     Logger.DebugFormat("Entering into waiting loop for MRC connect for session {0}.", sessionId);
-                    while (session.Session.SessionState == OtiSessionState.Established && (DateTime.Now - stamp) < MrcConnectTimeout)
+                    while (session.Session.SessionState == OtiSessionState.SessionCreated && (DateTime.Now - stamp) < MrcConnectTimeout)
                     {
                         session = SessionEngine.GetSessionConnectionInfo(sessionId);
 
@@ -161,7 +161,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
                     }
 
                     Logger.DebugFormat("Exiting from waiting loop for MRC connect for session {0}.", sessionId);
-                    if(session.Session.SessionState == OtiSessionState.Connected)
+                    if(session.Session.SessionState == OtiSessionState.LiveSession)
                     {
                         Connection.Send(connectionId, SignalRSessionInUseCommand);
 
@@ -409,7 +409,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
                         , Logger);
 
                         session.Session.LastModified = DateTime.UtcNow;
-                        session.Session.SessionState = OtiSessionState.Connected;
+                        session.Session.SessionState = OtiSessionState.LiveSession;
                         session.Session.Save();
 
                         var executor = ServiceProvider.Instance.GetService<IPeriodicActionExecutor>();
@@ -426,7 +426,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
             try
             {
                 var session = SessionEngine.GetSessionConnectionInfo(sessionId);
-                if (session != null && session.Session.SessionState == OtiSessionState.Connected)
+                if (session != null && session.Session.SessionState == OtiSessionState.LiveSession)
                 {
                     long lastPingPongDiff;
                     _lastTickDifferences.TryDequeue(out lastPingPongDiff);

@@ -11,7 +11,6 @@ using TelneLor.Server.RoleOTIProxy.Common.SignalR.Interfaces;
 using TelneLor.Server.RoleOTIProxy.Common.SignalR.ProtoBuf;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionEngine.Interfaces;
-using TelneLor.Server.Common.ProxyServices;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement;
 using TelneLor.Server.RoleOTIProxy.Common;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.OtiUSessionManagement.SessionEngine.Interfaces;
@@ -228,7 +227,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
                         catch (Exception e)
                         {
                             Logger.Error($"Error in processing AGENT_IDENT message: {e.ToString()}");
-                            this.SendServerErrorToClient(connectionId, ServerError.TelnoNiaErrorCode.Error_Occurred);
+                            this.SendServerErrorToClient(connectionId, ServerError.TelnoNiaErrorCode.TELNONIA_UNKNOWN_ERROR);
                         }
                         break;
                     }
@@ -248,7 +247,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
                         catch (Exception e)
                         {
                             Logger.Error($"Error in processing APPROVAL message: {e.ToString()}");
-                            this.SendServerErrorToClient(connectionId, ServerError.TelnoNiaErrorCode.Approval_Failed);
+                            this.SendServerErrorToClient(connectionId, ServerError.TelnoNiaErrorCode.AGENT_APPROVAL_ERROR);
                         }
                         break;
                     }
@@ -280,12 +279,12 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
             Logger.DebugFormat("Agent {0} report error: {1}", agentId, agentError);
             switch (agentError)
             {
-                case AgentError.DWAgentErrorCode.Unknown_Error:
+                case AgentError.DWAgentErrorCode.DWAGENT_UNKNOWN_ERROR:
                     Logger.ErrorFormat("Agent {0} report unknown error.", agentId);
                     break;
-                case AgentError.DWAgentErrorCode.Already_In_Session:
+                case AgentError.DWAgentErrorCode.DWAGENT_INSESSION_ERROR:
                     Logger.WarnFormat("Agent {0} report it is in session.", agentId);
-                    OtiUSynchronizer.Instance.SetResultForToken(agentId, LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.AgentRespondNegative);
+                    OtiUSynchronizer.Instance.SetResultForToken(agentId, LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.InSession);
                     break;
                 // Any other code throws, and the caller logs it as an AGENT_ERROR processing
                 // error.
@@ -317,7 +316,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
             var serverCompositeMessage = new ServerCompositeMessage();
             serverCompositeMessage.agent_approval = new SetAgentApproval();
             serverCompositeMessage.agent_approval.is_approved = approvalRequest.IsApproved;
-            serverCompositeMessage.type = ServerCompositeMessage.Type.APPROVAL;
+            serverCompositeMessage.type = ServerCompositeMessage.Type.SET_APPROVAL;
 
             byte[] data = ProtobufHelper.Serialize(serverCompositeMessage);
 
@@ -362,7 +361,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
                 ServerCompositeMessage serverCompositeMessage = new ServerCompositeMessage();
                 serverCompositeMessage.new_agent_id = new SetAgentID();
                 serverCompositeMessage.new_agent_id.agent_id = agentId;
-                serverCompositeMessage.type = ServerCompositeMessage.Type.AGENT_ID;
+                serverCompositeMessage.type = ServerCompositeMessage.Type.SET_ID;
                 byte[] data = ProtobufHelper.Serialize(serverCompositeMessage);
                 Send(connectionId, data);
             }

@@ -45,38 +45,38 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
             if (RoleConfigurationReader.ServerInCentralRole)
             {
                 ThrowParingValidationError(
-                    "Central Server is running on target machine", PairingValidationErrorCode.CentralServerRunningOnComponentMachine);
+                    "Central Server is running on target machine", PairingValidationErrorCode.CentralServerIsRunningOnTargetMachine);
             }
             
             if (clientCertificate == null)
             {
                 ThrowParingValidationError("Client certificate is not specified",
-                    PairingValidationErrorCode.CertificateIsNotSpecified);
+                    PairingValidationErrorCode.MissingClientCertificate);
             }
 
             if (String.IsNullOrEmpty(pairingPassword))
             {
                 ThrowParingValidationError("Pairing password was not specified",
-                    PairingValidationErrorCode.PasswordIsNotSpecified);
+                    PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
            
             ISetting clientCertificateThumbprintSetting = base.SettingsCache.GetSetting(CommonConstants.General_ClientCertThumbprint);
             if (clientCertificate.Thumbprint.Equals(clientCertificateThumbprintSetting.Value))
             {
                 ThrowParingValidationError("Pairing already established",
-                    PairingValidationErrorCode.PairedWithTheSameCert);
+                    PairingValidationErrorCode.PairingAlreadyEstablished);
             }
 
             if (!String.IsNullOrEmpty(clientCertificateThumbprintSetting.Value) && !clientCertificate.Thumbprint.Equals(clientCertificateThumbprintSetting.Value))
             {
                 ThrowParingValidationError("Pairing with other subject already established",
-                    PairingValidationErrorCode.AlreadyPairedWithOtherSubject);
+                    PairingValidationErrorCode.PairingWithOtherSubjectAlreadyEstablished);
             }
             
             if (!base.IsPairingPasswordValid(pairingPassword))
             {
                 ThrowParingValidationError("Pairing password is invalid.",
-                    PairingValidationErrorCode.PasswordIsInvalid);
+                    PairingValidationErrorCode.WrongPairingPassword);
             }
 
             CertificateValidation.ImportCertificate(clientCertificate, StoreName.Root, StoreLocation.LocalMachine);
@@ -92,7 +92,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
 
             if (String.IsNullOrEmpty(unpairingPassword))
             {
-                ThrowParingValidationError("Unpairing password was not specified", PairingValidationErrorCode.PasswordIsNotSpecified);
+                ThrowParingValidationError("Unpairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
 
             ISetting clientCertificateThumbprintSetting = base.SettingsCache.GetSetting(CommonConstants.General_ClientCertThumbprint);
@@ -102,7 +102,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
 
                 if (!String.Equals(unpairingPassword, certPassword, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    ThrowParingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.PasswordIsInvalid, null, null);
+                    ThrowParingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword, null, null);
                 }
 
                 if (!base.IsPairedOtiProxyRunningOnThisMachine())
@@ -126,7 +126,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
             return GetOtiTcpServerPort();
         }
 
-        private void ThrowParingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.UnknownError, Version clientVersion = null, Version serviceVersion = null)
+        private void ThrowParingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.General, Version clientVersion = null, Version serviceVersion = null)
         {
             throw new FaultException<PairingValidationError>(new PairingValidationError(code, message, clientVersion, serviceVersion, CommonConstants.OtiProxyTypeName),
                 new FaultReason(new FaultReasonText(message, CultureInfo.InvariantCulture)), new FaultCode(code.ToString()));

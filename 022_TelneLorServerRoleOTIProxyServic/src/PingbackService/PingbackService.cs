@@ -67,18 +67,18 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PingbackService
                 {
                     this.Logger.ErrorFormat("Exception caught during deserializing echo service response. Client address: {0}, Request address: {1}, Exception message: {2}, Stack trace: {3}, Echo service response: {4}", clientIp, otisessionBaseUrl, ex.Message, ex.StackTrace, jsonResponse);
 
-                    PingbackResponseMessage errorResponse = new PingbackResponseMessage(PingbackStatusCode.RequestSuccessfulButCommandAgentNotConnected);
+                    PingbackResponseMessage errorResponse = new PingbackResponseMessage(PingbackStatusCode.ProxyUnreachable);
                     jsonResponse = JsonConvert.SerializeObject(errorResponse);
 
-                    connectionSetting.Value = ((int)PingbackStatusCode.RequestSuccessfulButCommandAgentNotConnected).ToString();
+                    connectionSetting.Value = ((int)PingbackStatusCode.ProxyUnreachable).ToString();
                 }
             }
             else
             {
-                PingbackResponseMessage errorResponse = new PingbackResponseMessage(PingbackStatusCode.RequestToOtiSessionFailed);
+                PingbackResponseMessage errorResponse = new PingbackResponseMessage(PingbackStatusCode.EchoServiceUnreachable);
                 jsonResponse = JsonConvert.SerializeObject(errorResponse);
 
-                connectionSetting.Value = ((int)PingbackStatusCode.RequestToOtiSessionFailed).ToString();
+                connectionSetting.Value = ((int)PingbackStatusCode.EchoServiceUnreachable).ToString();
             }
 
             connectionSetting.Save();

@@ -6,7 +6,6 @@ using TelneLor.Server.Common.ServiceProvider;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.SessionEngine.Interfaces;
-using TelneLor.Server.RoleOTIProxy.Common.MrcAgent.Implementation;
 using TelneLor.Server.RoleOTIProxy.Common.MrcAgent.Interfaces;
 using TelneLor.Server.RoleOTIProxy.WebServer.Server.TemplateEngine;
 using TelneLor.Server.RoleOTIProxy.WebServer.Server.TemplateEngine.Model;
