@@ -61,7 +61,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
 
             // On the same machine, only the CSLA identity in LocalContext is set; the portal
             // settings and User stay untouched.
-            if (Role.GetRole().Enabled)
+            if (RoleCentralServer.BusinessObjects.Role.GetRole().Enabled)
             {
                 log.Info("Central Server running on the same machine, impersonating...");
                 var internalIdentity = new MobileGatewayInternalIdentity();
@@ -112,7 +112,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
                     ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)((sender, certificate, chain, sslPolicyErrors) => CertificateValidation.VerifyServerCertificate(chain));
                     var identity = DataPortal.Fetch<MobileGatewayIdentity>(currentCert);
 
-                    if (identity.ResultCode != AuthenticationResultCode.Success)
+                    if (identity.ResultCode != AuthenticationResultCode.AccessGranted)
                     {
                         throw new CentralizedNotConfiguredException();
                     }
@@ -187,14 +187,14 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
             private static readonly ISWLogger log = new SWLogger();
             internal MobileGatewayInternalIdentity()
             {
-                var license = License.GetLicense();
+                var license = RoleCentralServer.BusinessObjects.License.GetLicense();
                  
-                if (license.LicenseStatusDRS == LicenseStatus.NotFound)
+                if (license.LicenseStatusDRS == LicenseStatus.LicenseNotFound)
                     throw new LicenseNotFoundException();
-                if (license.LicenseStatusDRS == LicenseStatus.ExceedsLicense)
+                if (license.LicenseStatusDRS == LicenseStatus.UsersCountExceeded)
                     throw new UsersCountExceededLicenseException();
 
-                LoadProperty(ResultCodeProp, AuthenticationResultCode.Success);
+                LoadProperty(ResultCodeProp, AuthenticationResultCode.AccessGranted);
                 LoadProperty(HostVersionProp, Assembly.GetExecutingAssembly().GetName().Version);
                 IsAdministrator = true;
                 LoginName = "NotForwarded_InternalMobileGatewayIdentity";

@@ -30,7 +30,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
 			LoginName = String.Empty;
 			UserId = Guid.Empty;
 			LoadProperty(HostNameProp, String.Empty);
-			LoadProperty(ResultCodeProp, AuthenticationResultCode.UserNotFound);
+			LoadProperty(ResultCodeProp, AuthenticationResultCode.InvalidCredentials);
 
 			// When the gateway role is disabled, no credentials are checked at all.
 			Role role = Role.GetRole();
@@ -41,7 +41,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
 			using (BypassPropertyChecks)
 			{
 				LoadProperty(ResultCodeProp, result);
-				if (result == AuthenticationResultCode.Success)
+				if (result == AuthenticationResultCode.AccessGranted)
 				{
 					LicensedUser user = LicensedUser.FindByLoginName(criteria.Username);
 
@@ -57,7 +57,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
 					// A correct password alone is not enough: non-admin users get AccessDenied,
 					// though the user fields above stay filled.
 					if (!user.Admin)
-						LoadProperty(ResultCodeProp, AuthenticationResultCode.AccessDenied);
+						LoadProperty(ResultCodeProp, AuthenticationResultCode.AccountIsNotAdministrator);
 
 					// This success message is written for non-admins too, after their result was
 					// changed to AccessDenied.

@@ -5,7 +5,7 @@ using TelneLor.Server.Common.Services;
 using TelneLor.Server.Executive;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleMobileGateway.BusinessObjects;
-using TelneLor.Server.RoleMobileGateway.BusinessObjects.CentralServerForwared;
+using static TelneLor.Server.RoleMobileGateway.BusinessObjects.CentralServerForwared;
 using TelneLor.Server.RoleMobileGateway.Common;
 using System;
 using System.Collections.Generic;
@@ -43,12 +43,12 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
                 AuthenticationResultCode authResult = LicensedUser.Authenticate(loginName, password);
                 switch (authResult)
                 {
-                    case AuthenticationResultCode.Success:
+                    case AuthenticationResultCode.AccessGranted:
                         {
                             var licenseStatus = GetLicenseStatus();
                             switch (licenseStatus)
                             {
-                                case LicenseStatus.Invalid:
+                                case LicenseStatus.LicenseNotFound:
                                     returnMessage = L.AuthenticationFailed_LicenseNotFound;
                                     _log.Error("Authentication failed. No license found. Please apply a valid license to the Gateway.");
                                     EventLogger.Instance.LogWarning("Authentication failed. No license found. Please apply a valid license to the Gateway.", EventLogger.EventId.MobileGateway_ClientConnection);
@@ -56,8 +56,8 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
 
                                 // UsersCountApproached still admits the user, because reaching the
                                 // limit exactly is allowed. Only going over it blocks sign-in.
-                                case LicenseStatus.Valid:
-                                case LicenseStatus.UsersCountApproached:
+                                case LicenseStatus.UsersCountInLimit:
+                                case LicenseStatus.UsersCountAtMaximum:
                                     // returnMessage is left unchanged on success.
                                     string msg = String.Format("The user [{0}] successfully authenticated to the Gateway.", loginName);
                                     _log.Info(msg);
@@ -75,7 +75,7 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
                                     throw new ArgumentOutOfRangeException("licenseStatus", String.Format(TelneLor.Server.Strings.Resources.Exception_UnknownLicenseStatus, licenseStatus));
                             }
                         }
-                    case AuthenticationResultCode.Disabled:
+                    case AuthenticationResultCode.AccountDisabled:
                         returnMessage = L.AuthenticationFailed_AccountDisabled;
 
                         string s = String.Format("Authentication from mobile client failed. The account for user [{0}] is disabled.", loginName);
@@ -206,7 +206,7 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
             if (dmgLicense == null)
             {
                 _log.Debug("License not found.");
-                return LicenseStatus.Invalid;
+                return LicenseStatus.LicenseNotFound;
             }
             // Convert.ToInt32 throws if MaxEnabledUsers does not fit or convert, and
             // AuthenticateUser turns that into a technical-issue failure.
@@ -216,13 +216,13 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
             int enabledUsersCount = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledUsers);
             if (enabledUsersCount == maxEnabledUsers)
             {
-                return LicenseStatus.UsersCountApproached;
+                return LicenseStatus.UsersCountAtMaximum;
             }
             else if (enabledUsersCount > maxEnabledUsers)
             {
                 return LicenseStatus.UsersCountExceeded;
             }
-            return LicenseStatus.Valid;
+            return LicenseStatus.UsersCountInLimit;
         }
 
         public bool IsRoleEnabled()
@@ -256,13 +256,13 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
                     _log.Info("The current folder has changed and is not valid any more. Please refresh your folder to see the changes.");
 
                     errorMessage = L.DWLIBCODE_LK0_4;
-                    errorCode = HostListErrorCodes.FolderInvalid;
+                    errorCode = HostListErrorCodes.FolderDoesNotExist;
                     return null;
                 }
 
                 // errorMessage is not set on success, so it keeps whatever value the caller passed
                 // in.
-                errorCode = HostListErrorCodes.NoError;
+                errorCode = HostListErrorCodes.Success;
                 // UTF-16 here is little-endian, and GetBytes writes no byte order mark. The client
                 // must decode it the same way.
                 return Encoding.GetEncoding("UTF-16").GetBytes(infoJson);
@@ -290,7 +290,7 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
             {
                 _log.Error("UsersCountExceededLicenseException occured during getting host list for mobile device.");
                 errorMessage = L.DWLIBCODE_LK0_25;
-                errorCode = HostListErrorCodes.UsersCountExceeded;
+                errorCode = HostListErrorCodes.UsersCountExceededLicense;
             }
             catch (VersionNotSupportedException ex)
             {
@@ -302,7 +302,7 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
             {
                 _log.Error("Exception occured during getting host list for mobile device.", ex);
                 errorMessage = L.DWLIBCODE_LK0_26;
-                errorCode = HostListErrorCodes.UndefinedError;
+                errorCode = HostListErrorCodes.General;
             }
             return null;
         }

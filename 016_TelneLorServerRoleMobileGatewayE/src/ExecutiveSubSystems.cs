@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using TelneLor.Server.Common.CommunicationWCFLibrary;
 using TelneLor.Server.Common.EventLogger;
 using TelneLor.Server.Common.RoleConfiguration;
 using TelneLor.Server.Common.ServiceProvider;

@@ -5,6 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 
 using TelneLor.Server.Common;
 using TelneLor.Server.Common.Services;
+using RoleConfiguration = TelneLor.Server.Common.RoleConfiguration;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.ServiceContracts.Shared;
 using TelneLor.Server.ServiceContracts.Shared.CommunicationContracts;
@@ -36,23 +37,23 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
             {
                 ThrowParingValidationError(
                     string.Format("Invalid component version (expected '{0}' but was '{1}')", CurrentComponentVersion, componentVersion),
-                    PairingValidationErrorCode.ComponentVersionMismatch, componentVersion, CurrentComponentVersion);
+                    PairingValidationErrorCode.InvalidComponentVersion, componentVersion, CurrentComponentVersion);
             }
 
             // Check CentralServer configuration flag and role in case if we are running on the same machine
             if (RoleConfiguration.RoleConfigurationReader.ServerInCentralRole)
             {
-                ThrowParingValidationError("Central Server is running on target machine", PairingValidationErrorCode.ServerIsRunningOnSameMachine);
+                ThrowParingValidationError("Central Server is running on target machine", PairingValidationErrorCode.CentralServerIsRunningOnTargetMachine);
             }
 
             if (clientCertificate == null)
             {
-                ThrowParingValidationError("Client certificate is not specified", PairingValidationErrorCode.NoCertificate);
+                ThrowParingValidationError("Client certificate is not specified", PairingValidationErrorCode.MissingClientCertificate);
             }
 
             if (string.IsNullOrEmpty(pairingPassword))
             {
-                ThrowParingValidationError("Pairing password was not specified", PairingValidationErrorCode.NoPassword);
+                ThrowParingValidationError("Pairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
 
             // Check current certificate thumbprint 
@@ -67,13 +68,13 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
             if (!string.IsNullOrEmpty(certSetting.Value) && !clientCertificate.Thumbprint.Equals(certSetting.Value))
             {
                 // Already paired with other one
-                ThrowParingValidationError("Pairing with other subject already established", PairingValidationErrorCode.PairedWithOtherSubject);
+                ThrowParingValidationError("Pairing with other subject already established", PairingValidationErrorCode.PairingWithOtherSubjectAlreadyEstablished);
             }
 
             // Check validity of pairing password
             if (!IsPairingPasswordValid(pairingPassword))
             {
-                ThrowParingValidationError("Pairing password is invalid.", PairingValidationErrorCode.PairingPasswordInvalid);
+                ThrowParingValidationError("Pairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword);
             }
 
             // All checks passed, let's pair...
@@ -92,7 +93,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
             string serverCertThumbprint = null;
             if (string.IsNullOrEmpty(unpairingPassword))
             {
-                ThrowParingValidationError("Unpairing password was not specified", PairingValidationErrorCode.NoPassword);
+                ThrowParingValidationError("Unpairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
 
             var certSetting = SettingsCache.GetSetting(CommonConstants.MobileGateway_CentralServerCertThumbprint);
@@ -104,7 +105,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
                 string certPassword = CertificateValidation.ComputeCertificatePassword(certSetting.Value);
                 if (!string.Equals(unpairingPassword, certPassword, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    ThrowParingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.PairingPasswordInvalid);
+                    ThrowParingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword);
                 }
 
                 // Remove cert from LM store only if OtiProxy is not installed
@@ -139,7 +140,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
 
         #region Private methods
 
-        private void ThrowParingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.None,
+        private void ThrowParingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.General,
                                                 Version clientVersion = null, Version serviceVersion = null)
         {
             throw new FaultException<PairingValidationError>(
