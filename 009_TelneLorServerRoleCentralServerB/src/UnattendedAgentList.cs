@@ -203,7 +203,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         /// <summary>
         /// Gets the UnattendedAgents matching the filter from the database.
         /// </summary>
-        public static List<UnattendedAgentDTO> GetUnattendedAgentsByFilterAsDto(bool? isOnline, UnattendedAgent.AgentStatus? status)
+        public static List<UnattendedAgentDTO> GetUnattendedAgentsByFilterAsDto(bool? isOnline = null, UnattendedAgent.AgentStatus? status = null)
         {
             Log.DebugFormat("Central Server: GetUnattendedAgentsByFilterAsDTO()");
 

@@ -146,7 +146,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
             var generatedCert = X509CertificateGenerator.GenerateX509Certificate(keySize, subjectName, parentCert, certType == UnattendedCertificate.CertificateTypes.Unique);
             // The PFX carries the private key so the certificate can later sign children; the
             // remote commands strip it before returning.
-            cert.CertificateBytes = generatedCert.Export(X509ContentType.Pfx);
+            cert.CertificateBytes = generatedCert.Export(X509ContentType.Pfx, string.Empty);
             cert.Save();
 
             return cert;

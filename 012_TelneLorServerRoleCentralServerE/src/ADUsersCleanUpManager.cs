@@ -183,7 +183,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
 
             try
             {
-                foreach (var user in LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.IncludeDeleted))
+                foreach (var user in LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.All))
                 {
                     if (!user.MarkedAsDeleted)
                     {

@@ -61,7 +61,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
             if (licInfo == null)
             {
                 _log.Debug("License not found.");
-                return LicenseStatus.LicenseNotValid;
+                return LicenseStatus.LicenseNotFound;
             }
 
             // Convert.ToInt32 throws if MaxEnabledUsers cannot be converted or is out of range for
@@ -70,13 +70,13 @@ namespace TelneLor.Server.RoleCentralServer.Executive
             _log.DebugFormat("MaxEnabledUsers {0}", maxEnabledUsers);
             // The product code "DMRCC" counts Classic users. Every other code counts Cloud users.
             // productCode must not be null.
-            int enabledUsers = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.Enabled, productCode.Equals("DMRCC") ? LicensedUser.UserLicenseType.Classic : LicensedUser.UserLicenseType.Cloud);
+            int enabledUsers = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledOnly, productCode.Equals("DMRCC") ? LicensedUser.UserLicenseType.MRC : LicensedUser.UserLicenseType.DRS);
             if (enabledUsers == maxEnabledUsers)
-                return LicenseStatus.NoRoomForMoreEnabledUsers;
+                return LicenseStatus.UsersCountAtMaximum;
             else if (enabledUsers > maxEnabledUsers)
-                return LicenseStatus.TooManyEnabledUsers;
+                return LicenseStatus.UsersCountExceeded;
             else
-                return LicenseStatus.OK;
+                return LicenseStatus.UsersCountInLimit;
         }
     }
 }

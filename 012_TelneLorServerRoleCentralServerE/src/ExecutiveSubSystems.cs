@@ -200,14 +200,14 @@ namespace TelneLor.Server.RoleCentralServer.Executive
         /// </summary>
         private void SendCSRegenerateMessageDelayInvoke_Elapsed(object sender, EventArgs e)
         {
-            this.log.Trace("Send Long Poll message to regenerate mst + msi on proxy.");
+            log.Trace("Send Long Poll message to regenerate mst + msi on proxy.");
             if (LongPoll.IsLongPollOffline == false)
             {
                 LongPoll.SendMessageToProxy(new LongPoll.RegenerateUnattendedPackageServerMessage());
             }
             else
             {
-                this.log.Warn("LongPoll is offline.");
+                log.Warn("LongPoll is offline.");
             }
         }
 
@@ -221,7 +221,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                 || e.SettingName == CommonConstants.CentralServer_UnattendedAgentListeningIpAddress
                 || e.SettingName == CommonConstants.CentralServer_UnattendedAgentListeningPort)
             {
-                this.log.Trace("Send long poll message to server check point.");
+                log.Trace("Send long poll message to server check point.");
                 _sendCSRegenerateMessageDelayInvoke.CheckPoint();
                 return;
             }

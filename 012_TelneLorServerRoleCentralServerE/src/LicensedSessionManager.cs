@@ -51,7 +51,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
         public void ClearUnlicensedSessions()
         {
             // Only the Enterprise and Standard licence types are passed.
-            SessionProcessor.ClearUnlicensedSessions(new List<LicensedUser.UserLicenseType> { LicensedUser.UserLicenseType.Enterprise, LicensedUser.UserLicenseType.Standard });
+            SessionProcessor.ClearUnlicensedSessions(new List<LicensedUser.UserLicenseType> { LicensedUser.UserLicenseType.DRS, LicensedUser.UserLicenseType.MRC });
         }
 
         public void ForceOnce()

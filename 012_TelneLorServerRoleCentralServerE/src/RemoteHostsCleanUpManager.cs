@@ -328,7 +328,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                     // The refresh runs first, so hosts that are still reachable get a fresh date
                     // before the hide filter compares dates.
                     IEnumerable<UnattendedAgentDTO> hostCollection =
-                    UnattendedAgentList.GetUnattendedAgentsByFilterAsDto(reconnectable: true); // We search only those host that are "alive" (no date set for disconnect)
+                    UnattendedAgentList.GetUnattendedAgentsByFilterAsDto(isOnline: true); // We search only those host that are "alive" (no date set for disconnect)
                     log.DebugFormat(
                     "RemoteHostsCleanUpManager: {0} remote hosts satisfied filter for refreshing last seen date.",
                     hostCollection.Count());

@@ -258,7 +258,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
           var result = LicensedUser.RemoveSyncSource(user.UserId, syncSourceId);
           switch (result)
           {
-            case LicensedUser.RemoveSyncSourceStatus.RemovedSource:
+            case LicensedUser.RemoveSyncSourceStatus.AllSourcesDeleted:
               _logger.DebugFormat("Mark as Deleted user with Name [{0}], ID [{1}]", user.LoginName, user.UserId);
               if (!LicensedUser.MarkAsDeleted(user.UserId, user.LoginName))
               {
@@ -327,7 +327,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
           if (updatedUsers.ContainsKey(userPair.DirectoryUser.SID))
           {
             if (enabledUsers.ContainsKey(userPair.DirectoryUser.SID) && !enabledUsers[userPair.DirectoryUser.SID].UserEnabled
-              && userPair.License != LicensedUser.UserLicenseType.Disabled && userPair.License != enabledUsers[userPair.DirectoryUser.SID].LicenseType
+              && userPair.License != LicensedUser.UserLicenseType.None && userPair.License != enabledUsers[userPair.DirectoryUser.SID].LicenseType
               &&
               freeSeats[userPair.License] > 0)
             {
@@ -382,7 +382,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
             // The freeSeats lookup assumes the dictionary holds this license type.
             // GetFreeLicenseSeats fills only RemoteSupportUser and ConsoleOnlyUser, and returns an
             // empty dictionary if reading the license fails.
-            if (userPair.License != LicensedUser.UserLicenseType.Disabled && freeSeats[userPair.License] > 0)
+            if (userPair.License != LicensedUser.UserLicenseType.None && freeSeats[userPair.License] > 0)
             {
               if (TryEnableUser(userPair.LicensedUser, syncLogger))
               {
@@ -394,7 +394,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
             }
             else
             {
-              if (userPair.License != LicensedUser.UserLicenseType.Disabled)
+              if (userPair.License != LicensedUser.UserLicenseType.None)
               {
                 syncLogger.LogEvent(XmlSyncLogger.EventType.Warn, (int)SyncErrorCodes.LicenseFail,
                   string.Format(LocalizedStrings.DWGUICODE_YS0_8, userPair.LicensedUser.LoginName));
@@ -463,7 +463,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
             // created again.
             if (addedUsers.ContainsKey(user.SID))
             {
-              if (!addedUsers[user.SID].UserEnabled && group.Key.LicenseType != LicensedUser.UserLicenseType.Disabled
+              if (!addedUsers[user.SID].UserEnabled && group.Key.LicenseType != LicensedUser.UserLicenseType.None
                 && group.Key.LicenseType != addedUsers[user.SID].LicenseType &&
                 freeSeats[group.Key.LicenseType] > 0)
               {
@@ -497,7 +497,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
               newUser = LicensedUser.NewLicensedUser(GetLoginName(user), user.DisplayName, null, false, group.Key.LicenseType, user.Description, user.SID, syncSourceId);
             }
             newUser.RequiredPasswordChange = false;
-            if (group.Key.LicenseType != LicensedUser.UserLicenseType.Disabled && freeSeats[group.Key.LicenseType] > 0)
+            if (group.Key.LicenseType != LicensedUser.UserLicenseType.None && freeSeats[group.Key.LicenseType] > 0)
             {
               // A user created in an earlier group already exists in storage, so it is enabled by
               // ID. A new one is saved with the enabled flag set.
@@ -511,7 +511,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
             }
             else
             {
-              if (group.Key.LicenseType != LicensedUser.UserLicenseType.Disabled)
+              if (group.Key.LicenseType != LicensedUser.UserLicenseType.None)
               {
                 syncLogger.LogEvent(XmlSyncLogger.EventType.Warn, (int)SyncErrorCodes.LicenseFail,
                   string.Format(LocalizedStrings.DWGUICODE_YS0_8, newUser.LoginName));
@@ -722,8 +722,8 @@ namespace TelneLor.Server.RoleCentralServer.Executive
       try
       {
         License license = License.GetLicense();
-        freeLicenseSeats.Add(LicensedUser.UserLicenseType.RemoteSupportUser, (int) license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.RemoteSupportUser));
-        freeLicenseSeats.Add(LicensedUser.UserLicenseType.ConsoleOnlyUser, (int) license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.ConsoleOnlyUser));
+        freeLicenseSeats.Add(LicensedUser.UserLicenseType.DRS, (int) license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.DRS));
+        freeLicenseSeats.Add(LicensedUser.UserLicenseType.MRC, (int) license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.MRC));
       }
       catch (Exception exception)
       {
@@ -772,7 +772,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
         SyncSource.AddAction(source.ID, SyncSource.SourceActions.Synchronizing);
         // The next run is scheduled before any work, so a run that fails later still keeps its
         // schedule. RunOnce runs do not reschedule.
-        if (!source.Action.HasFlag(SyncSource.SourceActions.RunOnce))
+        if (!source.Action.HasFlag(SyncSource.SourceActions.MarkForManualSync))
         {
           DateTime nextSyncTime = SyncSource.PlanNextSyncDateTime(source, DateTime.UtcNow);
           SyncSource.SetNextSync(source.ID, nextSyncTime);
@@ -869,7 +869,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
         try
         {
           // Clears both the running flag and RunOnce, even when the run failed or was cancelled.
-          SyncSource.RemoveAction(source.ID, SyncSource.SourceActions.RunOnce | SyncSource.SourceActions.Synchronizing);
+          SyncSource.RemoveAction(source.ID, SyncSource.SourceActions.MarkForManualSync | SyncSource.SourceActions.Synchronizing);
           if (cancellation.IsCancellationRequested)
           {
             logger.LogEvent(XmlSyncLogger.EventType.Warn, (int) SyncErrorCodes.CancellationRequested, LocalizedStrings.DWGUICODE_YS0_20);

@@ -5,9 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Csla;
 using TelneLor.Server.Common.EventLogger;
-using TelneLor.Server.Common.EventLogger.Resource;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.Localization;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 
 
@@ -113,7 +111,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                 sourceList.Where(
                     el =>
                         (el.Action == SyncSource.SourceActions.None) &&
-                        el.ScheduledSyncType != SyncSource.SyncScheduleType.Disabled)
+                        el.ScheduledSyncType != SyncSource.SyncScheduleType.NotSynchronize)
                     .OrderBy(el => el.NextSync);
 
             var nextSource = sources.FirstOrDefault();
@@ -159,7 +157,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
 
             // Deleted is tested as a flag, so a source carrying other actions as well is still
             // picked up.
-            var source = sourceList.FirstOrDefault(el => el.Action.HasFlag(SyncSource.SourceActions.Deleted));
+            var source = sourceList.FirstOrDefault(el => el.Action.HasFlag(SyncSource.SourceActions.MarkForDelete));
             if (source != null)
             {
                 try
@@ -185,7 +183,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
         {
             _logger.Trace("TrySyncManually invoked.");
             
-            var source = sourceList.FirstOrDefault(el => el.Action.HasFlag(SyncSource.SourceActions.SyncNow));
+            var source = sourceList.FirstOrDefault(el => el.Action.HasFlag(SyncSource.SourceActions.MarkForManualSync));
             if (source != null)
             {
                 try
@@ -211,7 +209,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
 
             // A Syncing flag at startup can only be left over from a run that did not finish,
             // because Start calls this before the loop begins.
-            var incompletedSyncList = sourceList.Where(el => el.Action.HasFlag(SyncSource.SourceActions.Syncing));
+            var incompletedSyncList = sourceList.Where(el => el.Action.HasFlag(SyncSource.SourceActions.Synchronizing));
             foreach (var source in incompletedSyncList)
             {
                 // Each source is handled in its own try, so one failure does not stop the rest
@@ -223,7 +221,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                     _logger.Error(message);
 
                     EventLogger.Instance.LogWarning(message, EventLogger.EventId.WAR2009SynchronizationStoppedUnexpectedly);
-                    SyncSource.RemoveAction(source.ID, SyncSource.SourceActions.Syncing);
+                    SyncSource.RemoveAction(source.ID, SyncSource.SourceActions.Synchronizing);
                     SyncSource.SetLastSyncStatus(source.ID, SyncSource.LastSyncStatusCode.Error, "Synchronization terminated unexpectedly");
                 }
                 catch (Exception ex)

@@ -227,15 +227,15 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                 // events alone still give Successful.
                 if (ErrorCount > 0)
                 {
-                    _information.Element("sync_status").Value = SyncSource.LastSyncStatusCode.Failed.ToString();
+                    _information.Element("sync_status").Value = SyncSource.LastSyncStatusCode.Error.ToString();
                 }
                 else if (WarnCount > 0)
                 {
-                    _information.Element("sync_status").Value = SyncSource.LastSyncStatusCode.PartiallyCompleted.ToString();
+                    _information.Element("sync_status").Value = SyncSource.LastSyncStatusCode.Warning.ToString();
                 }
                 else
                 {
-                    _information.Element("sync_status").Value = SyncSource.LastSyncStatusCode.Successful.ToString();
+                    _information.Element("sync_status").Value = SyncSource.LastSyncStatusCode.Success.ToString();
                 }
                 _information.Element("sync_message").Value = message;
 

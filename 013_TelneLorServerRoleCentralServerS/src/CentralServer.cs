@@ -110,7 +110,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
         {
             if (input == null)
             {
-                ThrowAuthenticationError(Strings.Resources.RoleCentralServer_Authenticate_InputIsNotInitialized, AuthenticationErrorCode.GeneralError);
+                ThrowAuthenticationError(Strings.Resources.RoleCentralServer_Authenticate_InputIsNotInitialized, AuthenticationErrorCode.General);
                 return;
             }
 
@@ -118,17 +118,17 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 
             if (!supported)
             {
-                ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_7, AuthenticationErrorCode.GeneralError);
+                ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_7, AuthenticationErrorCode.General);
             }
 
             if (String.IsNullOrEmpty(input.UserName) || input.Password == null)
             {
-                ThrowAuthenticationError(Strings.Resources.RoleCentralServer_Authenticate_UserCredentialsAreImproperlyInitialized, AuthenticationErrorCode.GeneralError);
+                ThrowAuthenticationError(Strings.Resources.RoleCentralServer_Authenticate_UserCredentialsAreImproperlyInitialized, AuthenticationErrorCode.General);
             }
 
             if (input.ComputerId == null || input.ComputerId.Length == 0 || String.IsNullOrEmpty(input.ComputerName))
             {
-                ThrowAuthenticationError(Strings.Resources.RoleCentralServer_Authenticate_ComputerIDIsImproperlyInitialized, AuthenticationErrorCode.GeneralError);
+                ThrowAuthenticationError(Strings.Resources.RoleCentralServer_Authenticate_ComputerIDIsImproperlyInitialized, AuthenticationErrorCode.General);
             }
         }
 
@@ -136,26 +136,26 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
         {
             switch (changePasswordResult)
             {
-                case ChangePasswordResult.InvalidCurrentPassword:
+                case ChangePasswordResult.WrongCurrentPassword:
                     {
-                        ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_InvalidCurrentPassword, AuthenticationErrorCode.ChangePasswordFailed);
+                        ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_InvalidCurrentPassword, AuthenticationErrorCode.ChangePasswordError);
                         break;
                     }
 
-                case ChangePasswordResult.UserNotExists:
+                case ChangePasswordResult.UserNotFound:
                     {
-                        ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_UserDoesntExist, AuthenticationErrorCode.ChangePasswordFailed);
+                        ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_UserDoesntExist, AuthenticationErrorCode.ChangePasswordError);
                         break;
                     }
 
-                case ChangePasswordResult.Changed:
+                case ChangePasswordResult.Success:
                     {
                         break;
                     }
 
                 default:
                     {
-                        ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_UnknownError, AuthenticationErrorCode.ChangePasswordFailed);
+                        ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_UnknownError, AuthenticationErrorCode.ChangePasswordError);
                     }
                     break;
             }
@@ -172,9 +172,9 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                         break;
                     }
 
-                case ConsoleType.HRA:
+                case ConsoleType.MG:
                     {
-                        result = LicensedSession.EConsoleType.HRA;
+                        result = LicensedSession.EConsoleType.MobileGateway;
                         break;
                     }
 
@@ -201,11 +201,11 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 
             var authentication = isWindowsAuth ? LicensedUser.Authenticate(WindowsAuthenticationHelper.GetSid()) : LicensedUser.Authenticate(input.UserName, input.Password);
 
-            if (AuthenticationResultCode.UnknownFailure == authentication.Code)
+            if (AuthenticationResultCode.InvalidCredentials == authentication.Code)
             {
-                ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_3, AuthenticationErrorCode.GeneralError);
+                ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_3, AuthenticationErrorCode.General);
             }
-            else if (AuthenticationResultCode.WindowsAuthNotAllowed == authentication.Code || authentication.Code == AuthenticationResultCode.Success)
+            else if (AuthenticationResultCode.AccountDisabled == authentication.Code || authentication.Code == AuthenticationResultCode.AccessGranted)
             {
                 licenseType = authentication.LicenseType.Value;
 
@@ -218,16 +218,16 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 
                 if (ConsoleType.DRS == input.ConsoleType && licenseType != UserLicenseType.DRS)
                 {
-                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_1, AuthenticationErrorCode.GeneralError);
+                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_1, AuthenticationErrorCode.General);
                 }
                 else if (input.ConsoleType == ConsoleType.MRC && (licenseType != UserLicenseType.DRS && licenseType != UserLicenseType.MRC))
                 {
-                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_2, AuthenticationErrorCode.GeneralError);
+                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_2, AuthenticationErrorCode.General);
                 }
 
-                if (AuthenticationResultCode.WindowsAuthNotAllowed == authentication.Code)
+                if (AuthenticationResultCode.AccountDisabled == authentication.Code)
                 {
-                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_6, AuthenticationErrorCode.GeneralError);
+                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_6, AuthenticationErrorCode.General);
                 }
 
                 isPasswordChangeRequired = authentication.IsPasswordChangeRequired.Value;
@@ -253,12 +253,12 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                 var licenseStatus = information.Item1(license);
                 switch (licenseStatus)
                 {
-                    case LicenseStatus.Expired:
+                    case LicenseStatus.LicenseNotFound:
                         {
                             errorMessage = Strings.Resources.DWLIBCODE_AS0_17;
                             break;
                         }
-                    case LicenseStatus.Trial:
+                    case LicenseStatus.UsersCountExceeded:
                         {
                             errorMessage = Strings.Resources.DWLIBCODE_OK0_3;
                             break;
@@ -285,7 +285,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                     session.ReleaseLicensedSession();
                 }
 
-                ThrowAuthenticationError(errorMessage, AuthenticationErrorCode.GeneralError);
+                ThrowAuthenticationError(errorMessage, AuthenticationErrorCode.General);
             }
         }
 
@@ -296,7 +296,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
             if (user == null)
             {
                 session.ReleaseLicensedSession();
-                ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_3, AuthenticationErrorCode.GeneralError);
+                ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_3, AuthenticationErrorCode.General);
             }
 
             VerifyLicense(session, user.LicenseType);
@@ -321,7 +321,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                 if (alreadyLoggedOn)
                 {
                     var errorMessage = String.Format(Strings.Resources.DWLIBCODE_AS0_4, String.Join(",", otherComplogles));
-                    ThrowAuthenticationError(errorMessage, AuthenticationErrorCode.UserIsAlreadyLoggedIn);
+                    ThrowAuthenticationError(errorMessage, AuthenticationErrorCode.ExistSessionsOnAnotherComputer);
                 }
             }
 
@@ -500,12 +500,12 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
             {
                 if (string.IsNullOrEmpty(currentPassword) || string.IsNullOrWhiteSpace(currentPassword))
                 {
-                    ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_InvalidCurrentPassword, AuthenticationErrorCode.ChangePasswordFailed);
+                    ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_InvalidCurrentPassword, AuthenticationErrorCode.ChangePasswordError);
                 }
 
                 if (string.IsNullOrEmpty(newPassword) || string.IsNullOrWhiteSpace(newPassword))
                 {
-                    ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_IncorrectNewPassword, AuthenticationErrorCode.ChangePasswordFailed);
+                    ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_IncorrectNewPassword, AuthenticationErrorCode.ChangePasswordError);
                 }
 
                 LicensedSession licSession = ValidateInputTicket(ticket);
@@ -514,14 +514,14 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 
                 if (user == null || user.UserId.Equals(Guid.Empty))
                 {
-                    ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_UserDoesntExist, AuthenticationErrorCode.ChangePasswordFailed);
+                    ThrowAuthenticationError(Strings.Resources.RoleCentralServer_ChangePassword_UserDoesntExist, AuthenticationErrorCode.ChangePasswordError);
                 }
 
                 var passwordVerifiedResult = LicensedUser.Authenticate(user.LoginName, currentPassword);
 
-                if (AuthenticationResultCode.UnknownFailure == passwordVerifiedResult.Code)
+                if (AuthenticationResultCode.InvalidCredentials == passwordVerifiedResult.Code)
                 {
-                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_3, AuthenticationErrorCode.GeneralError);
+                    ThrowAuthenticationError(Strings.Resources.DWLIBCODE_AS0_3, AuthenticationErrorCode.General);
                 }
 
                 ChangePasswordResult changePasswordResult = LicensedUser.ChangePassword(user.UserId, user.LoginName, currentPassword, newPassword);

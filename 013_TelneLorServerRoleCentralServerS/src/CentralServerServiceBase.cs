@@ -23,7 +23,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
         /// <summary>
         /// Always throws; callers depend on this, since no return follows any call site.
         /// </summary>
-        protected void ThrowAuthenticationError(string message, AuthenticationErrorCode code = AuthenticationErrorCode.Undefined)
+        protected void ThrowAuthenticationError(string message, AuthenticationErrorCode code = AuthenticationErrorCode.General)
         {
             throw new FaultException<AuthenticationError>(
                 new AuthenticationError(code, message),
@@ -53,7 +53,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                 // cannot tell the cases apart.
                 ThrowAuthenticationError(
                     Resources.RoleCentralServer_ValidateTicket_AuthTicketIsImproperlyInitialized,
-                    AuthenticationErrorCode.Undefined);
+                    AuthenticationErrorCode.General);
             }
 
             // Stays empty only on the path where the catch below throws, so the lookup never runs
@@ -69,7 +69,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                 Logger.Error("CentralServer.ValidateInputTicket - Authentication ticket is corruted.", aex);
                 ThrowAuthenticationError(
                     Resources.RoleCentralServer_ValidateTicket_AuthTicketIsImproperlyInitialized,
-                    AuthenticationErrorCode.Undefined);
+                    AuthenticationErrorCode.General);
             }
 
             var session = LicensedSession.GetLicensedSession(ticketID);
@@ -79,7 +79,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                 Logger.Warn("CentralServer.ValidateInputTicket - Session not found.");
                 ThrowAuthenticationError(
                     Resources.DWLIBCODE_AS0_5,
-                    AuthenticationErrorCode.SessionIsNotFound);
+                    AuthenticationErrorCode.SessionHasExpiredOrWasClosedFromAnotherComputer);
             }
 
             return session;

@@ -135,7 +135,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                 if (licensedSession == null)
                 {
                     logger.Warn("CentralServer.ValidateInputTicket - Session not found.");
-                    ThrowAuthenticationError(Resources.DWLIBCODE_AS0_5, AuthenticationErrorCode.SessionNotFoundOrHasExpired);
+                    ThrowAuthenticationError(Resources.DWLIBCODE_AS0_5, AuthenticationErrorCode.SessionHasExpiredOrWasClosedFromAnotherComputer);
                 }
             }
             catch (FaultException<AuthenticationError>)
@@ -155,7 +155,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
         /// The fault code name is the enum name, and the reason text is built with the invariant
         /// culture.
         /// </summary>
-        private void ThrowAuthenticationError(string message, AuthenticationErrorCode code = AuthenticationErrorCode.None)
+        private void ThrowAuthenticationError(string message, AuthenticationErrorCode code = AuthenticationErrorCode.General)
         {
             throw new FaultException<AuthenticationError>(new AuthenticationError(code, message),
                                                           new FaultReason(new FaultReasonText(message,

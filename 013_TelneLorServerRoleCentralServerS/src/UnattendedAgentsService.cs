@@ -15,6 +15,7 @@ using TelneLor.Server.Strings;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement;
+using ServerInformation = TelneLor.Server.RoleOTIProxy.BusinessObjects.ServerInformation;
 
 namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 {
@@ -49,20 +50,20 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
             using (new WcfIdentity(id))
             {
                 // Any status value outside the three handled cases falls back to Visible.
-                var requestingAgentStatus = UnattendedAgent.AgentStatus.Visible;
+                var requestingAgentStatus = UnattendedAgent.AgentStatus.Approved;
 
                 switch (status)
                 {
-                    case OtiUEndpointStatusEnum.Invisible:
-                        requestingAgentStatus = UnattendedAgent.AgentStatus.Invisible;
+                    case OtiUEndpointStatusEnum.WaitingForApproval:
+                        requestingAgentStatus = UnattendedAgent.AgentStatus.Pending;
                         break;
 
-                    case OtiUEndpointStatusEnum.Visible:
-                        requestingAgentStatus = UnattendedAgent.AgentStatus.Visible;
+                    case OtiUEndpointStatusEnum.Approved:
+                        requestingAgentStatus = UnattendedAgent.AgentStatus.Approved;
                         break;
 
-                    case OtiUEndpointStatusEnum.VisibleRequestsSupport:
-                        requestingAgentStatus = UnattendedAgent.AgentStatus.VisibleRequestsSupport;
+                    case OtiUEndpointStatusEnum.Blocked:
+                        requestingAgentStatus = UnattendedAgent.AgentStatus.Blocked;
                         break;
                 }
 
@@ -90,13 +91,13 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                 // URL is empty and the status explains why.
                 if (otiProxy.IsRunning)
                 {
-                    ret.Status = EndUserOtiUDownloadLinkInfoStatus.Valid;
+                    ret.Status = EndUserOtiUDownloadLinkInfoStatus.DownloadLinkSuccess;
                     ret.AgentUrl = Setting.GetSetting(CommonConstants.OTIProxy_DeploymentLink).Value;
                 }
                 else
                 {
                     Logger.Warn("OTI Proxy does not running locally.");
-                    ret.Status = EndUserOtiUDownloadLinkInfoStatus.InvalidOtiProxyIsNotRunning;
+                    ret.Status = EndUserOtiUDownloadLinkInfoStatus.DownloadLinkCentralServerIsNotPairedWithProxy;
                     ret.AgentUrl = string.Empty;
                 }
 
@@ -116,14 +117,14 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                     if (!otiProxy.IsRunning)
                     {
                         Logger.Warn("OTI Proxy does not running locally.");
-                        return new UnattendedConfig(UnattendedConfigStatus.OtiProxyIsNotRunning);
+                        return new UnattendedConfig(UnattendedConfigStatus.CentralServerIsNotPairedWithProxy);
                     }
 
                     var unattendedInstallConfigFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, CommonConstants.UnattendedInstallFilePath);
                     if (!File.Exists(unattendedInstallConfigFilePath))
                     {
                         Logger.ErrorFormat("Cannot find unattended configuration file [{0}].", unattendedInstallConfigFilePath);
-                        return new UnattendedConfig(UnattendedConfigStatus.Error);
+                        return new UnattendedConfig(UnattendedConfigStatus.CannotReadConfigurationFile);
                     }
 
                     byte[] data;
@@ -146,23 +147,23 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                             data = ProtobufHelper.Serialize(unattendedInstallConfig);
                         }
 
-                        return new UnattendedConfig(UnattendedConfigStatus.Ok, data);
+                        return new UnattendedConfig(UnattendedConfigStatus.Success, data);
                     }
                     catch (IOException ioEx)
                     {
                         Logger.Error("Cannot read unattended configuration file.", ioEx);
-                        return new UnattendedConfig(UnattendedConfigStatus.Error);
+                        return new UnattendedConfig(UnattendedConfigStatus.CannotReadConfigurationFile);
                     }
                     catch (UnauthorizedAccessException uaEx)
                     {
                         Logger.Error("Cannot read unattended configuration file.", uaEx);
-                        return new UnattendedConfig(UnattendedConfigStatus.Error);
+                        return new UnattendedConfig(UnattendedConfigStatus.CannotReadConfigurationFile);
                     }
                 }
                 catch (Exception ex)
                 {
                     Logger.Error("Cannot obtain unattended configuration file.", ex);
-                    return new UnattendedConfig(UnattendedConfigStatus.Error);
+                    return new UnattendedConfig(UnattendedConfigStatus.CannotReadConfigurationFile);
                 }
             }
         }
@@ -207,7 +208,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 
             // Agents that are Invisible or VisibleRequestsSupport cannot be taken over through
             // this call.
-            if (agent.Status != UnattendedAgent.AgentStatus.Visible)
+            if (agent.Status != UnattendedAgent.AgentStatus.Approved)
             {
                 var message = Resources.DWLIBCODE_PC0_03;
                 Logger.Error(message);
@@ -222,7 +223,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 
             // Starts pessimistic, so an exception thrown by SendMessageToProxy is handled as a
             // failed send.
-            var sendToAgentResult = LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.UnknownException;
+            var sendToAgentResult = LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.InSession;
             try
             {
                 sendToAgentResult = LongPoll.SendMessageToProxy(new LongPoll.SendUnattendedLinkToAgentServerMessage
@@ -242,21 +243,21 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
 
             switch (sendToAgentResult)
             {
-                case LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.UnknownException:
+                case LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.InSession:
                     var message = string.Format(Resources.DWLIBCODE_PC0_05);
                     Logger.Error(message);
                     OtiSession.StopSession(sessionInfo.SessionId, true);
                     ThrowGeneralFaultException(message);
                     break;
 
-                case LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.Failed:
+                case LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.NotConnected:
                     message = string.Format(Resources.DWLIBCODE_PC0_06);
                     Logger.Info(message);
                     OtiSession.StopSession(sessionInfo.SessionId, true);
                     ThrowGeneralFaultException(message);
                     break;
 
-                case LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.Success:
+                case LongPoll.SendUnattendedLinkToAgentServerMessage.ResultType.Connected:
                     // Recording the last session is best-effort; a failure there is logged and the
                     // session is still returned.
                     UpdateLastInSessionInformation(targetComputerId, targetComputerUserName, ticket);

@@ -27,7 +27,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
         {
             // The error handling behaviour is added before instances are created, so it covers
             // every operation of the host.
-            serviceHost.Description.Behaviors.Add(new Common.GenericErrorHandlingBehaviour(Logger));
+            serviceHost.Description.Behaviors.Add(new TelneLor.Server.Common.GenericErrorHandlingBehaviour(Logger));
 
             // Each per-call instance receives the shared logger, settings cache and central
             // service manager.

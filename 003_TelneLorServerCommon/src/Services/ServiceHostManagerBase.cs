@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using TelneLor.Server.Common.Configuration;
 using TelneLor.Server.Interfaces;
 
@@ -52,6 +55,10 @@ namespace TelneLor.Server.Common.Services
                 try
                 {
                     ConfigureServiceHost(host);
+                    if (Type.GetType("Mono.Runtime") != null)
+                    {
+                        host.Description.Behaviors.Add(new ParameterInspectorsBehavior());
+                    }
                     host.Open();
                     serviceHost = host;
                     Logger.InfoFormat("{0} service host opened at {1}.", typeof(TService).Name, string.Join<Uri>(", ", hostUri));
@@ -99,6 +106,80 @@ namespace TelneLor.Server.Common.Services
                 {
                     serviceHost = null;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Mono's dispatcher registers the parameter inspectors of an operation but never calls
+        /// them; under Mono this behaviour wraps each operation's invoker so that they run around
+        /// the call, as the .NET Framework's dispatcher runs them.
+        /// </summary>
+        private sealed class ParameterInspectorsBehavior : IServiceBehavior
+        {
+            public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
+            {
+                foreach (ChannelDispatcher channelDispatcher in serviceHostBase.ChannelDispatchers.OfType<ChannelDispatcher>())
+                {
+                    foreach (EndpointDispatcher endpointDispatcher in channelDispatcher.Endpoints)
+                    {
+                        foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
+                        {
+                            operation.Invoker = new InspectingInvoker(operation, operation.Invoker);
+                        }
+                    }
+                }
+            }
+
+            public void AddBindingParameters(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase,
+                System.Collections.ObjectModel.Collection<ServiceEndpoint> endpoints, System.ServiceModel.Channels.BindingParameterCollection bindingParameters)
+            {
+            }
+
+            public void Validate(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
+            {
+            }
+        }
+
+        private sealed class InspectingInvoker : IOperationInvoker
+        {
+            private readonly DispatchOperation operation;
+            private readonly IOperationInvoker inner;
+
+            public InspectingInvoker(DispatchOperation operation, IOperationInvoker inner)
+            {
+                this.operation = operation;
+                this.inner = inner;
+            }
+
+            public bool IsSynchronous
+            {
+                get { return inner.IsSynchronous; }
+            }
+
+            public object[] AllocateInputs()
+            {
+                return inner.AllocateInputs();
+            }
+
+            public object Invoke(object instance, object[] inputs, out object[] outputs)
+            {
+                var states = operation.ParameterInspectors.Select(inspector => inspector.BeforeCall(operation.Name, inputs)).ToArray();
+                object result = inner.Invoke(instance, inputs, out outputs);
+                for (int i = states.Length - 1; i >= 0; i--)
+                {
+                    operation.ParameterInspectors[i].AfterCall(operation.Name, outputs, result, states[i]);
+                }
+                return result;
+            }
+
+            public IAsyncResult InvokeBegin(object instance, object[] inputs, AsyncCallback callback, object state)
+            {
+                return inner.InvokeBegin(instance, inputs, callback, state);
+            }
+
+            public object InvokeEnd(object instance, out object[] outputs, IAsyncResult result)
+            {
+                return inner.InvokeEnd(instance, out outputs, result);
             }
         }
 

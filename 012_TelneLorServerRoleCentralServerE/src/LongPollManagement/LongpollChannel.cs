@@ -1,7 +1,8 @@
 using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
-using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement.LongPoll;
+using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement;
+using static TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement.LongPoll;
 using TelneLor.Server.Strings;
 using System;
 using System.Collections.Generic;

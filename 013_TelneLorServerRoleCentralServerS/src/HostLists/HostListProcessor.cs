@@ -16,10 +16,10 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation.HostLists
             new Dictionary
                 <HostProtocolType, HostEntry.HostProtocolType>
             {
-                { HostProtocolType.Integrated, HostEntry.HostProtocolType.Integrated },
-                { HostProtocolType.TelneLorServer, HostEntry.HostProtocolType.TelneLorServer },
-                { HostProtocolType.TelneLorMini, HostEntry.HostProtocolType.TelneLorMini },
-                { HostProtocolType.ActiveDirectory, HostEntry.HostProtocolType.ActiveDirectory },
+                { HostProtocolType.MRC, HostEntry.HostProtocolType.MRC },
+                { HostProtocolType.RDP, HostEntry.HostProtocolType.RDP },
+                { HostProtocolType.VNC, HostEntry.HostProtocolType.VNC },
+                { HostProtocolType.KVM, HostEntry.HostProtocolType.KVM },
             };
 
         public HostListDto GetRootHostList(HostListType listType, Guid owner)
@@ -84,7 +84,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation.HostLists
         {
             var hostList = BusinessObjects.HostList.GetFolder(parentId);
             var newHost = hostList.Hosts.Add(inputDto.HostName, inputDto.DisplayName, inputDto.IpAddress,
-                                             inputDto.Protocol, inputDto.UnattendedId);
+                                             ProtocolTypeFromDtoToBoMap[inputDto.Protocol], inputDto.UnattendedId);
             hostList.Save();
 
             return newHost.HostId;
@@ -116,7 +116,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation.HostLists
             item.HostName = inputDto.HostName;
             item.DisplayName = inputDto.DisplayName;
             item.IpAddress = inputDto.IpAddress;
-            item.Protocol = inputDto.Protocol;
+            item.Protocol = ProtocolTypeFromDtoToBoMap[inputDto.Protocol];
 
             hostList.Save();
         }

@@ -8,7 +8,7 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation.HostLists
     {
         public UnattendedAgentListDto GetRootHostList(OtiUEndpointAvailabilityEnum availState, UnattendedAgent.AgentStatus status)
         {
-            List<UnattendedAgentDTO> list = UnattendedAgentList.GetUnattendedAgentsByFilterAsDto(availState == OtiUEndpointAvailabilityEnum.RemoteAgentOnline, status);
+            List<UnattendedAgentDTO> list = UnattendedAgentList.GetUnattendedAgentsByFilterAsDto(availState == OtiUEndpointAvailabilityEnum.Online, status);
             return new UnattendedAgentListDto
                    {
                        UnattendedAgents = list
