@@ -10,6 +10,7 @@ using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using Infragistics.Win;
 using Infragistics.Win.UltraMessageBox;
+using ServerInformation = TelneLor.Server.RoleCentralServer.BusinessObjects.ServerInformation;
 
 namespace TelneLor.Server.AdminConsole
 {
@@ -56,9 +57,9 @@ namespace TelneLor.Server.AdminConsole
             linkLabelForwardingHelp.Click += linkLabelForwardingHelp_Click;
 
             // Add the options to the option set
-            ultraOptionsForwardingType.Items.Add(((int)MrcForwardingType.NoIpForwarding).ToString(CultureInfo.InvariantCulture), _isUnattendedConfigurationSettings ? Properties.Resources.DWGUICODE_YS0_01 : Properties.Resources.DWGUICODE_LK0_55);
-            ultraOptionsForwardingType.Items.Add(((int)MrcForwardingType.UseRemoteOrNull).ToString(CultureInfo.InvariantCulture), _isUnattendedConfigurationSettings ? Properties.Resources.DWGUICODE_YS0_02 : Properties.Resources.DWGUICODE_LK0_56);
-            ultraOptionsForwardingType.Items.Add(((int)MrcForwardingType.UseCustomIpOrRemote).ToString(CultureInfo.InvariantCulture), _isUnattendedConfigurationSettings ? Properties.Resources.DWGUICODE_YS0_03 : Properties.Resources.DWGUICODE_LK0_57);
+            ultraOptionsForwardingType.Items.Add(((int)MrcForwardingType.CentralServer).ToString(CultureInfo.InvariantCulture), _isUnattendedConfigurationSettings ? Properties.Resources.DWGUICODE_YS0_01 : Properties.Resources.DWGUICODE_LK0_55);
+            ultraOptionsForwardingType.Items.Add(((int)MrcForwardingType.OTIProxy).ToString(CultureInfo.InvariantCulture), _isUnattendedConfigurationSettings ? Properties.Resources.DWGUICODE_YS0_02 : Properties.Resources.DWGUICODE_LK0_56);
+            ultraOptionsForwardingType.Items.Add(((int)MrcForwardingType.Router).ToString(CultureInfo.InvariantCulture), _isUnattendedConfigurationSettings ? Properties.Resources.DWGUICODE_YS0_03 : Properties.Resources.DWGUICODE_LK0_57);
 
             // Tries to parse the value of the forwarding type. Starts with NoIpForwarding by default
             int forwardingType;
@@ -97,7 +98,7 @@ namespace TelneLor.Server.AdminConsole
             // The IPv6 prompt appears only when the selection changes to NoIpForwarding, not when
             // that option was already stored.
             if (!initialForwardingType.Equals(currentForwardingType)
-                && currentForwardingType.Equals(MrcForwardingType.NoIpForwarding))
+                && currentForwardingType.Equals(MrcForwardingType.CentralServer))
             {
                 var serverInfo = ServerInformation.GetServerInformation();
                 if (serverInfo != null && !serverInfo.IsIpv6Enabled)
@@ -159,7 +160,7 @@ namespace TelneLor.Server.AdminConsole
             {
                 setting.Value = canUseCustom ? ultraOptionsForwardingType.CheckedIndex.ToString(CultureInfo.InvariantCulture) :
                     // IPv6 could not be enabled, so UseRemoteOrNull is stored instead
-                    ((int)MrcForwardingType.UseRemoteOrNull).ToString(CultureInfo.InvariantCulture);
+                    ((int)MrcForwardingType.OTIProxy).ToString(CultureInfo.InvariantCulture);
             }
 
             if (saveAdditionnalSettings((MrcForwardingType)ultraOptionsForwardingType.CheckedIndex))
@@ -183,7 +184,7 @@ namespace TelneLor.Server.AdminConsole
         {
             Dictionary<MrcForwardingType, Action> switchPath = new Dictionary<MrcForwardingType, Action>()
             {
-                {MrcForwardingType.NoIpForwarding, () =>
+                {MrcForwardingType.CentralServer, () =>
                 {
                     labelAddress.Enabled = false;
                     textEditorAddress.Enabled = false;
@@ -197,9 +198,9 @@ namespace TelneLor.Server.AdminConsole
                     textEditorPort.Text = Setting.GetSetting(_isUnattendedConfigurationSettings ? CommonConstants.CentralServer_UnattendedAgentListeningPort :
                         CommonConstants.CentralServer_MrcListeningPort).Value;
 
-                    currentForwardingType = MrcForwardingType.NoIpForwarding;
+                    currentForwardingType = MrcForwardingType.CentralServer;
                 } },
-                {MrcForwardingType.UseCustomIpOrRemote, () =>
+                {MrcForwardingType.Router, () =>
                 {
                     labelAddress.Enabled = true;
                     textEditorAddress.Enabled = true;
@@ -212,9 +213,9 @@ namespace TelneLor.Server.AdminConsole
                     textEditorPort.Text = Setting.GetSetting(_isUnattendedConfigurationSettings ? CommonConstants.CentralServer_UnattendedAgentListeningPort :
                         CommonConstants.CentralServer_TcpServerPort).Value;
 
-                    currentForwardingType = MrcForwardingType.UseCustomIpOrRemote;
+                    currentForwardingType = MrcForwardingType.Router;
                 } },
-                {MrcForwardingType.UseRemoteOrNull, () =>
+                {MrcForwardingType.OTIProxy, () =>
                 {
                     // Disabling controls
                     labelAddress.Enabled = false;
@@ -228,7 +229,7 @@ namespace TelneLor.Server.AdminConsole
                     textEditorAddress.Text = string.Empty;
                     textEditorPort.Text = string.Empty;
 
-                    currentForwardingType = MrcForwardingType.UseRemoteOrNull;
+                    currentForwardingType = MrcForwardingType.OTIProxy;
                 } }
             };
 
@@ -271,11 +272,11 @@ namespace TelneLor.Server.AdminConsole
         {
             switch (mrcForwardingType)
             {
-                case MrcForwardingType.NoIpForwarding:
+                case MrcForwardingType.CentralServer:
                     return SavePortSettings(_isUnattendedConfigurationSettings ? CommonConstants.CentralServer_UnattendedAgentListeningPort :
                         CommonConstants.CentralServer_MrcListeningPort);
 
-                case MrcForwardingType.UseCustomIpOrRemote:
+                case MrcForwardingType.Router:
                     // Saving IP
                     var setting_ip = Setting.GetSetting(_isUnattendedConfigurationSettings ? CommonConstants.CentralServer_UnattendedAgentListeningIpAddress :
                         CommonConstants.CentralServer_TcpServerIpAddress);
@@ -294,7 +295,7 @@ namespace TelneLor.Server.AdminConsole
 
                 // This option has no address or port to save. Unknown values are also accepted
                 // without saving anything.
-                case MrcForwardingType.UseRemoteOrNull:
+                case MrcForwardingType.OTIProxy:
                 default:
                     return true;
             }

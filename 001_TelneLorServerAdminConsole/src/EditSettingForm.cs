@@ -133,7 +133,7 @@ namespace TelneLor.Server.AdminConsole
 			// 
 			resources.ApplyResources(this.labelSeparator, "labelSeparator");
 			this.labelSeparator.BackColor = Color.Black;
-			this.labelSeparator.BorderStyle = TelneLor.Fixed3D;
+			this.labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this.labelSeparator.ForeColor = SystemColors.ControlDarkDark;
 			this.labelSeparator.Name = "labelSeparator";
 			// 

@@ -44,7 +44,7 @@ namespace TelneLor.Server.AdminConsole
 
 				try
 				{
-					int count = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.GlobalLicenseCount);
+					int count = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledUsers);
 					labelUsersCount.Text = count.ToString(CultureInfo.CurrentCulture);
 				}
 				catch(Exception ex)

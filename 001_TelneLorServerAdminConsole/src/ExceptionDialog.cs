@@ -248,7 +248,7 @@ namespace TelneLor.Server.AdminConsole
 
             // labelSeparator
             labelSeparator.BackColor = Color.Black;
-            labelSeparator.BorderStyle = TelneLor.Fixed3D;
+            labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             labelSeparator.ForeColor = SystemColors.ControlDarkDark;
             resources.ApplyResources(labelSeparator, "labelSeparator");
             labelSeparator.Name = "labelSeparator";

@@ -503,7 +503,7 @@ namespace TelneLor.Server.AdminConsole
             // 
             resources.ApplyResources(this.labelSeparator, "labelSeparator");
             this.labelSeparator.BackColor = System.Drawing.Color.Black;
-            this.labelSeparator.BorderStyle = TelneLor.Fixed3D;
+            this.labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.labelSeparator.ForeColor = System.Drawing.SystemColors.ControlDarkDark;
             this.labelSeparator.Name = "labelSeparator";
             // 

@@ -92,7 +92,7 @@ namespace TelneLor.Server.AdminConsole
             {
                 _log.Error("Error during computing license information for Mobile Gateway", exc);
                 
-                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.Exit);
+                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.Continue);
                 Close();
                 return;
             }
@@ -123,7 +123,7 @@ namespace TelneLor.Server.AdminConsole
             {
                 _log.Error("Error during computing license information for Central Server", exc);
 
-                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.Exit);
+                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.Continue);
                 Close();
                 return;
             }
@@ -147,7 +147,7 @@ namespace TelneLor.Server.AdminConsole
 
                 // Evaluation, Trial and Demonstration licences show the days left. Every other
                 // type shows the maintenance end date instead.
-                if( licInfo.Type == LicenseType.Evaluation || licInfo.Type == LicenseType.Trial || licInfo.Type == LicenseType.Demonstration )
+                if( licInfo.Type == LicenseType.Evaluation || licInfo.Type == LicenseType.EvalExtension || licInfo.Type == LicenseType.Beta )
                 {
                     AddTextValue(licenseInfoBuilder, RtfUnicodeEscapedHelper.GetRtfUnicodeEscapedString(TelneLor.Server.AdminConsole.Properties.Resources.DWGUICODE_LK0_33), licInfo.ExpirationDaysLeft.ToString());                    
                 }

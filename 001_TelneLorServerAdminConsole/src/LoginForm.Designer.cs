@@ -58,7 +58,6 @@ namespace TelneLor.Server.AdminConsole
             // buttonConnect
             // 
             resources.ApplyResources(this.buttonConnect, "buttonConnect");
-            this.buttonConnect.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonConnect.Name = "buttonConnect";
             this.buttonConnect.Click += new System.EventHandler(this.buttonConnect_Click);
             // 

@@ -334,7 +334,7 @@ namespace TelneLor.Server.AdminConsole
                 AuthenticationResultCode authenticationCode;
                 try
                 {
-                authenticationCode = Authenticate<RoleCentralServer.BusinessObjects.Identity>();
+                authenticationCode = Authenticate<TelneLor.Server.RoleCentralServer.BusinessObjects.Identity>();
                 }
                 catch (Exception ex)
                 {
@@ -344,7 +344,7 @@ namespace TelneLor.Server.AdminConsole
 
                     // A first failure is retried once, unless cancellation was requested. If the
                     // second call also throws, the exception reaches the outer handlers below.
-                    authenticationCode = Authenticate<RoleCentralServer.BusinessObjects.Identity>();
+                    authenticationCode = Authenticate<TelneLor.Server.RoleCentralServer.BusinessObjects.Identity>();
 
                     _log.Debug("Authentication code is: " + authenticationCode);
                 }
@@ -354,12 +354,12 @@ namespace TelneLor.Server.AdminConsole
                 // If the central-server identity is refused, the mobile-gateway identity is tried
                 // next. Its code replaces the first one unless it is InvalidCredentials, in which
                 // case the central-server failure code is kept and shown.
-                if (authenticationCode != AuthenticationResultCode.Success)
+                if (authenticationCode != AuthenticationResultCode.AccessGranted)
                     {
                         _log.Error("Authentication failed");
 
                         var mobileIdentityAuthenticationCode =
-                            Authenticate<RoleMobileGateway.BusinessObjects.Identity>();
+                            Authenticate<TelneLor.Server.RoleMobileGateway.BusinessObjects.Identity>();
 
                         _log.Debug("Authentication code is: " + mobileIdentityAuthenticationCode);
 
@@ -387,7 +387,7 @@ namespace TelneLor.Server.AdminConsole
 
                         switch (authenticationCode)
                         {
-                            case AuthenticationResultCode.Success:
+                            case AuthenticationResultCode.AccessGranted:
                                 // Authenticate has set the CSLA user by now, and it is what
                                 // callers receive through Principal.
                                 Principal = Csla.ApplicationContext.User;
@@ -404,21 +404,21 @@ namespace TelneLor.Server.AdminConsole
                                 break;
                             // Each refusal returns from this UI action before StorePreset and
                             // DialogResult.OK. The form stays open and nothing is remembered.
-                            case AuthenticationResultCode.NotAuthorized:
+                            case AuthenticationResultCode.AccountIsNotAdministrator:
                                 Utils.ShowWarningMessage(Resources.DWGUICODE_LK0_21, Resources.DWGUICODE_LK0_12);
-                                LogAccessDeniedReason(AuthenticationResultCode.NotAuthorized.ToDescription());
+                                LogAccessDeniedReason(AuthenticationResultCode.AccountIsNotAdministrator.ToDescription());
                                 return;
                             case AuthenticationResultCode.InvalidCredentials:
                                 Utils.ShowWarningMessage(Resources.DWGUICODE_LK0_22, Resources.DWGUICODE_LK0_12);
                                 LogAccessDeniedReason(AuthenticationResultCode.InvalidCredentials.ToDescription());
                                 return;
-                            case AuthenticationResultCode.DisabledIdentity:
+                            case AuthenticationResultCode.AccountDisabled:
                                 Utils.ShowWarningMessage(Resources.DWGUICODE_LK0_51, Resources.DWGUICODE_LK0_12);
-                                LogAccessDeniedReason(AuthenticationResultCode.DisabledIdentity.ToDescription());
+                                LogAccessDeniedReason(AuthenticationResultCode.AccountDisabled.ToDescription());
                                 return;
-                            case AuthenticationResultCode.NotAmemberOfSuitableTESNRole:
+                            case AuthenticationResultCode.CentralServerIsNotEnabled:
                                 Utils.ShowWarningMessage(Resources.DWGUIDCODE_OH0_4, Resources.DWGUICODE_LK0_12);
-                                LogAccessDeniedReason(AuthenticationResultCode.NotAmemberOfSuitableTESNRole.ToDescription());
+                                LogAccessDeniedReason(AuthenticationResultCode.CentralServerIsNotEnabled.ToDescription());
                                 return;
                             default:
                                 throw new NotImplementedException(

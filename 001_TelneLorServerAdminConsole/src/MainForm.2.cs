@@ -9,14 +9,12 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinToolbars;
 
 using TelneLor.Server.AdminConsole.AppManagement;
-using TelneLor.Server.AdminConsole.Password;
 using TelneLor.Server.AdminConsole.RoleCentralServer;
 using TelneLor.Server.AdminConsole.RoleMobileGateway;
-using TelneLor.Server.Common.ExceptionHandler;
+using static TelneLor.Server.Common.ExceptionHandler;
 using TelneLor.Server.Strings;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects;
-using TelneLor.Server.AdminConsole.RoleAd;
 using TelneLor.Server.RoleMobileGateway.BusinessObjects;
 using TelneLor.Server.Common;
 using TelneLor.Server.Common.Licensing;
@@ -536,12 +534,12 @@ namespace TelneLor.Server.AdminConsole
 
                     // Central server nodes count as licensed only when both the DRS and the MRC
                     // status are Valid. One valid status alone is treated as unlicensed.
-                    navigationTreeViewControl.RefreshCSNodesAfterLicenseChange(centralServerLicense.LicenseStatusDRS == LicenseStatus.Valid &&
-                                                                               centralServerLicense.LicenseStatusMRC == LicenseStatus.Valid);
+                    navigationTreeViewControl.RefreshCSNodesAfterLicenseChange(centralServerLicense.LicenseStatusDRS == LicenseStatus.LicenseNotFound &&
+                                                                               centralServerLicense.LicenseStatusMRC == LicenseStatus.LicenseNotFound);
 
                     TelneLor.Server.RoleMobileGateway.BusinessObjects.License mobileLicense = TelneLor.Server.RoleMobileGateway.BusinessObjects.License.GetLicense();
 
-                    navigationTreeViewControl.RefreshMGNodesAfterLicenseChange(mobileLicense.LicenseStatus == LicenseStatus.Valid);
+                    navigationTreeViewControl.RefreshMGNodesAfterLicenseChange(mobileLicense.LicenseStatus == LicenseStatus.LicenseNotFound);
 
                     // The startup call only logs the license state. The violation dialogs are
                     // shown only on later timer ticks.
@@ -576,7 +574,7 @@ namespace TelneLor.Server.AdminConsole
                 // checks.
                 _log.Error("Exception occured during periodical checking license.", exc);
 
-                AppExceptionHandler.ShowThreadExceptionDialog(exc, PostExceptionAction.AllowIgnore);
+                AppExceptionHandler.ShowThreadExceptionDialog(exc, PostExceptionAction.Continue);
             }
 
             //re-enable timer

@@ -20,18 +20,14 @@ using Infragistics.Win.UltraWinToolbars;
 using TelneLor.Server.BusinessObjects;
 using TelneLor.Server.AdminConsole.AppManagement;
 using TelneLor.Server.AdminConsole.Extensions;
-using TelneLor.Server.AdminConsole.FilteringCommon;
 using TelneLor.Server.AdminConsole.Properties;
-using TelneLor.Server.AdminConsole.RegistrySettings;
-using TelneLor.Server.AdminConsole.UrlHosting;
 using TelneLor.Server.AdminConsole.RoleCentralServer;
 
-using Global = TelneLor.Server.AdminConsole.AppManagement.Global;
 using TelneLor.Server.AdminConsole.RoleMobileGateway;
 using TelneLor.Server.AdminConsole.NotificationBanners;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.Common;
-using TelneLor.Server.AdminConsole.RoleCentralServer.Import;
+using PortForwarding = TelneLor.Server.Common.PortForwarding;
 
 namespace TelneLor.Server.AdminConsole
 {
@@ -201,7 +197,7 @@ namespace TelneLor.Server.AdminConsole
                 // Parameters are still built with a null licence.
                 if (mobileGatewayLicense.LicenseInformation != null)
                 {
-                    mobileGatewayLicensedUsersCount = TelneLor.Server.RoleMobileGateway.BusinessObjects.LicensedUser.GetUsersCount(TelneLor.Server.RoleMobileGateway.BusinessObjects.LicensedUser.CountRestriction.EnabledOnly);
+                    mobileGatewayLicensedUsersCount = TelneLor.Server.RoleMobileGateway.BusinessObjects.LicensedUser.GetUsersCount(TelneLor.Server.RoleMobileGateway.BusinessObjects.LicensedUser.CountRestriction.EnabledUsers);
                 }
 
                 result.Add(BannerParameters.GetBarParams(mobileGatewayLicense.LicenseInformation, Resources.DWGUICODE_OK0_118, "DMG", Resources.DWGUICODE_AS0_50, mobileGatewayLicensedUsersCount));
@@ -218,7 +214,7 @@ namespace TelneLor.Server.AdminConsole
                 if (centralServerLicense.LicenseInformationDRS != null || centralServerLicense.LicenseInformationMRC != null)
                 {
                     centralServerDrsLicensedUsersCount = TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.GetUsersCount(TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.CountRestriction.EnabledOnly,
-                                                                                                                      TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.UserLicenseType.DR);
+                                                                                                                      TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.UserLicenseType.DRS);
 
                     centralServerMrcLicensedUsersCount = TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.GetUsersCount(TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.CountRestriction.EnabledOnly,
                                                                                                                       TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.UserLicenseType.MRC);
@@ -300,8 +296,8 @@ namespace TelneLor.Server.AdminConsole
             foreach (TelneLor.Server.RoleCentralServer.BusinessObjects.SyncSource syncSource in syncSources)
             {
                 // A source counts as failed for any status other than NeverSynced or Successful.
-                if (syncSource.LastSyncStatus != TelneLor.Server.RoleCentralServer.BusinessObjects.SyncSource.LastSyncStatusCode.NeverSynced &&
-                    syncSource.LastSyncStatus != TelneLor.Server.RoleCentralServer.BusinessObjects.SyncSource.LastSyncStatusCode.Successful)
+                if (syncSource.LastSyncStatus != TelneLor.Server.RoleCentralServer.BusinessObjects.SyncSource.LastSyncStatusCode.None &&
+                    syncSource.LastSyncStatus != TelneLor.Server.RoleCentralServer.BusinessObjects.SyncSource.LastSyncStatusCode.Success)
                 {
                     failedCount++;
                     // A failed source with no LastSync still counts toward failedCount but not
@@ -364,17 +360,17 @@ namespace TelneLor.Server.AdminConsole
             }
 
             RoleHelper.CheckCentralServerLicensesViolation(
-                parent: null,
-                activateUsers: false,
-                isEvaluationLicto: false,
-                shouldTriggerLicenseCheck: true,
-                handler: () => hasCentralServerLicenseViolationAlreadyDisplayed = true);
+                centralServerLicenses: null,
+                includeMaximum: false,
+                validateOnlyExceeded: false,
+                processException: true,
+                messageHandler: () => hasCentralServerLicenseViolationAlreadyDisplayed = true);
 
             MobileGatewayRoleHelper.CheckMobileGatewayLicenseViolation(
-                parent: null,
-                activateUsers: false,
-                shouldTriggerLicenseCheck: true,
-                handler: () => hasMobileGatewayLicenseViolationAlreadyDisplayed = true);
+                gatewayLicense: null,
+                includeMaximum: false,
+                processException: true,
+                messageHandler: () => hasMobileGatewayLicenseViolationAlreadyDisplayed = true);
 
             var identity = (ServerIdentity)Csla.ApplicationContext.User.Identity;
             bool requiredPasswordChagne = identity.RequiredPasswordChange;
@@ -400,7 +396,7 @@ namespace TelneLor.Server.AdminConsole
                 catch (Exception ex)
                 {
                     _log.Error("RoleCentralServer: Failed to change user password.", ex);
-                    AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Handled);
+                    AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
                 }
             }
 
@@ -606,7 +602,7 @@ namespace TelneLor.Server.AdminConsole
         {
             // ToList gives a list that can be modified, so settings can be removed by forwarding
             // type.
-            var settingsStorage = GetSettings(s => (s.Visibility == Setting.VisibilityEnum.ExposedOTIProxy)).ToList();
+            var settingsStorage = GetSettings(s => (s.Visibility == Setting.VisibilityEnum.OTIProxy)).ToList();
 
             var mrcForwardingTypeSetting = settingsStorage.FirstOrDefault(s => s.Name.Equals(CommonConstants.CentralServer_MrcForwardingType, StringComparison.InvariantCultureIgnoreCase));
 
@@ -618,20 +614,20 @@ namespace TelneLor.Server.AdminConsole
                 {
                     // List.Remove(null) returns false without throwing, so a setting that is
                     // missing is simply skipped.
-                    case PortForwarding.MrcForwardingType.OtiProxy:
+                    case PortForwarding.MrcForwardingType.OTIProxy:
                         // remove our NAT Integration settings
                         settingsStorage.Remove(settingsStorage.FirstOrDefault(s => s.Name.Equals(CommonConstants.CentralServer_TcpServerIpAddress, StringComparison.InvariantCultureIgnoreCase)));
                         settingsStorage.Remove(settingsStorage.FirstOrDefault(s => s.Name.Equals(CommonConstants.CentralServer_TcpServerPort, StringComparison.InvariantCultureIgnoreCase)));
                         break;
                     // Natd hides both the TCP server address and port and the MRC listening port.
                     // HostingNat hides only the listening port.
-                    case PortForwarding.MrcForwardingType.Natd:
+                    case PortForwarding.MrcForwardingType.CentralServer:
                         settingsStorage.Remove(settingsStorage.FirstOrDefault(s => s.Name.Equals(CommonConstants.CentralServer_TcpServerIpAddress, StringComparison.InvariantCultureIgnoreCase)));
                         settingsStorage.Remove(settingsStorage.FirstOrDefault(s => s.Name.Equals(CommonConstants.CentralServer_TcpServerPort, StringComparison.InvariantCultureIgnoreCase)));
                         settingsStorage.Remove(settingsStorage.FirstOrDefault(s => s.Name.Equals(CommonConstants.CentralServer_MrcListeningPort, StringComparison.InvariantCultureIgnoreCase)));
                         break;
 
-                    case PortForwarding.MrcForwardingType.HostingNat:
+                    case PortForwarding.MrcForwardingType.Router:
                         settingsStorage.Remove(settingsStorage.FirstOrDefault(s => s.Name.Equals(CommonConstants.CentralServer_MrcListeningPort, StringComparison.InvariantCultureIgnoreCase)));
                         break;
 
@@ -662,7 +658,7 @@ namespace TelneLor.Server.AdminConsole
             catch (Exception ex)
             {
                 // Errors are shown in a dialog and not rethrown to the tab refresh.
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Handled);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 

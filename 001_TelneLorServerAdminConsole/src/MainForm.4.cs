@@ -5,22 +5,18 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using TelneLor.Server.AdminConsole.AppManagement;
-using TelneLor.Server.AdminConsole.OTIProxyManagement;
 using TelneLor.Server.AdminConsole.RoleCentralServer;
 using TelneLor.Server.AdminConsole.Properties;
 using TelneLor.Server.BusinessObjects;
 using TelneLor.Server.Common;
-using TelneLor.Server.CoreMessageHandlers;
-using TelneLor.Server.Events;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
 using Microsoft.VisualBasic.FileIO;
-using TelneLor.Server.Logging;
-using TelneLor.Server.Common.Attributes;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole
 {
@@ -160,7 +156,7 @@ namespace TelneLor.Server.AdminConsole
 
                 // Delete, Copy and Cut need a host or folder selected. They are never offered for
                 // the root node or an empty selection.
-                if (globalHostListControl.GlobalHostsTabState != GlobalHostsTabState.None &&
+                if (globalHostListControl.GlobalHostsTabState != GlobalHostsTabState.Unselected &&
                     globalHostListControl.GlobalHostsTabState != GlobalHostsTabState.RootNodeSelected)
                 {
                     best.Add(ToolbarToolKeyGlobalHostsDelete);

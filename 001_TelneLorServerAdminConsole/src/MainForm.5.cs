@@ -31,7 +31,7 @@ using System.Diagnostics;
 using TelneLor.Server.AdminConsole.Properties;
 using TelneLor.Server.AdminConsole.AppManagement;
 using TelneLor.Server.Interfaces;
-using SystemMessages = TelneLor.Server.Strings.SystemMessages;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole
 {
@@ -51,14 +51,14 @@ namespace TelneLor.Server.AdminConsole
             // GetLicenseOrThrowException can throw, and this method lets that reach the caller.
             var lic = RoleHelper.GetLicenseOrThrowException();
             var disabled = RoleHelper.CheckCentralServerLicensesViolation(lic);
-            if (disabled) return UserLicenseType.Undefined;
+            if (disabled) return UserLicenseType.None;
 
-            var licensedUsersAvailableLicenses = lic.GetAvailableLicensesCount(UserLicenseType.LicensedUser);
+            var licensedUsersAvailableLicenses = lic.GetAvailableLicensesCount(UserLicenseType.DRS);
             // Guest is chosen only when exactly zero LicensedUser licences are free; any positive
             // count gives LicensedUser.
-            if (licensedUsersAvailableLicenses == 0) return UserLicenseType.Guest;
+            if (licensedUsersAvailableLicenses == 0) return UserLicenseType.MRC;
             
-            return UserLicenseType.LicensedUser;
+            return UserLicenseType.DRS;
         }
 
         /// <summary>
@@ -73,16 +73,16 @@ namespace TelneLor.Server.AdminConsole
             // type is offered.
             if (disabled) return result;
 
-            var licensedUsersAvailableLicenses = lic.GetAvailableLicensesCount(UserLicenseType.LicensedUser);
-            var guestUsersAvailableLicenses = lic.GetAvailableLicensesCount(UserLicenseType.Guest);
+            var licensedUsersAvailableLicenses = lic.GetAvailableLicensesCount(UserLicenseType.DRS);
+            var guestUsersAvailableLicenses = lic.GetAvailableLicensesCount(UserLicenseType.MRC);
 
             // LicensedUser is always added before Guest, so when both are free, LicensedUser comes
             // first.
             if (licensedUsersAvailableLicenses > 0)
-                result.Add(UserLicenseType.LicensedUser);
+                result.Add(UserLicenseType.DRS);
 
             if (guestUsersAvailableLicenses > 0)
-                result.Add(UserLicenseType.Guest);
+                result.Add(UserLicenseType.MRC);
             
             return result;
         }
@@ -228,7 +228,7 @@ namespace TelneLor.Server.AdminConsole
 
             _log.DebugFormat("RoleCentralServer: User will be imported with {0} licence type.", licenseType);
             // Undefined means a licence violation, and the import form is not opened.
-            if (licenseType == UserLicenseType.Undefined) return;
+            if (licenseType == UserLicenseType.None) return;
             
             try
             {

@@ -9,21 +9,15 @@ using TelneLor.Server;
 using TelneLor.Server.BusinessObjects;
 using TelneLor.Server.Common;
 using TelneLor.Server.AdminConsole.AppManagement;
-using TelneLor.Server.Exceptions;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.LDAP;
-using TelneLor.Server.Security;
 using TelneLor.Server.Strings;
 
 using Infragistics.Win.UltraWinTree;
 using TelneLor.Server.AdminConsole.RoleCentralServer;
-using TelneLor.Server.AdminConsole.RoleCentralServer.BusinessObjects;
-using TelneLor.Server.AdminConsole.RoleDRAMEnableProxy.BusinessObjects;
 using Infragistics.Win.UltraWinToolbars;
-using TelneLor.Mobile.Server;
 using TelneLor.Server.AdminConsole.Properties;
-using TelneLor.Server.Mobile;
-using TelneLor.Server.Mobile.Server;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole
 {
@@ -51,7 +45,7 @@ namespace TelneLor.Server.AdminConsole
           Title = Resources.DWGUICODE_OX0_57,
           Progress = 0
         };
-        progressForm.CancelButtonClick += (dialogS, dialogE) => { cancel = true; };
+        progressForm.OnCancelProgress += (dialogS, dialogE) => { cancel = true; };
         progressForm.Show();
         Task.Factory.StartNew(() =>
         {

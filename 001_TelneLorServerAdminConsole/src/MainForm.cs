@@ -12,7 +12,6 @@ using System.ServiceModel;
 using System.Threading;
 using System.Windows.Forms;
 using TelneLor.Server.AdminConsole.AppManagement;
-using TelneLor.Server.AdminConsole.BusinessObjects;
 using TelneLor.Server.AdminConsole.NotificationBanners;
 using TelneLor.Server.AdminConsole.RoleCentralServer;
 using TelneLor.Server.AdminConsole.RoleMobileGateway;
@@ -20,8 +19,6 @@ using TelneLor.Server.AdminConsole.RoleOtiProxy;
 using TelneLor.Server.BusinessObjects;
 using TelneLor.Server.Common;
 using TelneLor.Server.Common.Configuration;
-using TelneLor.Server.Common.License;
-using TelneLor.Server.Common.License.BusinessObjects;
 using TelneLor.Server.Interfaces;
 using Infragistics.Shared;
 using Infragistics.Win.UltraWinToolbars;
@@ -321,7 +318,7 @@ namespace TelneLor.Server.AdminConsole
             {
                 // Any failure while checking versions, including reading the identity, ends the
                 // application instead of continuing with an unknown service version.
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ExitApplication);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
 
 

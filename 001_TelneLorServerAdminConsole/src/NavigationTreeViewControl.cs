@@ -85,21 +85,21 @@ namespace TelneLor.Server.AdminConsole
             treeNodeVisibilityStrategies.Add(TreeNodeMobileGateway, () =>
                 {
                     // A missing role (null) counts as disabled.
-                    var mobileGatewayRole = RoleMobileGateway.BusinessObjects.Role.GetRole();
+                    var mobileGatewayRole = TelneLor.Server.RoleMobileGateway.BusinessObjects.Role.GetRole();
 
                     return new TreeNodeVisibilityStrategyResult()
                         {IsRoleEnabled = mobileGatewayRole != null && mobileGatewayRole.Enabled, DefaultSelectedNode = DefaultSelectedNodeMobileGatewayKey};
                 });
             treeNodeVisibilityStrategies.Add(TreeNodeCentralServer, () =>
                 {
-                    var centralServerRole = RoleCentralServer.BusinessObjects.Role.GetRole();
+                    var centralServerRole = TelneLor.Server.RoleCentralServer.BusinessObjects.Role.GetRole();
                     return new TreeNodeVisibilityStrategyResult()
                         {IsRoleEnabled = centralServerRole != null && centralServerRole.Enabled, DefaultSelectedNode = DefaultSelectedNodeCentralServerKey};
                 });
             treeNodeVisibilityStrategies.Add(TreeNodeOTIProxy, () =>
                 {
                     var otiProxyRole = RoleOTIProxy.BusinessObjects.Role.GetRole();
-                    var centralServerRole = RoleCentralServer.BusinessObjects.Role.GetRole();
+                    var centralServerRole = TelneLor.Server.RoleCentralServer.BusinessObjects.Role.GetRole();
                     var isCentralServerProxyConfigured = BusinessObjects.Setting.GetSetting(CommonConstants.CentralServer_RemoteProxyConfigured).GetBooleanValue();
 
                     // The proxy counts as enabled when its role exists and is either enabled

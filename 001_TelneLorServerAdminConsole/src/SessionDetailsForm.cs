@@ -8,6 +8,7 @@ using Infragistics.Win.UltraWinDataSource;
 using System.Globalization;
 using TelneLor.Server.AdminConsole.Properties;
 using TelneLor.Server.RoleMobileGateway.BusinessObjects;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole
 {
@@ -217,7 +218,7 @@ namespace TelneLor.Server.AdminConsole
             // labelSeparator
             // 
             this.labelSeparator.BackColor = System.Drawing.Color.Black;
-            this.labelSeparator.BorderStyle = TelneLor.Fixed3D;
+            this.labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.labelSeparator.ForeColor = System.Drawing.SystemColors.ControlDarkDark;
             resources.ApplyResources(this.labelSeparator, "labelSeparator");
             this.labelSeparator.Name = "labelSeparator";

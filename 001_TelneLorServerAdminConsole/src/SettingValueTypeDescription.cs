@@ -9,6 +9,7 @@ using Infragistics.Win.UltraWinEditors;
 
 using TelneLor.Server.AdminConsole.Properties;
 using TelneLor.Server.BusinessObjects;
+using TelneLor.Server.Common.PortForwarding;
 
 namespace TelneLor.Server.AdminConsole
 {
@@ -341,9 +342,9 @@ namespace TelneLor.Server.AdminConsole
       {
          // Keys are the enum's integer values as invariant-culture strings, matching how the
          // setting stores them.
-         this._labels.Add(((int)MrcForwardingType.MrcName).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_LK0_56);
-         this._labels.Add(((int)MrcForwardingType.ComputerName).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_LK0_57);
-         this._labels.Add(((int)MrcForwardingType.Unknown).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_LK0_55);
+         this._labels.Add(((int)MrcForwardingType.OTIProxy).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_LK0_56);
+         this._labels.Add(((int)MrcForwardingType.Router).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_LK0_57);
+         this._labels.Add(((int)MrcForwardingType.CentralServer).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_LK0_55);
       }
 
       public override void InitializeComboEditor(UltraComboEditor comboEditor)
@@ -361,9 +362,9 @@ namespace TelneLor.Server.AdminConsole
    {
       public SettingValueTypeUnattendedForwardingType(Setting setting) : base(setting)
       {
-         this._labels.Add(((int)MrcForwardingType.MrcName).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_YS0_02);
-         this._labels.Add(((int)MrcForwardingType.ComputerName).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_YS0_03);
-         this._labels.Add(((int)MrcForwardingType.Unknown).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_YS0_01);
+         this._labels.Add(((int)MrcForwardingType.OTIProxy).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_YS0_02);
+         this._labels.Add(((int)MrcForwardingType.Router).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_YS0_03);
+         this._labels.Add(((int)MrcForwardingType.CentralServer).ToString(CultureInfo.InvariantCulture), Resources.DWGUICODE_YS0_01);
       }
 
       public override void InitializeComboEditor(UltraComboEditor comboEditor)

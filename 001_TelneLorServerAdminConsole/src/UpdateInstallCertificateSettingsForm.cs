@@ -69,11 +69,11 @@ namespace TelneLor.Server.AdminConsole
                 {
                     switch (agent.Status)
                     {
-                        case UnattendedAgent.AgentStatus.Disabled:
+                        case UnattendedAgent.AgentStatus.Blocked:
                             return TelneLor.Server.AdminConsole.Properties.Resources.DWGUICODE_PC0_26;
-                        case UnattendedAgent.AgentStatus.Enabled:
+                        case UnattendedAgent.AgentStatus.Approved:
                             return TelneLor.Server.AdminConsole.Properties.Resources.DWGUICODE_PC0_25;
-                        case UnattendedAgent.AgentStatus.EnabledWithPendingUpdate:
+                        case UnattendedAgent.AgentStatus.Pending:
                             return TelneLor.Server.AdminConsole.Properties.Resources.DWGUICODE_PC0_27;
                         default:
                             // An unmapped status throws here, which fails while the grid reads the
@@ -201,9 +201,9 @@ namespace TelneLor.Server.AdminConsole
                 affectedAgentList.Clear();
 
                 // Pick only agents versions that needs update.
-                foreach (UnattendedAgent agent in unattendedAgentsList.Where(x => (x.Status == UnattendedAgent.AgentStatus.Disabled) ||
+                foreach (UnattendedAgent agent in unattendedAgentsList.Where(x => (x.Status == UnattendedAgent.AgentStatus.Blocked) ||
                                                                                  (x.Certificate != null) ||
-                                                                                 (x.Status == UnattendedAgent.AgentStatus.EnabledWithPendingUpdate && String.IsNullOrWhiteSpace(x.CertificateThumbprint) && x.Certificate == null)))
+                                                                                 (x.Status == UnattendedAgent.AgentStatus.Pending && String.IsNullOrWhiteSpace(x.CertificateThumbprint) && x.Certificate == null)))
                     affectedAgentList.Add(new AgentRowView(agent));
 
                 // With true, columns not defined in the designer band stay hidden, so Agent and
@@ -296,7 +296,7 @@ namespace TelneLor.Server.AdminConsole
             // 
             resources.ApplyResources(this.labelSeparator, "labelSeparator");
             this.labelSeparator.BackColor = Color.Black;
-            this.labelSeparator.BorderStyle = TelneLor.Fixed3D;
+            this.labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.labelSeparator.ForeColor = SystemColors.ControlDarkDark;
             this.labelSeparator.Name = "labelSeparator";
             // 

@@ -25,19 +25,19 @@ namespace TelneLor.Server.AdminConsole
 
             // The licensed-user lookup follows the identity's role type; only these two types are
             // handled.
-            if (currentUser.IdentityType == typeof(RoleCentralServer.BusinessObjects.Identity))
+            if (currentUser.IdentityType == typeof(TelneLor.Server.RoleCentralServer.BusinessObjects.Identity))
             {
-                licensedUser = RoleCentralServer.BusinessObjects.LicensedUser.GetLicensedUser(currentUser.UserId, String.Empty);
+                licensedUser = TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser.GetLicensedUser(currentUser.UserId, String.Empty);
             }
-            else if (currentUser.IdentityType == typeof(RoleMobileGateway.BusinessObjects.Identity))
+            else if (currentUser.IdentityType == typeof(TelneLor.Server.RoleMobileGateway.BusinessObjects.Identity))
             {
-                licensedUser = RoleMobileGateway.BusinessObjects.LicensedUser.GetLicensedUser(currentUser.UserId, String.Empty);
+                licensedUser = TelneLor.Server.RoleMobileGateway.BusinessObjects.LicensedUser.GetLicensedUser(currentUser.UserId, String.Empty);
             }
             else
             {
                 Exception ex = new Exception(String.Format("Invalid identity type found: {0}. Terminating TelneLor Administration Console.", currentUser.GetType().FullName));
                 _log.Error(ex.Message);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, Common.ExceptionHandler.PostExceptionAction.Exit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, Common.ExceptionHandler.PostExceptionAction.Continue);
             }
 
             // Copies the stored login name, password-change time and admin flag so the console

@@ -16,9 +16,9 @@ using TelneLor.Server.AdminConsole.Properties;
 
 namespace TelneLor.Server.AdminConsole
 {
-   public static class Utils
+   public static partial class Utils
    {
-      public static bool IsAdminMode => ((ServerIdentity)ApplicationContext.User.Identity).IsAdministrator;
+      public static bool IsAdminMode => ((ServerIdentity)Csla.ApplicationContext.User.Identity).IsAdministrator;
 
       /// <summary>
       /// Skips null and empty entries and puts a blank line between the rest; no messages gives an

@@ -117,7 +117,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard
             // Close runs before the mode check, so the state is still read after the form has
             // closed and the wizard object must stay usable past that point.
             CloseApplication();
-            if (_configurationWizard.State.ConfigurationWizardMode == ConfigurationWizardMode.Install)
+            if (_configurationWizard.State.ConfigurationWizardMode == ConfigurationWizardMode.Express)
             {
                 // IsMrcInstalled is tested first, so when both components are installed the DMRC
                 // registry path is used.

@@ -28,7 +28,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
     [Serializable]
     [LicenseCheck("DRSC", true, false, false, false, false)]
     [LicenseCheck("DMRCC", true, false, false, false, false)]
-    public sealed class LicensedUser : BusinessBase<LicensedUser>
+    public sealed class LicensedUser : BusinessBase<LicensedUser>, ILicensedUser
     {
         #region Nested Types
 

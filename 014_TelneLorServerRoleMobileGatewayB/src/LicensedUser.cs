@@ -17,7 +17,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
 	/// </summary>
 	[Serializable()]
 	[LicenseCheck("DMG")]
-	public sealed class LicensedUser : BusinessBase<LicensedUser>
+	public sealed class LicensedUser : BusinessBase<LicensedUser>, ILicensedUser
 	{
 		#region Members
 

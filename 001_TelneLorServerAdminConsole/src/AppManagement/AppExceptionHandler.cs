@@ -37,7 +37,7 @@ namespace TelneLor.Server.AdminConsole.AppManagement
         /// <summary>
         /// Displays the exception dialog for exceptions thrown from the WinForms UI
         /// </summary>
-        public static void ShowThreadExceptionDialog(Exception exception, ExceptionHandler.PostExceptionAction postExceptionAction)
+        public static void ShowThreadExceptionDialog(Exception exception, ExceptionHandler.PostExceptionAction postExceptionAction = ExceptionHandler.PostExceptionAction.Continue)
         {
             // Wrapped exceptions are classified by their innermost cause, except
             // endpoint-not-found, which is matched on the outer exception only, and the general
@@ -74,7 +74,7 @@ namespace TelneLor.Server.AdminConsole.AppManagement
           
             // The dialog gets a fatal flag only when the caller asked for Abort. Any other action
             // leaves the application running after it closes.
-            var exceptionDialog = new ExceptionDialog(exception, postExceptionAction == ExceptionHandler.PostExceptionAction.Abort);
+            var exceptionDialog = new ExceptionDialog(exception, postExceptionAction == ExceptionHandler.PostExceptionAction.Terminate);
             exceptionDialog.ShowDialog();
         }
 
@@ -82,7 +82,7 @@ namespace TelneLor.Server.AdminConsole.AppManagement
         {
             // Service connection loss is always treated as fatal, so choosing Abort in the
             // reconnect dialog ends the process.
-            ShowThreadExceptionDialog(exception, ExceptionHandler.PostExceptionAction.Abort);
+            ShowThreadExceptionDialog(exception, ExceptionHandler.PostExceptionAction.Terminate);
         }
 
         private static bool CheckHandledException(Exception exception)
@@ -110,7 +110,7 @@ namespace TelneLor.Server.AdminConsole.AppManagement
                 // exception then goes on to the later checks and may end in the general dialog.
                 if (dialogResult == DialogResult.Abort)
                 {
-                    if (postExceptionAction == ExceptionHandler.PostExceptionAction.Abort)
+                    if (postExceptionAction == ExceptionHandler.PostExceptionAction.Terminate)
                     {
                         Process.GetCurrentProcess().Kill();
                     }
@@ -200,7 +200,7 @@ namespace TelneLor.Server.AdminConsole.AppManagement
                 Utils.ShowAppErrorMessage(message);
                 // When the action is Abort, the process ends right after the message box is
                 // dismissed.
-                if (postExceptionAction == ExceptionHandler.PostExceptionAction.Abort)
+                if (postExceptionAction == ExceptionHandler.PostExceptionAction.Terminate)
                 {
                     Process.GetCurrentProcess().Kill();
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelneLor.Server.Library;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 
@@ -158,7 +157,7 @@ namespace TelneLor.Server.AdminConsole.Extensions
             }
         }
 
-        internal static Infragistics.Win.UltraWinTree.UltraTreeNode CreateUltraTreeNode(HostEntity hostEntity, int defaultImageIndex = 0, int defaultSelectedImageIndex = 1)
+        internal static Infragistics.Win.UltraWinTree.UltraTreeNode CreateUltraTreeNode(this HostEntity hostEntity, int defaultImageIndex = 0, int defaultSelectedImageIndex = 1)
         {
             var node = new Infragistics.Win.UltraWinTree.UltraTreeNode();
             // The node key is the host id as text, and DataKey holds the Guid that GetNodeByKey

@@ -115,7 +115,7 @@ namespace TelneLor.Server.AdminConsole.NotificationBanners {
 				adSyncMgr.ShowDialog();
 			} catch (Exception ex) {
 				_log.ErrorFormat("Error opening AD source manager. Exception: {0}", ex.Message);
-				AppManagement.AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ReAssignLicense);
+				AppManagement.AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
 			}
 		}
 	}

@@ -1860,6 +1860,24 @@ namespace TelneLor.Server.AdminConsole.Properties {
             }
         }
         
+        internal static string DWGUICODE_MX0_57 {
+            get {
+                return ResourceManager.GetString("DWGUICODE_MX0_57", resourceCulture);
+            }
+        }
+        
+        internal static string DWGUICODE_MX0_58 {
+            get {
+                return ResourceManager.GetString("DWGUICODE_MX0_58", resourceCulture);
+            }
+        }
+        
+        internal static string DWGUICODE_OX0_57 {
+            get {
+                return ResourceManager.GetString("DWGUICODE_OX0_57", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to Collection Name (%1).
         /// </summary>

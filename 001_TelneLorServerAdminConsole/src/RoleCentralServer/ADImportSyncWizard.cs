@@ -69,7 +69,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
         {
         }
 
-        public ADImportSyncWizard(WizardStrategy strategy, Guid? syncSourceID)
+        public ADImportSyncWizard(WizardStrategy strategy, Guid? syncSourceID = null)
         {
             selectionColumnKey = Utils.GetPropertyStringName<GroupWrap>(o => o.IsChecked);
             nameColumnKey = Utils.GetPropertyStringName<GroupWrap>(o => o.Name);
@@ -177,8 +177,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                                                       DefaultLdapTimeout,
                                                       string.Empty,
                                                       DateTime.Now,
-                                                      SyncSource.SyncScheduleType.None,
-                                                      SyncSource.SyncDaysOfWeekType.NoDay,
+                                                      SyncSource.SyncScheduleType.NotSynchronize,
+                                                      SyncSource.SyncDaysOfWeekType.None,
                                                       0,
                                                       DefaultSyncPeriod,
                                                       SyncSource.SourceActions.None);
@@ -318,7 +318,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                         textPassword.Text = FakeEmptyPass;
                         textServer.Text = CustomLdapConnection.Host;
                         textBoxPort.Text = CustomLdapConnection.Port.ToString();
-                        ultraCheckBoxSSL.Checked = CustomLdapConnection.LayerSecurity == LdapConnectionInfo.SecurityLayerType.SSLTLS;
+                        ultraCheckBoxSSL.Checked = CustomLdapConnection.LayerSecurity == LdapConnectionInfo.SecurityLayerType.LDAPS;
                     }
                 }
             }
@@ -404,7 +404,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     }
                     CustomLdapConnection.Host = textServer.Text;
                     CustomLdapConnection.Port = ushort.Parse(textBoxPort.Text);
-                    CustomLdapConnection.LayerSecurity = ultraCheckBoxSSL.Checked ? LdapConnectionInfo.SecurityLayerType.SSLTLS : LdapConnectionInfo.SecurityLayerType.None;
+                    CustomLdapConnection.LayerSecurity = ultraCheckBoxSSL.Checked ? LdapConnectionInfo.SecurityLayerType.LDAPS : LdapConnectionInfo.SecurityLayerType.None;
                 }
 
                 // The grid is emptied first, so a failed or cancelled fetch does not leave groups
@@ -427,7 +427,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 // the operator is told.
                 if (response.IsStateOK)
                 {
-                    if (response.State == LdapRequest.ResponseState.Limited)
+                    if (response.State == LdapRequest.ResponseState.LimitReached)
                     {
                         _log.WarnFormat("Limit for founded groups has been reached and results are limited.");
                         Utils.ShowAppWarningMessage(String.Format(Properties.Resources.DWGUICODE_OF0_20, response.MaxGroupLimit));
@@ -441,18 +441,18 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     _log.InfoFormat("Getting LDAP groups for server [{0}] failed. Status: {1}", GetLdapConnectionInfo().Host, response.State);
                     switch (response.State)
                     {
-                        case LdapRequest.ResponseState.Cancelled:
+                        case LdapRequest.ResponseState.OK:
                             break;
-                        case LdapRequest.ResponseState.AuthenticationError:
+                        case LdapRequest.ResponseState.InvalidCredentials:
                             Utils.ShowAppErrorMessage(Properties.Resources.DWGUICODE_PC0_15);
                             break;
-                        case LdapRequest.ResponseState.GeneralLdapError:
+                        case LdapRequest.ResponseState.UntrustedCertificate:
                             Utils.ShowAppErrorMessage(Properties.Resources.DWGUICODE_OF0_14);
                             break;
-                        case LdapRequest.ResponseState.ConnectionError:
+                        case LdapRequest.ResponseState.ServerUnavailable:
                             Utils.ShowAppErrorMessage(Properties.Resources.DWGUICODE_OF0_15);
                             break;
-                        case LdapRequest.ResponseState.GeneralError:
+                        case LdapRequest.ResponseState.InternalError:
                             Utils.ShowAppErrorMessage(Properties.Resources.DWGUICODE_OF0_08);
                             break;
                         default:
@@ -565,8 +565,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 // If reading counts fails, the labels are hidden and the counts keep their earlier
                 // values, 0 on the first visit. LicenseStageValidateLicense then treats both as
                 // exhausted.
-                availableDrsLicenseCount = (int)License.GetLicense().GetAvailableLicensesCount(LicensedUser.UserLicenseType.DriverlessRemoteSupport);
-                availableMrcLicenseCount = (int)License.GetLicense().GetAvailableLicensesCount(LicensedUser.UserLicenseType.MiniRemoteControl);
+                availableDrsLicenseCount = (int)License.GetLicense().GetAvailableLicensesCount(LicensedUser.UserLicenseType.DRS);
+                availableMrcLicenseCount = (int)License.GetLicense().GetAvailableLicensesCount(LicensedUser.UserLicenseType.MRC);
 
                 labelAvailableDRS.Text = string.Format(Properties.Resources.DWGUICODE_OF0_01, availableDrsLicenseCount);
                 labelAvailableMRC.Text = string.Format(Properties.Resources.DWGUICODE_OF0_02, availableMrcLicenseCount);
@@ -593,10 +593,10 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
                 switch (SyncSource.ScheduledSyncType)
                 {
-                    case SyncSource.SyncScheduleType.None:
+                    case SyncSource.SyncScheduleType.NotSynchronize:
                         ultraOptionSetNoSync.CheckedIndex = 0;
                         break;
-                    case SyncSource.SyncScheduleType.Everyday:
+                    case SyncSource.SyncScheduleType.DaysOfWeek:
                         ultraOptionSetEveryDay.CheckedIndex = 0;
                         break;
                     case SyncSource.SyncScheduleType.Relative:
@@ -721,8 +721,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
         /// </summary>
         private bool LicenseStageValidateLicense()
         {
-            bool drsEnabled = groupWrapCollection.Where(x => x.IsChecked).Any(o => o.LicenceType == LicensedUser.UserLicenseType.DriverlessRemoteSupport);
-            bool mrcEnabled = groupWrapCollection.Where(x => x.IsChecked).Any(o => o.LicenceType == LicensedUser.UserLicenseType.MiniRemoteControl);
+            bool drsEnabled = groupWrapCollection.Where(x => x.IsChecked).Any(o => o.LicenceType == LicensedUser.UserLicenseType.DRS);
+            bool mrcEnabled = groupWrapCollection.Where(x => x.IsChecked).Any(o => o.LicenceType == LicensedUser.UserLicenseType.MRC);
 
             if (availableDrsLicenseCount == 0 && availableMrcLicenseCount == 0)
             {
@@ -853,7 +853,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             LicensedUserImport.ImportResult importResult = ObserverProgressForm.ObserveWithProgressBar(importTicket, this, true, Properties.Resources.DWGUICODE_OF0_05, Properties.Resources.DWGUICODE_OF0_06, false);
             // On success ImportedUsers keeps the count for the caller. The message shows both the
             // found and the imported totals.
-            if (importResult.State == LicensedUserImport.ResponseState.Succes)
+            if (importResult.State == LicensedUserImport.ResponseState.OK)
             {
                 _log.Info("Import succeeded.");
 
@@ -866,13 +866,13 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 _log.InfoFormat("Import failed. Status: {0}", importResult.State);
                 switch (importResult.State)
                 {
-                    case LicensedUserImport.ResponseState.Cancelled:
+                    case LicensedUserImport.ResponseState.InvalidCredentials:
                         Utils.ShowAppErrorMessage(Properties.Resources.DWGUICODE_OK0_76);
                         break;
-                    case LicensedUserImport.ResponseState.ConnectionError:
+                    case LicensedUserImport.ResponseState.ServerUnavailable:
                         Utils.ShowAppErrorMessage(Properties.Resources.DWGUICODE_OF0_14);
                         break;
-                    case LicensedUserImport.ResponseState.GeneralError:
+                    case LicensedUserImport.ResponseState.InternalError:
                         Utils.ShowAppErrorMessage(Properties.Resources.DWGUICODE_OF0_15);
                         break;
                     default:
@@ -926,11 +926,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             // Relative is the fallback.
             if (ultraOptionSetNoSync.CheckedIndex == 0)
             {
-                SyncSource.ScheduledSyncType = SyncSource.SyncScheduleType.None;
+                SyncSource.ScheduledSyncType = SyncSource.SyncScheduleType.NotSynchronize;
             }
             else if (ultraOptionSetEveryDay.CheckedIndex == 0)
             {
-                SyncSource.ScheduledSyncType = SyncSource.SyncScheduleType.Everyday;
+                SyncSource.ScheduledSyncType = SyncSource.SyncScheduleType.DaysOfWeek;
             }
             else
             {
@@ -944,7 +944,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
             // The days start from NoDay and are ORed in; Mo and We checked gives Monday |
             // Wednesday.
-            SyncSource.SyncDaysOfWeek = SyncSource.SyncDaysOfWeekType.NoDay;
+            SyncSource.SyncDaysOfWeek = SyncSource.SyncDaysOfWeekType.None;
             if (ultraCheckEditorMo.Checked)
             {
                 SyncSource.SyncDaysOfWeek |= SyncSource.SyncDaysOfWeekType.Monday;
@@ -1014,7 +1014,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 else
                 {
                     _log.InfoFormat("Update SyncSource {0} with manual sync flag", SyncSource.ID);
-                    SyncSource.AddAction(SyncSource.ID, SyncSource.SourceActions.PerformSync);
+                    SyncSource.AddAction(SyncSource.ID, SyncSource.SourceActions.MarkForManualSync);
                 }
             }
             else
@@ -1114,10 +1114,10 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 case LdapConnectionInfo.SecurityLayerType.None:
                     return SyncSource.SecureLayerType.None;
-                case LdapConnectionInfo.SecurityLayerType.Windows:
-                    return SyncSource.SecureLayerType.Windows;
-                case LdapConnectionInfo.SecurityLayerType.SSLTLS:
-                    return SyncSource.SecureLayerType.SSLTLS;
+                case LdapConnectionInfo.SecurityLayerType.StartTLS:
+                    return SyncSource.SecureLayerType.StartTLS;
+                case LdapConnectionInfo.SecurityLayerType.LDAPS:
+                    return SyncSource.SecureLayerType.LDAPS;
                 default:
                     throw new ArgumentOutOfRangeException("security");
             }
@@ -1129,10 +1129,10 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 case SyncSource.SecureLayerType.None:
                     return LdapConnectionInfo.SecurityLayerType.None;
-                case SyncSource.SecureLayerType.Windows:
-                    return LdapConnectionInfo.SecurityLayerType.Windows;
-                case SyncSource.SecureLayerType.SSLTLS:
-                    return LdapConnectionInfo.SecurityLayerType.SSLTLS;
+                case SyncSource.SecureLayerType.StartTLS:
+                    return LdapConnectionInfo.SecurityLayerType.StartTLS;
+                case SyncSource.SecureLayerType.LDAPS:
+                    return LdapConnectionInfo.SecurityLayerType.LDAPS;
                 default:
                     throw new ArgumentOutOfRangeException("security");
             }
@@ -2565,11 +2565,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 get
                 {
-                    if (LicenceType == LicensedUser.UserLicenseType.DriverlessRemoteSupport)
+                    if (LicenceType == LicensedUser.UserLicenseType.DRS)
                     {
                         return remoteSupport;
                     }
-                    if (LicenceType == LicensedUser.UserLicenseType.MiniRemoteControl)
+                    if (LicenceType == LicensedUser.UserLicenseType.MRC)
                     {
                         return miniRemoteControl;
                     }
@@ -2582,11 +2582,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 {
                     if (value == remoteSupport)
                     {
-                        LicenceType = LicensedUser.UserLicenseType.DriverlessRemoteSupport;
+                        LicenceType = LicensedUser.UserLicenseType.DRS;
                     }
                     if (value == miniRemoteControl)
                     {
-                        LicenceType = LicensedUser.UserLicenseType.MiniRemoteControl;
+                        LicenceType = LicensedUser.UserLicenseType.MRC;
                     }
                 }
             }
@@ -2599,7 +2599,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 Group = group;
                 // New rows default to the driverless remote support licence.
-                LicenceType = LicensedUser.UserLicenseType.DriverlessRemoteSupport;
+                LicenceType = LicensedUser.UserLicenseType.DRS;
             }
 
             private string RemoveRootFromPath(string path)

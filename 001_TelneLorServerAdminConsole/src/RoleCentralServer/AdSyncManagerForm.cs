@@ -15,6 +15,7 @@ using Infragistics.Win;
 using Infragistics.Win.FormattedLinkLabel;
 using Infragistics.Win.UltraWinGrid;
 using Utils = TelneLor.Server.AdminConsole.Utils;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole.RoleCentralServer
 {
@@ -163,7 +164,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 				{
 					try
 					{
-						SyncSource.AddAction(row.Id, SyncSource.SourceActions.Delete);
+						SyncSource.AddAction(row.Id, SyncSource.SourceActions.MarkForDelete);
 					}
 					catch (Exception exception)
 					{
@@ -203,7 +204,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 					{
 						// A false result from AddAction counts as a failure, just like an
 						// exception.
-						if (!SyncSource.AddAction(row.Id, SyncSource.SourceActions.SynchronizeManual))
+						if (!SyncSource.AddAction(row.Id, SyncSource.SourceActions.MarkForManualSync))
 						{
 							string exceptionMessage = String.Format("Error while making syncSource ID {0} to start synchronize now.", row.Id);
 							Log.WarnFormat(exceptionMessage);
@@ -258,7 +259,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 					{
 						try
 						{
-							if (!SyncSource.AddAction(source.ID, SyncSource.SourceActions.SynchronizeManual))
+							if (!SyncSource.AddAction(source.ID, SyncSource.SourceActions.MarkForManualSync))
 							{
 								string exceptionMessage = String.Format("Error while making syncSource ID {0} to start synchronize now.", source.ID);
 								Log.WarnFormat(exceptionMessage);
@@ -391,22 +392,22 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 				var cell = row.Cells[Utils.GetPropertyStringName<SyncSourceRow>(o => o.Column_SyncAction)];
 				if (sourceRow.Action == SyncSource.SourceActions.None)
 				{
-					if (sourceRow.SyncScheduleType == SyncSource.SyncScheduleType.None)
+					if (sourceRow.SyncScheduleType == SyncSource.SyncScheduleType.NotSynchronize)
 						cell.Appearance.Image = BitmapCache.SyncAction_notScheduled;
 					else
 						cell.Appearance.Image = BitmapCache.SyncAction_scheduled;
 				}
 				else
 				{
-					if (sourceRow.Action.HasFlag(SyncSource.SourceActions.SynchronizeInProgress))
+					if (sourceRow.Action.HasFlag(SyncSource.SourceActions.Synchronizing))
 					{
 						cell.Appearance.Image = BitmapCache.SyncAction_inProgress;
 					}
-					else if (sourceRow.Action.HasFlag(SyncSource.SourceActions.Delete))
+					else if (sourceRow.Action.HasFlag(SyncSource.SourceActions.MarkForDelete))
 					{
 						cell.Appearance.Image = BitmapCache.SyncAction_delete;
 					}
-					else if (sourceRow.Action.HasFlag(SyncSource.SourceActions.SynchronizeManual))
+					else if (sourceRow.Action.HasFlag(SyncSource.SourceActions.MarkForManualSync))
 					{
 						cell.Appearance.Image = BitmapCache.SyncAction_manual;
 					}
@@ -472,11 +473,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			foreach (UltraGridRow row in this.ultraGridAdSyncSources.Selected.Rows.All as object[])
 			{
 				SyncSource.SourceActions action = ((SyncSourceRow)(object)(row.ListObject)).Action;
-				if (action.HasFlag(SyncSource.SourceActions.Delete))
+				if (action.HasFlag(SyncSource.SourceActions.MarkForDelete))
 					isAllSelectedHasNoneAction = false;
-				if (action.HasFlag(SyncSource.SourceActions.SynchronizeInProgress))
+				if (action.HasFlag(SyncSource.SourceActions.Synchronizing))
 					isAnyInProgress = true;
-				if (action.HasFlag(SyncSource.SourceActions.SynchronizeManual))
+				if (action.HasFlag(SyncSource.SourceActions.MarkForManualSync))
 					isAnyManual = true;
 			}
 
@@ -631,7 +632,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			var response = ProgressForm.WrapWithProgressBar(() => FileTransfer.Download(fileName));
 			switch (response.State)
 			{
-				case FileTransfer.ResponseState.Success:
+				case FileTransfer.ResponseState.OK:
 					// Only the file name is kept, so "C:\Logs\sync.log" becomes "<temp>\sync.log".
 					// An earlier temp file with the same name is overwritten.
 					var tempPath = Path.Combine(Path.GetTempPath(), Path.GetFileName(fileName));
@@ -643,7 +644,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 					Log.Warn("SyncSource synchronization log file not found on server side.");
 					MessageBox.Show(string.Format(Resources.DWGUICODE_PC0_16, fileName), Resources.DWGUICODE_PC0_6, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					break;
-				case FileTransfer.ResponseState.ExtensionNotAllowed:
+				case FileTransfer.ResponseState.FileExtensionNotAllowed:
 					Log.Warn("SyncSource synchronization log file has extension which is not allowed.");
 					MessageBox.Show(string.Format(Resources.DWGUICODE_PC0_17, fileName), Resources.DWGUICODE_PC0_6, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					break;
@@ -795,21 +796,21 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			{
 				if (Action == SyncSource.SourceActions.None)
 				{
-					if (SyncScheduleType != SyncSource.SyncScheduleType.None)
+					if (SyncScheduleType != SyncSource.SyncScheduleType.NotSynchronize)
 					{
 						return Resources.DWGUICODE_PN0_12;
 					}
 					return Resources.DWGUICODE_PN0_11;
 				}
-				else if (Action.HasFlag(SyncSource.SourceActions.SynchronizeInProgress))
+				else if (Action.HasFlag(SyncSource.SourceActions.Synchronizing))
 				{
 					return Resources.DWGUICODE_PN0_13;
 				}
-				else if (Action.HasFlag(SyncSource.SourceActions.Delete))
+				else if (Action.HasFlag(SyncSource.SourceActions.MarkForDelete))
 				{
 					return Resources.DWGUICODE_PN0_14;
 				}
-				else if (Action.HasFlag(SyncSource.SourceActions.SynchronizeManual))
+				else if (Action.HasFlag(SyncSource.SourceActions.MarkForManualSync))
 				{
 					return Resources.DWGUICODE_PN0_15;
 				}
@@ -828,11 +829,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			private string FormatNextSync()
 			{
 				// Until Service picks it up, it's a manual sync.
-				if (Action.HasFlag(SyncSource.SourceActions.SynchronizeManual))
+				if (Action.HasFlag(SyncSource.SourceActions.MarkForManualSync))
 				{
 					return Resources.DWGUICODE_PN0_16;
 				}
-				if (SyncScheduleType == SyncSource.SyncScheduleType.None)
+				if (SyncScheduleType == SyncSource.SyncScheduleType.NotSynchronize)
 				{
 					return Resources.DWGUICODE_PN0_9;
 				}

@@ -10,6 +10,7 @@ using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using Infragistics.Win.UltraWinGrid;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole.RoleCentralServer
 {
@@ -207,7 +208,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("Exception occured during terminated session in central server.", ex);
-                AppManagement.AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.DisplayDialog);
+                AppManagement.AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
 
             if (performRefresh)
@@ -244,13 +245,13 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 // added so far.
                 var consoleTypeDescriptions = new Dictionary<LicensedSession.EConsoleType, string>
                 {
-                    { LicensedSession.EConsoleType.QuickConnect, Resources.DWGUICODE_LK0_1 },
-                    { LicensedSession.EConsoleType.AdminConsole, Resources.DWGUICODE_LK0_2 },
+                    { LicensedSession.EConsoleType.MRC, Resources.DWGUICODE_LK0_1 },
+                    { LicensedSession.EConsoleType.DRS, Resources.DWGUICODE_LK0_2 },
                 };
 
                 var licensedSessions = LicensedSessionList.GetLicensedSessions();
                 // Internal sessions are not listed.
-                foreach (var session in licensedSessions.Where(s => s.ConsoleType != LicensedSession.EConsoleType.Internal))
+                foreach (var session in licensedSessions.Where(s => s.ConsoleType != LicensedSession.EConsoleType.MobileGateway))
                 {
                     // A duplicate ticket makes Add throw, which ends the refresh with a partial
                     // list and an error dialog.
@@ -278,11 +279,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 {
                     // Every grid row came from the loop above because the rows were cleared first,
                     // so the ticket lookup always finds its key.
-                    if (sessionTypes[(Guid)row.GetCellValue(ColumnKeyCentralServerSessionTicket)] == LicensedSession.EConsoleType.QuickConnect)
+                    if (sessionTypes[(Guid)row.GetCellValue(ColumnKeyCentralServerSessionTicket)] == LicensedSession.EConsoleType.MRC)
                     {
                         row.Cells[ColumnKeyCentralServerSessionConsoleType].ToolTipText = Resources.DWGUICODE_LK0_3;
                     }
-                    else if (sessionTypes[(Guid)row.GetCellValue(ColumnKeyCentralServerSessionTicket)] == LicensedSession.EConsoleType.AdminConsole)
+                    else if (sessionTypes[(Guid)row.GetCellValue(ColumnKeyCentralServerSessionTicket)] == LicensedSession.EConsoleType.DRS)
                     {
                         row.Cells[ColumnKeyCentralServerSessionConsoleType].ToolTipText = Resources.DWGUICODE_LK0_4;
                     }
@@ -291,7 +292,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("Exception occured during refreshing Central Server sessions.", ex);
-                AppManagement.AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.DisplayDialog);
+                AppManagement.AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
 
             // Scroll our grid to the first item in the list.

@@ -11,6 +11,7 @@ using TelneLor.Server.BusinessObjects;
 using TelneLor.Server.Common;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGrid;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
 namespace TelneLor.Server.AdminConsole.RoleCentralServer
 {
@@ -482,7 +483,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 //Perform the filtering and build the list to add.
                 var settings =
-                    GetSettings(x => x.Visibility == Setting.VisibilityEnum.AppConfig).ToList();
+                    GetSettings(x => x.Visibility == Setting.VisibilityEnum.CentralServer).ToList();
 
                 // The address and port settings are copied out before their removal below, so the
                 // forwarding rows can still show their values.

@@ -31,7 +31,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
     /// Grid of central server users with add, edit, delete, enable, license and permission actions.
     /// Each action refreshes the list and restores the selection.
     /// </summary>
-    public class CentralServerUsersControl : UserControl
+    public partial class CentralServerUsersControl : UserControl
     {
         #region Constructors and Destructors
         public CentralServerUsersControl()
@@ -347,9 +347,9 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			    var userTypes = new Dictionary<Guid, LicensedUser.UserLicenseType>();
                 var userTypePrints = new Dictionary<LicensedUser.UserLicenseType, string>
 			                         {
-			                             {LicensedUser.UserLicenseType.SupportEngineer, Properties.Resources.DWGUICODE_DK0_1},
-                                         { LicensedUser.UserLicenseType.Remote, Properties.Resources.DWGUICODE_DK0_2 },
-                                         { LicensedUser.UserLicenseType.Unknown, Properties.Resources.DWGUICODE_LK0_5 }
+			                             {LicensedUser.UserLicenseType.DRS, Properties.Resources.DWGUICODE_DK0_1},
+                                         { LicensedUser.UserLicenseType.MRC, Properties.Resources.DWGUICODE_DK0_2 },
+                                         { LicensedUser.UserLicenseType.None, Properties.Resources.DWGUICODE_LK0_5 }
 			                         };
 
             	var licensedUserList = LicensedUser.GetUserAsDTO(LicensedUserList.SearchCriteriaEnum.All);
@@ -394,15 +394,15 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 				// been added above.
 				foreach (UltraGridRow gridRow in ultraGridCentralServerUsers.Rows)
 				{
-					if (userTypes[(Guid)gridRow.GetCellValue(ColumnKeyUserID)] == LicensedUser.UserLicenseType.SupportEngineer)
+					if (userTypes[(Guid)gridRow.GetCellValue(ColumnKeyUserID)] == LicensedUser.UserLicenseType.DRS)
 					{
 						gridRow.Cells[ColumnKeyUsersLicence].ToolTipText = Properties.Resources.DWGUICODE_DK0_3;
 					}
-					else if (userTypes[(Guid)gridRow.GetCellValue(ColumnKeyUserID)] == LicensedUser.UserLicenseType.Remote)
+					else if (userTypes[(Guid)gridRow.GetCellValue(ColumnKeyUserID)] == LicensedUser.UserLicenseType.MRC)
 					{
 						gridRow.Cells[ColumnKeyUsersLicence].ToolTipText = Properties.Resources.DWGUICODE_DK0_4;				
 					}
-					else if (userTypes[(Guid)gridRow.GetCellValue(ColumnKeyUserID)] == LicensedUser.UserLicenseType.Unknown)
+					else if (userTypes[(Guid)gridRow.GetCellValue(ColumnKeyUserID)] == LicensedUser.UserLicenseType.None)
 					{
 						gridRow.Cells[ColumnKeyUsersLicence].ToolTipText = Properties.Resources.DWGUICODE_LK0_6;
 					}
@@ -412,7 +412,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
 				_log.Error("Exception occured during refreshing licensed user list.", ex);
                 // Any refresh failure shows the error and ends the program.
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
 			}
 			if (ultraGridCentralServerUsers.Rows.Count > 0)
 			{
@@ -449,8 +449,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 License license = RoleHelper.GetLicenseOrThrowException();
                 RoleHelper.ShowCentralServerLicenseErrorsIfAny(license, LicenseHelper.CommonErrorReportingCases.AnyLicenseExceeded);
 
-                var maxSupportTechLicenses = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.SupportEngineer);
-                var maxMobileUsers = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.Remote);
+                var maxSupportTechLicenses = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.DRS);
+                var maxMobileUsers = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.MRC);
 
 				// Only the first selected row is edited.
 				var gridRow = ultraGridCentralServerUsers.Selected.Rows[0];				
@@ -512,7 +512,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			catch (Exception ex)
 			{
 				_log.Error("RoleCentralServer: Failed to edit user.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
 			}
 		}
 
@@ -537,9 +537,9 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 }
 
                 var rowsData = ultraGridCentralServerUsers.GetGridSelectedRowValues(ColumnKeyUserID, ColumnKeyUsersLoginName);
-                var maxSupportTechUsersLicense = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.SupportEngineer);
-                var maxMobileUsersLicense = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.Remote);
-                var currentLicenseUsed = LicensedUser.UserLicenseType.Unknown;
+                var maxSupportTechUsersLicense = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.DRS);
+                var maxMobileUsersLicense = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.MRC);
+                var currentLicenseUsed = LicensedUser.UserLicenseType.None;
                 // The current license is passed only for a single selection. With several users
                 // the dialog gets Unknown.
                 if (rowsData.Count == 1)
@@ -556,11 +556,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 					_log.InfoFormat("RoleCentralServer: Selected {0} rows for change license to {1}", users.Length, currentLicenseUsed);
                     // The selection is cut to the seats still available. Example: 5 users selected
                     // with 3 Remote seats available means only the first 3 are changed.
-                    if (changeLicenseForUsersDialog.LicenseType == LicensedUser.UserLicenseType.Remote && users.Length > (int)maxMobileUsersLicense)
+                    if (changeLicenseForUsersDialog.LicenseType == LicensedUser.UserLicenseType.MRC && users.Length > (int)maxMobileUsersLicense)
                     {
                         users = users.Take((int)maxMobileUsersLicense).ToArray();
                     }
-                    if (changeLicenseForUsersDialog.LicenseType == LicensedUser.UserLicenseType.SupportEngineer && users.Length > (int)maxSupportTechUsersLicense)
+                    if (changeLicenseForUsersDialog.LicenseType == LicensedUser.UserLicenseType.DRS && users.Length > (int)maxSupportTechUsersLicense)
                     {
                         users = users.Take((int)maxSupportTechUsersLicense).ToArray();
                     }
@@ -570,7 +570,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     // Only an expression tree is built here; this method never invokes the lambda.
                     // Each users entry holds values in the call's parameter order: id, login name,
                     // license type.
-                    Expression<Func<bool>> command = () => LicensedUser.ChangeLicense(Guid.Empty, null, LicensedUser.UserLicenseType.Unknown);
+                    Expression<Func<bool>> command = () => LicensedUser.ChangeLicense(Guid.Empty, null, LicensedUser.UserLicenseType.None);
                     var result = ObserverProgressForm.WrapBulkOperationWithProgressBar<bool>(command, users, Properties.Resources.DWGUICODE_PC0_18 );
                     switch (result.ResultStatus)
                     {
@@ -594,7 +594,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to change license for users.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -660,7 +660,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to change permissions for users.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -684,8 +684,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             }
 			try 
             {
-                var maxSuporLic = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.SupportEngineer);
-                var maxMobileLic = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.Remote);
+                var maxSuporLic = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.DRS);
+                var maxMobileLic = license.GetAvailableLicensesCount(LicensedUser.UserLicenseType.MRC);
                 var addLicensedUserForm = new AddOrEditLicensedUserForm(maxSuporLic, maxMobileLic);
                 addLicensedUserForm.ShowDialog();
                 // The result is read from the form's DialogResult property after the modal dialog
@@ -711,7 +711,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			catch (Exception ex)
 			{
 				_log.Error("RoleCentralServer: Failed to add new user.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
 			}
 		}
 
@@ -774,7 +774,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			catch (Exception ex)
 			{
 				_log.Error("Exception occured during deleting user(s) from Central Server.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
 			}
 			if (anyChange)
 			{
@@ -804,7 +804,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			catch (Exception ex)
 			{
                 _log.Error("RoleCentralServer: Failed to change user password.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
 			}
 			if (anyChange)
 			{
@@ -932,7 +932,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             }
             // Enabling with no license for this type changes nothing and returns only the message.
             // Disabling is never blocked by license state.
-            if (enable && status == LicenseStatus.Missing)
+            if (enable && status == LicenseStatus.LicenseNotFound)
             {
                 message = LicenseHelper.FormNoLicenseMessage(userLicenseType);
                 return message;
@@ -942,7 +942,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 // Any status other than Valid blocks enabling for this license type entirely, yet
                 // still reports it as exceeded.
-                exceeded = !(status == LicenseStatus.Valid);
+                exceeded = !(status == LicenseStatus.UsersCountInLimit);
                 if (exceeded)
                 {
                     rowsCountToChange = 0;
@@ -998,19 +998,19 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 };
                 // Enabled counts come from the server per license type, not from the grid, so they
                 // include users not shown or not selected.
-                var usersEnabledCount = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.Enabled, LicensedUser.UserLicenseType.SupportEngineer);
-                var mobileUsersEnabledCount = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.Enabled, LicensedUser.UserLicenseType.Remote);
+                var usersEnabledCount = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledOnly, LicensedUser.UserLicenseType.DRS);
+                var mobileUsersEnabledCount = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledOnly, LicensedUser.UserLicenseType.MRC);
 
                 var selectedRows = ultraGridCentralServerUsers.Selected.Rows.OfType<UltraGridRow>();
 
                 // The filter passes !enable, so only rows whose current state differs from the
                 // target are taken. Users that are already enabled are neither counted against the
                 // seat limit nor sent again.
-                var selectedSupportUsers = selectedRows.Where(testee => filter(testee, LicensedUser.UserLicenseType.SupportEngineer, !enable));
-                var msg = EnableSelectedCentralServerUsers(selectedSupportUsers, enable, license.LicenseInformationDRS, license.LicenseStatusDRS, usersEnabledCount, LicensedUser.UserLicenseType.SupportEngineer);
+                var selectedSupportUsers = selectedRows.Where(testee => filter(testee, LicensedUser.UserLicenseType.DRS, !enable));
+                var msg = EnableSelectedCentralServerUsers(selectedSupportUsers, enable, license.LicenseInformationDRS, license.LicenseStatusDRS, usersEnabledCount, LicensedUser.UserLicenseType.DRS);
 
-                var selectedMobileUsers = selectedRows.Where(testee => filter(testee, LicensedUser.UserLicenseType.Remote, !enable));
-                var msgMRC = EnableSelectedCentralServerUsers(selectedMobileUsers, enable, license.LicenseInformationMRC, license.LicenseStatusMRC, mobileUsersEnabledCount, LicensedUser.UserLicenseType.Remote);
+                var selectedMobileUsers = selectedRows.Where(testee => filter(testee, LicensedUser.UserLicenseType.MRC, !enable));
+                var msgMRC = EnableSelectedCentralServerUsers(selectedMobileUsers, enable, license.LicenseInformationMRC, license.LicenseStatusMRC, mobileUsersEnabledCount, LicensedUser.UserLicenseType.MRC);
 
                 // Messages from both license types are combined into a single error dialog.
                 var allMsg = Utils.CombineMessages(new[] { msg, msgMRC });
@@ -1023,7 +1023,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 {
                     UltraDataRow dataRow = (UltraDataRow)testee.ListObject;
                     var user = (LicenseUserDTO)dataRow.Tag;
-                    return (user.UserEnabled == enabled && (LicensedUser.UserLicenseType.SupportEngineer != user.LicenseType && LicensedUser.UserLicenseType.Remote != user.LicenseType));
+                    return (user.UserEnabled == enabled && (LicensedUser.UserLicenseType.DRS != user.LicenseType && LicensedUser.UserLicenseType.MRC != user.LicenseType));
                 };
                 // Users whose license type is neither SupportEngineer nor Remote are switched
                 // without any seat check.
@@ -1033,7 +1033,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("Exception occured during enabling/disabling users in central server.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ShowMessageAndExitProgram);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
             // The refresh runs even after an exception, restoring the grid and selection.
             RefreshTabCentralServerUsers();

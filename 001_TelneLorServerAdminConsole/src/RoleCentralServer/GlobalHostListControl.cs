@@ -1,13 +1,10 @@
 using TelneLor.Server.AdminConsole;
 using TelneLor.Server.AdminConsole.AppManagement;
-using TelneLor.Server.AdminConsole.BusinessLogic;
-using TelneLor.Server.AdminConsole.DTLogger;
 using TelneLor.Server.AdminConsole.Extensions;
 using TelneLor.Server.AdminConsole.Properties;
 using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
-using TelneLor.Server.RoleHelpers;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinListView;
@@ -557,7 +554,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 e.Cancel = true;
                 _log.Error("RoleCentralServer: Failed to rename folder.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -627,7 +624,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 eventArgs.Cancel = true;
                 _log.Error("RoleCentralServer: Failed to rename folder.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
 
         }
@@ -649,7 +646,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch(Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to populated global host list items for the selected folder.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }            
         }
 
@@ -997,7 +994,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     _log.WarnFormat("Copying host with ID [{0}] into folder with ID [{1}].", host.Id, targetFolderId.ToString());
                     try
                     {
-                        var copiedHost = TelneLor.Server.RoleCentralServer.BusinessObjects.HostEntry.CopyHostEntry(host.Id, targetFolderId);
+                        TelneLor.Server.RoleCentralServer.BusinessObjects.HostEntry.CopyHostEntry(host.Id, targetFolderId);
                         numOfProcessedItems++;
                     }
                     catch (Exception exc)
@@ -1045,7 +1042,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("Error occurred during refreshing view after new hosts importing from Active Directory.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -1168,7 +1165,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                             if (task1.IsFaulted)
                             {
                                 _log.Error("RoleCentralServer: Failed to export hosts.", task1.Exception);
-                                AppExceptionHandler.ShowThreadExceptionDialog(task1.Exception, ExceptionHandler.PostExceptionAction.Quit);
+                                AppExceptionHandler.ShowThreadExceptionDialog(task1.Exception, ExceptionHandler.PostExceptionAction.Continue);
                                 return;
                             }
 
@@ -1185,7 +1182,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to export hosts.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }       
 
@@ -1268,7 +1265,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to add host list folder.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -1333,7 +1330,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to add new global host.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -1376,7 +1373,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                                                             catch( Exception ex)
                                                             {
                                                                 _log.ErrorFormat("Error occurred during hosts refresh after import from file. Message: {0}. Stack trace: {1}", ex.Message, ex.StackTrace);
-                                                                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                                                                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
                                                             }
                                                         };
 
@@ -1390,7 +1387,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch( Exception ex)
             {
                 _log.ErrorFormat("Error occurred during hosts import from file. Message: {0}. Stack trace: {1}", ex.Message, ex.StackTrace);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -1524,7 +1521,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to paste global host list items into a folder.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -1621,7 +1618,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to edit existing global host.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -1658,7 +1655,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("RoleCentralServer: Failed to delete selected global host.", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Quit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 

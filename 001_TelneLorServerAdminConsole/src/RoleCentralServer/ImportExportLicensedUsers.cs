@@ -36,7 +36,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             var loginNamesAlreadyPrestent = new Dictionary<string, LicensedUser>(StringComparer.CurrentCultureIgnoreCase);
             // Existing accounts are loaded once up front. Later duplicate checks use this map, not
             // the server.
-            foreach (var licensedUser in LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.IsLicense))
+            foreach (var licensedUser in LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.Active))
                 loginNamesAlreadyPrestent.Add(licensedUser.LoginName, licensedUser);
             using (var activeDirectoryBrowser = new ActiveDirectoryBrowser(targetComputer, userName, passwordDelegate))
             {
@@ -153,7 +153,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             var progressPercentage = 0;
             long progressCounter = 0;
             var loginNamesAlreadyPresent = new Dictionary<string, LicensedUser>(StringComparer.CurrentCultureIgnoreCase);
-            foreach (var currentUser in LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.IsLicense))
+            foreach (var currentUser in LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.Active))
                 loginNamesAlreadyPresent.Add(currentUser.LoginName, currentUser);
             using (var streamReader = new StreamReader(fullFileName, Encoding.Default))
             {
@@ -286,7 +286,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
         public void ExportCsv(string fullFileName, ref bool cancel, Action<int> progress, Action<int, int> finalStatus)
         {
             _log.InfoFormat("Exporting LicensedUsers into file: {0}", fullFileName);
-            var licensedUsers = LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.IsNotLicense);
+            var licensedUsers = LicensedUserList.GetLicensedUsers(LicensedUserList.SearchCriteriaEnum.All);
             var successfulImported = 0;
             var processed = 0;
             // The total is fixed before writing, so the progress percentage is per account.

@@ -4,7 +4,6 @@ using System.DirectoryServices.AccountManagement;
 using System.Linq;
 using System.ServiceModel;
 using TelneLor.Server.AdminConsole.AppManagement;
-using TelneLor.Server.AdminConsole.BusinessDelegate.RoleCentralServer;
 using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
@@ -37,7 +36,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             var connectionSuccessFlag = false;
             DoOperationWithReconnectionPolicy(() =>
             {
-                foreach (var he in HostEntryList.GetHostEntryList(destinationFolderId))
+                foreach (var he in HostList.GetFolder(destinationFolderId).Hosts)
                 {
                     // Add throws if the folder already holds two hosts whose names differ only by
                     // case.
@@ -107,7 +106,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                             hostName = hostName.Remove(hostName.Length - 1);
                         if (!hostEntries.ContainsKey(hostName))
                         {
-                            var hostEntry = selectedFolder.Hosts.Add(hostName, computer.DisplayName, computer.Context.Name, HostEntry.HostProtocolType.IP);
+                            var hostEntry = selectedFolder.Hosts.Add(hostName, computer.DisplayName, computer.Context.Name, HostEntry.HostProtocolType.MRC);
                             connectionSuccessFlag = false;
                             // The save delegate is created once and reused; it captures
                             // selectedFolder by reference, so it always saves the folder most

@@ -97,7 +97,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 {
                     FileFormatEnum formatEnum = TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists.ImportHostListsFileParser.ValidateFileFormat(importFile);
                     // An unknown format stops here, before anything is sent to the server.
-                    if (formatEnum == FileFormatEnum.Unknown)
+                    if (formatEnum == FileFormatEnum.notSupported)
                     {
                         this.Invoke((Action)(() =>
                         {

@@ -163,7 +163,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
                         switch (importResult.State)
                         {
-                            case HostlistADImport.ResponseState.Success:
+                            case HostlistADImport.ResponseState.OK:
                                 {
                                     ImportedHosts = importResult.ImportedHostlists;
                                     var imported = ImportedHosts.Count();
@@ -173,17 +173,17 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                                                                 Resources.DWGUICODE_OK0_10, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                     break;
                                 }
-                            case HostlistADImport.ResponseState.ImportHostlistADNoPermissionToRead:
+                            case HostlistADImport.ResponseState.InvalidCredentials:
                                 {
                                     Utils.ShowAppErrorMessage(Resources.DWGUICODE_OK0_76);
                                     break;
                                 }
-                            case HostlistADImport.ResponseState.ImportHostlistADConnectionFailed:
+                            case HostlistADImport.ResponseState.ServerUnavailable:
                             {
                                 Utils.ShowAppErrorMessage(Resources.DWGUICODE_OF0_14);
                                 break;
                             }
-                        case HostlistADImport.ResponseState.ImportHostlistTooLarge:
+                        case HostlistADImport.ResponseState.InternalError:
                             {
                                 Utils.ShowAppErrorMessage(Resources.DWGUICODE_OF0_15);
                                 break;

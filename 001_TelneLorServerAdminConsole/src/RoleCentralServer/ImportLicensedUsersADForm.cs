@@ -2,7 +2,7 @@ using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.LDAP;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
-using TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser;
+using static TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;
 using System;
@@ -310,7 +310,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             // 
             resources.ApplyResources(this.labelSeparator, "labelSeparator");
             this.labelSeparator.BackColor = System.Drawing.Color.Black;
-            this.labelSeparator.BorderStyle = TelneLor.Fixed3D;
+            this.labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.labelSeparator.ForeColor = System.Drawing.SystemColors.ControlDarkDark;
             this.labelSeparator.Name = "labelSeparator";
             // 

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser;
+using static TelneLor.Server.RoleCentralServer.BusinessObjects.LicensedUser;
 using Infragistics.Win;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;
@@ -393,7 +393,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             // 
             resources.ApplyResources(this.labelSeparator, "labelSeparator");
             this.labelSeparator.BackColor = Color.Black;
-            this.labelSeparator.BorderStyle = TelneLor.Fixed3D;
+            this.labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.labelSeparator.ForeColor = SystemColors.ControlDarkDark;
             this.labelSeparator.Name = "labelSeparator";
             // 

@@ -8,6 +8,7 @@ using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.Strings;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole.RoleCentralServer
 {
@@ -124,7 +125,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             // If nothing changed, the dialog closes without saving or prompting.
             if (newValue != currentValue)
             {
-                int unprocessedHosts = UnattendedAgentList.CountUnattendedAgentsByStatus(UnattendedAgent.AgentStatus.PendingApproval);
+                int unprocessedHosts = UnattendedAgentList.CountUnattendedAgentsByStatus(UnattendedAgent.AgentStatus.Pending);
                 if (newValue) // true
                 {
                     if (unprocessedHosts >= noticeableAmountOfHosts)
@@ -224,7 +225,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             //
             resources.ApplyResources(labelSeparator, "labelSeparator");
             labelSeparator.BackColor = Color.Black;
-            labelSeparator.BorderStyle = TelneLor.Fixed3D;
+            labelSeparator.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             labelSeparator.ForeColor = SystemColors.ControlDarkDark;
             labelSeparator.Name = "labelSeparator";
             //

@@ -5,7 +5,6 @@ using TelneLor.Server.AdminConsole.RoleCentralServer.Licensing;
 using TelneLor.Server.AdminConsole.AppManagement;
 using System.Windows.Forms;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
-using TelneLor.Server.RoleCentralServer.Security;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.AdminConsole.Properties;
 using TelneLor.Server.Common;
@@ -30,7 +29,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
         /// <exception cref="LicenseNotFoundException">
         /// The license is not found.
         /// </exception>
-        public static bool CheckCentralServerLicensesViolation(License centralServerLicenses, bool includeMaximum        
+        public static bool CheckCentralServerLicensesViolation(License centralServerLicenses, bool includeMaximum = false
             , bool validateOnlyExceeded = false, bool processException = true, Action messageHandler = null)
         {
             // True only when the details equal Both. That happens on the two early returns, on any
@@ -70,7 +69,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     // When both products share the same bad status, one combined message is shown
                     // and the method returns at once. This avoids a second, per-product message
                     // for the same problem.
-                    if (includeMaximum && centralServerLicenses.LicenseStatusDRS == LicenseStatus.AllUsersExceeded && centralServerLicenses.LicenseStatusMRC == LicenseStatus.AllUsersExceeded)
+                    if (includeMaximum && centralServerLicenses.LicenseStatusDRS == LicenseStatus.UsersCountAtMaximum && centralServerLicenses.LicenseStatusMRC == LicenseStatus.UsersCountAtMaximum)
                     {
                         _log.Warn("The number of enabled users is maximal that Mini Remote Control and TelneLor Remote Support licenses allows.");
 
@@ -78,7 +77,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
                         return LicenseViolationDetails.Both;
                     }
-                    if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.ProhibitDisable && centralServerLicenses.LicenseStatusMRC == LicenseStatus.ProhibitDisable)
+                    if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.UsersCountExceeded && centralServerLicenses.LicenseStatusMRC == LicenseStatus.UsersCountExceeded)
                     {
                         _log.Warn("The number of enabled users is exceeded that Mini Remote Control and TelneLor Remote Support licensed users.");
 
@@ -91,7 +90,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     // The message uses an information icon, not an error icon.
                     if (includeMaximum)
                     {
-                        if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.AllUsersExceeded)
+                        if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.UsersCountAtMaximum)
                         {
                             _log.Warn("The number of active users is maximum that TelneLor Remote Support license allows.");
 
@@ -101,7 +100,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                             // through separate messages.
                             result |= LicenseViolationDetails.Drs;
                         }
-                        if (centralServerLicenses.LicenseStatusMRC == LicenseStatus.AllUsersExceeded)
+                        if (centralServerLicenses.LicenseStatusMRC == LicenseStatus.UsersCountAtMaximum)
                         {
                             _log.Warn("The number of active users is maximum that Mini Remote Control license allows");
 
@@ -114,14 +113,14 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
                 // This check runs whether or not validateOnlyExceeded is set. It can add to a flag
                 // already set by the maximum check, because a status holds only one value.
-                if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.ProhibitDisable)
+                if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.UsersCountExceeded)
                 {
                     _log.Warn("The number of enabled users is exceeded for TelneLor Remote Support license.");
 
                     string messageToShow = LicenseHelper.FormDetailedLicenseExceededMessage(
                         Resources.DWGUICODE_OK0_105
                         , centralServerLicenses.LicenseInformationDRS
-                        , LicensedUser.UserLicenseType.Drs
+                        , LicensedUser.UserLicenseType.DRS
                         );
 
                     Utils.ShowMessageBox(messageToShow, MessageBoxIcon.Error, messageHandler);
@@ -129,14 +128,14 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     result |= LicenseViolationDetails.Drs;
                 }
 
-                if (centralServerLicenses.LicenseStatusMRC == LicenseStatus.ProhibitDisable)
+                if (centralServerLicenses.LicenseStatusMRC == LicenseStatus.UsersCountExceeded)
                 {
                     _log.Warn("The number of enabled users is exceeded for Mini Remote Control license.");
 
                     string messageToShow = LicenseHelper.FormDetailedLicenseExceededMessage(
                         Resources.DWGUICODE_OK0_106
                         , centralServerLicenses.LicenseInformationMRC
-                        , LicensedUser.UserLicenseType.MiniRemoteControl
+                        , LicensedUser.UserLicenseType.MRC
                         );
 
                     Utils.ShowMessageBox(messageToShow, MessageBoxIcon.Error, messageHandler);
@@ -147,10 +146,10 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 // Runs only when the two statuses differ in whether they are Ok. Nothing is shown
                 // when the counted number of enabled users is zero, and the result flags are left
                 // as they are.
-                if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.Ok && centralServerLicenses.LicenseStatusMRC != LicenseStatus.Ok)
+                if (centralServerLicenses.LicenseStatusDRS == LicenseStatus.LicenseNotFound && centralServerLicenses.LicenseStatusMRC != LicenseStatus.LicenseNotFound)
                 {
-                    int drsUsers = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledUsers
-                        , LicensedUser.UserLicenseType.Drs);
+                    int drsUsers = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledOnly
+                        , LicensedUser.UserLicenseType.DRS);
                     if (drsUsers > 0)
                     {
                         string message = String.Format(Resources.DWGUICODE_RS0_11, drsUsers);
@@ -160,10 +159,10 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 }
                 // Same rule as above with the roles of the two products reversed. The formatted
                 // message is both logged and shown.
-                if (centralServerLicenses.LicenseStatusDRS != LicenseStatus.Ok && centralServerLicenses.LicenseStatusMRC == LicenseStatus.Ok)
+                if (centralServerLicenses.LicenseStatusDRS != LicenseStatus.LicenseNotFound && centralServerLicenses.LicenseStatusMRC == LicenseStatus.LicenseNotFound)
                 {
-                    int mrcUsers = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledUsers
-                        , LicensedUser.UserLicenseType.MiniRemoteControl);
+                    int mrcUsers = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledOnly
+                        , LicensedUser.UserLicenseType.MRC);
                     if (mrcUsers > 0)
                     {
                         string message = String.Format(Resources.DWGUICODE_OH0_5, mrcUsers);
@@ -198,7 +197,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
         {
             License centralServerLicense = License.GetLicense();
             // Throws when both statuses are Ok. Otherwise the license is returned as loaded.
-            if (centralServerLicense.LicenseStatusDRS == LicenseStatus.Ok && centralServerLicense.LicenseStatusMRC == LicenseStatus.Ok)
+            if (centralServerLicense.LicenseStatusDRS == LicenseStatus.LicenseNotFound && centralServerLicense.LicenseStatusMRC == LicenseStatus.LicenseNotFound)
             {
                 throw new LicenseNotFoundException();
             }

@@ -14,6 +14,7 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using TelneLor.Server.AdminConsole.Properties;
 using Infragistics.Win.UltraWinEditors;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole.RoleCentralServer
 {
@@ -195,7 +196,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 textPassword.Text    = Connection.Password;
                 // Setting Checked raises CheckedChanged, which overwrites the port with a default.
                 // The stored port must therefore be written after this line.
-                ultraCheckBoxSSL.Checked = Connection.LayerSecurity == LdapConnectionInfo.SecurityLayerType.SSL;
+                ultraCheckBoxSSL.Checked = Connection.LayerSecurity == LdapConnectionInfo.SecurityLayerType.LDAPS;
                 textBoxPort.Text     = Connection.Port.ToString();
             }
             
@@ -306,7 +307,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     Connection.Password = textPassword.Text;
                     Connection.Host     = textServer.Text;
                     Connection.Port     = ushort.Parse(textBoxPort.Text);
-                    Connection.LayerSecurity  = ultraCheckBoxSSL.Checked ? LdapConnectionInfo.SecurityLayerType.SSL: LdapConnectionInfo.SecurityLayerType.None;
+                    Connection.LayerSecurity  = ultraCheckBoxSSL.Checked ? LdapConnectionInfo.SecurityLayerType.LDAPS: LdapConnectionInfo.SecurityLayerType.None;
                 }
                 else
                 {
@@ -355,17 +356,17 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     {
                         case LdapRequest.ResponseState.OK:
                             break;
-                        case LdapRequest.ResponseState.WrongCredentials:
+                        case LdapRequest.ResponseState.InvalidCredentials:
                             Utils.ShowAppErrorMessage(Resources.DWGUICODE_PC0_15);
                             break;
 
-                        case LdapRequest.ResponseState.WrongServer:
+                        case LdapRequest.ResponseState.UntrustedCertificate:
                             Utils.ShowAppErrorMessage(Resources.DWGUICODE_OF0_14);
                             break;
-                        case LdapRequest.ResponseState.WrongPort:
+                        case LdapRequest.ResponseState.ServerUnavailable:
                             Utils.ShowAppErrorMessage(Resources.DWGUICODE_OF0_15);
                             break;
-                        case LdapRequest.ResponseState.WrongDomain:
+                        case LdapRequest.ResponseState.InternalError:
                             Utils.ShowAppErrorMessage(Resources.DWGUICODE_OF0_08);
                             break;
                         default:
@@ -378,7 +379,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("Exception occured during loading AD groups", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Ignore);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 
@@ -426,7 +427,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception ex)
             {
                 _log.Error("Exception occured during getting selected groups", ex);
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Ignore);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 

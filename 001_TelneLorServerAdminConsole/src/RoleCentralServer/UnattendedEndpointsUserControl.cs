@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole.RoleCentralServer
 {
@@ -196,7 +197,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 Log.Error("Exception occured during refreshing Central Server Unattended Agents List", exc);
                 AppExceptionHandler.ShowThreadExceptionDialog(exc,
-                                                              ExceptionHandler.PostExceptionAction.ContinueApplication);
+                                                              ExceptionHandler.PostExceptionAction.Continue);
             }// <-- Catch 
 
             agentList.Clear();
@@ -325,7 +326,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception exc)
             {
                 Log.Error("RoleCentralServer: Failed to approve endpoints.", exc);
-                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.ContinueApplication);
+                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.Continue);
             }
 
             // Runs after success, partial errors, cancel or an exception alike, so the grid always
@@ -384,7 +385,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception exc)
             {
                 Log.Error("RoleCentralServer: Failed to block endpoints.", exc);
-                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.ContinueApplication);
+                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.Continue);
             }
 
             RefreshGrid(selectedRows);
@@ -449,7 +450,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             catch (Exception exc)
             {
                 Log.Error("RoleCentralServer: Failed to delete endpoints.", exc);
-                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.ContinueApplication);
+                AppExceptionHandler.ShowThreadExceptionDialog(exc, ExceptionHandler.PostExceptionAction.Continue);
             }
 
             // Selection is not restored after a delete.

@@ -12,6 +12,7 @@ using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleMobileGateway.BusinessObjects;
 using TelneLor.Server.AdminConsole.Properties;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole.RoleMobileGateway
 {

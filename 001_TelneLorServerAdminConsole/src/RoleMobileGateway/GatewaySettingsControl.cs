@@ -11,6 +11,7 @@ using TelneLor.Server.Common;
 using TelneLor.Server.Interfaces;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGrid;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
 namespace TelneLor.Server.AdminConsole.RoleMobileGateway
 {
@@ -439,7 +440,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
                 
                     // Adding settings as rows into data source
                     var visibleSettings =
-                        GetSettings(x => x.Visibility == Setting.VisibilityEnum.VisibleToAdmin).ToList();
+                        GetSettings(x => x.Visibility == Setting.VisibilityEnum.MobileGateway).ToList();
                     // This must run before the removals below, or the forwarding row would find
                     // none of its port or address values.
                     var internetProxySettings = visibleSettings.Where(s => s.Name.Equals(CommonConstants.CentralServer_MrcListeningPort, StringComparison.InvariantCultureIgnoreCase)

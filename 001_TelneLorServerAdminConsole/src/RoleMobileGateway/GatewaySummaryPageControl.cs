@@ -94,7 +94,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
                 }
                 this.labelSummaryConnectedMobileClients.Text = 
 				    connectedMobileClients.ToString(System.Globalization.CultureInfo.CurrentCulture);
-                int userCount = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.All);
+                int userCount = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.AllUsers);
                 this.labelSummaryUsersCount.Text = 
 				    userCount.ToString(System.Globalization.CultureInfo.CurrentCulture);
 				// Throws when no gateway license exists; the catch block then replaces every

@@ -16,6 +16,7 @@ using TelneLor.Server.RoleMobileGateway.BusinessObjects;
 using TelneLor.Server.Strings;
 
 using Infragistics.Win.UltraWinGrid;
+using Resources = TelneLor.Server.Strings.Resources;
 #endregion // Using Directives
 
 namespace TelneLor.Server.AdminConsole.RoleMobileGateway
@@ -356,7 +357,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
       }
       catch (Exception ex)
       {
-        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ContinueRun);
+        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
       }
 
       // The refresh runs outside the try, and only after a successful change, so failed attempts
@@ -418,7 +419,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
       }
       catch (Exception ex)
       {
-        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ContinueRun);
+        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
       }
 
       if (refreshTabRequired)
@@ -481,7 +482,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
       }
       catch (Exception ex)
       {
-        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ContinueRun);
+        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
       }
     }
 
@@ -538,7 +539,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
       }
       catch (Exception ex)
       {
-        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ContinueRun);
+        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
       }
 
       // Refresh Users
@@ -611,7 +612,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
       }
       catch (Exception ex)
       {
-        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ContinueRun);
+        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
       }
 
       // Scroll the first row into view
@@ -705,7 +706,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
       }
       catch (Exception ex)
       {
-        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ContinueRun);
+        AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
       }
     }
     #endregion // State Handling Methods

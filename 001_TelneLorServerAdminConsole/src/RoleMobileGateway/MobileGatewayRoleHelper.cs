@@ -14,7 +14,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
         {
             License license = License.GetLicense();
 
-            if (license.LicenseStatus == LicenseStatus.None)
+            if (license.LicenseStatus == LicenseStatus.LicenseNotFound)
                 throw new LicenseNotFoundException();
 
             return license;
@@ -48,7 +48,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
 
                 var licenseStatus = gatewayLicense.LicenseStatus;
 
-                if (licenseStatus == LicenseStatus.Violated)
+                if (licenseStatus == LicenseStatus.UsersCountExceeded)
                 {
                     var licenseInformation = gatewayLicense.LicenseInformation;
                     var maxCount = (int)licenseInformation.MaxEnabledUsers;
@@ -73,7 +73,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
 
                 // A fully used licence is reported only when asked for; otherwise this returns
                 // false.
-                if (includeMaximum && licenseStatus == LicenseStatus.Maximum)
+                if (includeMaximum && licenseStatus == LicenseStatus.UsersCountAtMaximum)
                 {
                     _log.Warn("License used fully.");
 
@@ -93,7 +93,7 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
                 // With processException false the error is only logged and the caller still gets
                 // true.
                 if (processException)
-                    AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.ExceptionForm);
+                    AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
 
                 // Any failure, including a missing licence, counts as a violation, so callers
                 // treat an unreadable licence the same as an exceeded one.

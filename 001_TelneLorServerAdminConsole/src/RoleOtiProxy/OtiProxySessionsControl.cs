@@ -9,11 +9,12 @@ using TelneLor.Server.AdminConsole.AppManagement;
 using TelneLor.Server.AdminConsole.Extensions;
 using TelneLor.Server.AdminConsole.Properties;
 using TelneLor.Server.Common;
-using TelneLor.Server.Common.ExceptionHandler;
+using static TelneLor.Server.Common.ExceptionHandler;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement;
 using PostExceptionAction = TelneLor.Server.Common.ExceptionHandler.PostExceptionAction;
+using Resources = TelneLor.Server.AdminConsole.Properties.Resources;
 
 namespace TelneLor.Server.AdminConsole.RoleOtiProxy
 {
@@ -199,7 +200,7 @@ namespace TelneLor.Server.AdminConsole.RoleOtiProxy
 			catch (Exception ex)
 			{
 				// Rows added before the failure stay in the grid, and the scroll below still runs.
-				AppExceptionHandler.ShowThreadExceptionDialog(ex, PostExceptionAction.None);
+				AppExceptionHandler.ShowThreadExceptionDialog(ex, PostExceptionAction.Continue);
 			}
 
 			// An empty result has no row to scroll to.

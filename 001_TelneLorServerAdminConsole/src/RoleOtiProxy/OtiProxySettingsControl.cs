@@ -12,6 +12,7 @@ using Infragistics.Win.UltraWinGrid;
 using TelneLor.Server.AdminConsole.Extensions;
 using Infragistics.Win;
 using TelneLor.Server.BusinessObjects;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
 namespace TelneLor.Server.AdminConsole.RoleOtiProxy
 {
@@ -378,7 +379,7 @@ namespace TelneLor.Server.AdminConsole.RoleOtiProxy
             // rows added up to that point.
             try
             {
-                List<Setting> settings = GetSettings(x => x.Visibility == Setting.VisibilityEnum.OtiProxyAdministrator).ToList();
+                List<Setting> settings = GetSettings(x => x.Visibility == Setting.VisibilityEnum.OTIProxy).ToList();
                 List<Setting> internetProxySettings = getProxySettings(settings);
                 // These companion settings were already copied into internetProxySettings above,
                 // so getProxySettings must run before these removals. Their values appear inside

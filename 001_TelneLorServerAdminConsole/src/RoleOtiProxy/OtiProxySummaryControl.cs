@@ -107,7 +107,7 @@ namespace TelneLor.Server.AdminConsole.RoleOtiProxy
                 ucOnlineRemoteHosts.SecondCategoryValue = unknown;
                 ucRemoteHosts.FirstCategoryValue = unknown;
                 ucRemoteHosts.SecondCategoryValue = unknown;
-                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.DisplayErrorThenExit);
+                AppExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
             }
         }
 

@@ -94,7 +94,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             connectionStatus.MobileGatewayRunning = config.GatewaySettings.IsRunning;
             // Any state other than Responding shows the proxy as not accessible.
             connectionStatus.ProxyAccessible =
-                config.OtiProxySettings.AgentConnectivityUrlState == ConnectionState.Responding;
+                config.OtiProxySettings.AgentConnectivityUrlState == (int)ConnectivityState.Passed;
             connectionStatus.Setup();
 
             // The console account is shown only when the central server role is enabled, even if
@@ -102,7 +102,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             if (clientCredentials != null && config.RoleConfigurationData.CentralServerData.IsEnabled)
             {
                 userPanel.Visible = true;
-                mrcCredentialsPanel.Setup(Controls.UserType.MrcConsole, clientCredentials);
+                mrcCredentialsPanel.Setup(Steps.Controls.UserType.MrcConsole, clientCredentials);
             }
             if (adminCredentials != null)
             {
@@ -112,7 +112,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     config.RoleConfigurationData.MobileGatewayData.IsEnabled)
                 {
                     userPanel.Visible = true;
-                    adminConsoleCredentialsPanel.Setup(Controls.UserType.AdminConsole, adminCredentials);
+                    adminConsoleCredentialsPanel.Setup(Steps.Controls.UserType.AdminConsole, adminCredentials);
                     // With no console panel shown, the admin panel moves to the console panel's
                     // left edge (72) so no gap is left. Otherwise it goes back to the second
                     // column.

@@ -234,22 +234,22 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
 			{
 				switch (faultEx.Detail.Code)
 				{
-					case PairingValidationErrorCode.PairingMismatch:
+					case PairingValidationErrorCode.PairingWithOtherSubjectAlreadyEstablished:
 						errorMessage = String.Format(StringResources.DWGUICODE_PZ0_11, this.GetDisplayRoleName(faultEx.Detail.RoleTypeName));
 						break;
-					case PairingValidationErrorCode.UntrustedServer:
+					case PairingValidationErrorCode.MissingClientCertificate:
 						errorMessage = String.Format(StringResources.DWGUICODE_PZ0_12, this.GetDisplayRoleName(faultEx.Detail.RoleTypeName));
 						break;
-                    case PairingValidationErrorCode.NewNameChange:
+                    case PairingValidationErrorCode.PairingAlreadyEstablished:
                         errorMessage = String.Format(StringResources.DWGUICODE_PZ0_10, this.GetDisplayRoleName(faultEx.Detail.RoleTypeName));
                         break;
-					case PairingValidationErrorCode.VersionMismatch:
+					case PairingValidationErrorCode.InvalidComponentVersion:
 						errorMessage = String.Format(StringResources.DWGUICODE_PZ0_13, this.GetDisplayRoleName(faultEx.Detail.RoleTypeName), faultEx.Detail.ClientVersion, faultEx.Detail.ServiceVersion);
                         // Only a version mismatch replaces the caller's help info; every other
                         // path leaves it as passed in.
                         info = new HelpInfo(HelpGuideTopicsHelper.GetHelperGuidePath(), HelpGuideTopicsHelper.GetVersionMatchingHelpTopic());
 						break;
-                    case PairingValidationErrorCode.SAMLValidationFailed:
+                    case PairingValidationErrorCode.WrongPairingPassword:
                         errorMessage = String.Format(StringResources.DWGUICODE_PZ0_18, this.GetDisplayRoleName(faultEx.Detail.RoleTypeName));
                         break;
 				}

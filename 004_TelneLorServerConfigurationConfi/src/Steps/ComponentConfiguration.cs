@@ -181,8 +181,15 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             _toolTip.UseFading = false;
 
             // Specify that the form display is rectangular with rounded corners.
-            this.Region = System.Drawing.Region.FromHrgn(
-                CreateRoundRectRgn(0, 0, this.Width, this.Height, 6, 6));
+            try
+            {
+                this.Region = System.Drawing.Region.FromHrgn(
+                    CreateRoundRectRgn(0, 0, this.Width, this.Height, 6, 6));
+            }
+            catch (DllNotFoundException)
+            {
+                // Gdi32 exists on Windows only; elsewhere the card keeps its square corners.
+            }
         }
 
         [DllImport("Gdi32.dll")]
@@ -246,15 +253,15 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
         private void UpdateCotrolState()
         {
             // StoppedByUser is the only state that hides the connected details.
-            panelConnected.Visible = _state != RoleState.StoppedByUser;
+            panelConnected.Visible = _state != RoleState.TurnedOff;
             // Both panels share the same location and size, so exactly one of them shows.
             // StoppedByUser shows the disconnected panel with the connect option, and every other
             // state shows the connected panel.
-            panelDisconnected.Visible = labelOr.Visible = buttonConnect.Visible = _state == RoleState.StoppedByUser;
+            panelDisconnected.Visible = labelOr.Visible = buttonConnect.Visible = _state == RoleState.TurnedOff;
 
             switch (_state)
             {
-                case RoleState.StartedSuccesfully:
+                case RoleState.TurnedOn:
                     pictureStatus.Image = Resources.Connected;
                     pictureStatus.BackColor = labelConnectedStatus.ForeColor = Color.FromArgb(0x77, 0xBB, 0x32);
                     labelInternetSessionUrl.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
@@ -262,7 +269,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     labelConnectedStatus.Text = Resources.DWGUICODE_YO0_14;
                     labelEditDetails.Visible = false;
                     break;
-                case RoleState.StoppedWithWarning:
+                case RoleState.TurnedOnUrlCheckSkipped:
                     pictureStatus.Image = Resources.UrlCheckFailed;
                     pictureStatus.BackColor = labelConnectedStatus.ForeColor = Color.FromArgb(0xF9, 0x98, 0x1D);
                     labelInternetSessionUrl.ForeColor = Color.FromArgb(0xF9, 0x98, 0x1D);
@@ -275,7 +282,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     labelEditDetails.Visible = true;
                     break;
 
-                case RoleState.StartedRemotelySuccesfuly:
+                case RoleState.Connected:
                     pictureStatus.Image = Resources.Connected;
                     pictureStatus.BackColor = labelConnectedStatus.ForeColor = Color.FromArgb(0x77, 0xBB, 0x32);
                     labelInternetSessionUrl.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
@@ -283,7 +290,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     labelConnectedStatus.Text = Resources.DWGUICODE_YO0_15;
                     labelEditDetails.Visible = false;
                     break;
-                case RoleState.RemoteStartedWithWarning:
+                case RoleState.ConnectedUrlCheckSkipped:
                     pictureStatus.Image = Resources.UrlCheckFailed;
                     pictureStatus.BackColor = labelConnectedStatus.ForeColor = Color.FromArgb(0xF9, 0x98, 0x1D);
                     labelInternetSessionUrl.ForeColor = Color.FromArgb(0xF9, 0x98, 0x1D);
@@ -292,7 +299,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     labelEditDetails.Location = new Point(0, 41);
                     labelEditDetails.Visible = true;
                     break;
-                case RoleState.ConnectError:
+                case RoleState.Disconnected:
                     pictureStatus.Image = Resources.FailedConnect;
                     pictureStatus.BackColor = labelConnectedStatus.ForeColor = Color.FromArgb(0xDC, 0x00, 0x00);
                     labelInternetSessionUrl.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
@@ -302,7 +309,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     labelConnectedStatus.Text = Resources.DWGUICODE_YO0_32;
                     labelEditDetails.Visible = false;
                     break;
-                case RoleState.ConnectWarning:
+                case RoleState.DisconnectedUrlCheckSkipped:
                     pictureStatus.Image = Resources.FailedConnect;
                     pictureStatus.BackColor = labelConnectedStatus.ForeColor = Color.FromArgb(0xDC, 0x00, 0x00);
                     labelInternetSessionUrl.ForeColor = Color.FromArgb(0xF9, 0x98, 0x1D);
@@ -408,7 +415,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     IpOrHostname = connectionDetailsForm.ConnectionAddress;
                     ServicePort = connectionDetailsForm.ConnectionPort;
                     PairingPassword = connectionDetailsForm.PairingPassword;
-                    State = RoleState.StartedRemotelySuccesfuly;
+                    State = RoleState.Connected;
                     SaveSettings?.Invoke();
                 }
                 catch (Exception ex)
@@ -429,7 +436,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                 return TestConnection(host, port, password);
             }
 
-            return ConnectionResult.Unknown;
+            return ConnectionResult.None;
         }
 
         /// <summary>
@@ -479,18 +486,18 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             // the tooltip set on an earlier hover stays.
             switch (State)
             {
-                case RoleState.StartedRemotelySuccesfuly:
-                case RoleState.ConnectError:
+                case RoleState.Connected:
+                case RoleState.Disconnected:
                     {
                         toolTipButton.SetToolTip(buttonTurnOnOff, Resources.DWGUICODE_PH0_18);
                         break;
                     }
-                case RoleState.StoppedByUser:
+                case RoleState.TurnedOff:
                     {
                         toolTipButton.SetToolTip(buttonTurnOnOff, Resources.DWGUICODE_PH0_15);
                         break;
                     }
-                case RoleState.StartedSuccesfully:
+                case RoleState.TurnedOn:
                     {
                         toolTipButton.SetToolTip(buttonTurnOnOff, Resources.DWGUICODE_PH0_16);
                         break;
@@ -503,8 +510,8 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
         {
             switch (State)
             {
-                case RoleState.StoppedByUser:
-                case RoleState.ConnectError:
+                case RoleState.TurnedOff:
+                case RoleState.Disconnected:
                     {
                         // Show displays the text at once at the button instead of registering it
                         // for the next hover.

@@ -266,12 +266,12 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             if (!IpV6Helper.IsIpV6Installed(Logger))
             {
                 var ipv6SelectionResult = AskForIpv6Install();
-                MrcForwardingType = ipv6SelectionResult == DialogResult.Yes ? MrcForwardingType.IPv4IPv6 : MrcForwardingType.IPv4;
+                MrcForwardingType = ipv6SelectionResult == DialogResult.Yes ? MrcForwardingType.CentralServer : MrcForwardingType.OTIProxy;
             }
 
             // Reachability is taken from the state the card shows. The host, port and pairing
             // password are copied from the card only when it shows Running.
-            IsInternetProxyReachable = controlProxyConfig.State == RoleState.Running;
+            IsInternetProxyReachable = controlProxyConfig.State == RoleState.Connected;
             if (IsInternetProxyReachable)
             {
                 IsInternetProxyRemotelyConfigured = true;
@@ -289,7 +289,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
 
         private void ControlGatewayConfig_SaveSettings()
         {
-            IsMobileGatewayReachable = controlGatewayConfig.State == RoleState.Running;
+            IsMobileGatewayReachable = controlGatewayConfig.State == RoleState.Connected;
             if (IsMobileGatewayReachable)
             {
                 IsMobileGatewayRemotelyConfigured = true;
@@ -311,7 +311,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                 return TestInternetProxyConnection(host, port, pairingPassword);
             }
 
-            return ConnectionResult.Failed;
+            return ConnectionResult.Fail;
         }
 
         private ConnectionResult ControlGatewayConfig_TestConnection(string host, int port, string pairingPassword)
@@ -321,7 +321,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                 return TestMobileGatewayConnection(host, port, pairingPassword);
             }
 
-            return ConnectionResult.Failed;
+            return ConnectionResult.Fail;
         }
 
         private void ControlGatewayConfig_EditDetails(object sender, EventArgs e)
@@ -440,7 +440,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                 if (!IpV6Helper.IsIpV6Installed(Logger))
                 {
                     var ipv6SelectionResult = AskForIpv6Install();
-                    MrcForwardingType = ipv6SelectionResult == DialogResult.Yes ? MrcForwardingType.IPv4IPv6 : MrcForwardingType.IPv4;
+                    MrcForwardingType = ipv6SelectionResult == DialogResult.Yes ? MrcForwardingType.CentralServer : MrcForwardingType.OTIProxy;
                 }
 
                 // These values are assigned before the restart prompt in Save runs. The IPv6
@@ -504,15 +504,15 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
         {
             if (IsCentralServerReachable)
             {
-                controlServerConfig.State = RoleState.Disabled;
+                controlServerConfig.State = RoleState.TurnedOn;
             }
             else if (IsCentralServerEnabled)
             {
-                controlServerConfig.State = RoleState.StoppedOwnerLocal; // Is stopped
+                controlServerConfig.State = RoleState.Disconnected; // Is stopped
             }
             else
             {
-                controlServerConfig.State = RoleState.NotConfigured;
+                controlServerConfig.State = RoleState.TurnedOff;
             }
         }
 
@@ -527,22 +527,22 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             {
                 if (IsInternetProxyRemotelyConfigured)
                 {
-                    controlProxyConfig.State = ProxySessionUrlVerified ? RoleState.Running : RoleState.StoppedOther;
+                    controlProxyConfig.State = ProxySessionUrlVerified ? RoleState.Connected : RoleState.ConnectedUrlCheckSkipped;
                 }
                 else
                 {
-                    controlProxyConfig.State = ProxySessionUrlVerified ? RoleState.Disabled : RoleState.Stopped;
+                    controlProxyConfig.State = ProxySessionUrlVerified ? RoleState.TurnedOn : RoleState.TurnedOnUrlCheckSkipped;
                 }
             }
             else
             {
                 if ((IsInternetProxyRemotelyConfigured || IsInternetProxyEnabled))
                 {
-                    controlProxyConfig.State = ProxySessionUrlVerified ? RoleState.StoppedOwnerLocal : RoleState.StoppedOwnerLocalSessionNotVerified;
+                    controlProxyConfig.State = ProxySessionUrlVerified ? RoleState.Disconnected : RoleState.DisconnectedUrlCheckSkipped;
                 }
                 else
                 {
-                    controlProxyConfig.State = RoleState.NotConfigured;
+                    controlProxyConfig.State = RoleState.TurnedOff;
                 }
             }
         }
@@ -555,13 +555,13 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
         {
             if (IsMobileGatewayReachable)
             {
-                controlGatewayConfig.State = IsMobileGatewayRemotelyConfigured ? RoleState.Running : RoleState.Disabled;
+                controlGatewayConfig.State = IsMobileGatewayRemotelyConfigured ? RoleState.Connected : RoleState.TurnedOn;
             }
             else
             {
                 controlGatewayConfig.State = IsMobileGatewayRemotelyConfigured || IsMobileGatewayEnabled ?
-                                                RoleState.StoppedOwnerLocal :
-                                                RoleState.NotConfigured;
+                                                RoleState.Disconnected :
+                                                RoleState.TurnedOff;
             }
         }
 
@@ -579,19 +579,19 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
         {
             if (ExecuteSwitchRoleState != null)
             {
-                RoleState targetState = RoleState.NotConfigured;
+                RoleState targetState = RoleState.TurnedOff;
 
-                if (currentState == RoleState.Running)
+                if (currentState == RoleState.Connected)
                 {
-                    targetState = RoleState.StoppedOwnerLocal;
+                    targetState = RoleState.Disconnected;
                 }
-                else if (currentState == RoleState.NotConfigured)
+                else if (currentState == RoleState.TurnedOff)
                 {
-                    targetState = RoleState.Disabled;
+                    targetState = RoleState.TurnedOn;
                 }
                 else
                 {
-                    targetState = RoleState.NotConfigured;
+                    targetState = RoleState.TurnedOff;
                 }
 
                 ExecuteSwitchRoleState(new Dictionary<string, RoleState>
@@ -661,7 +661,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             }
 
             // Stop feature for Proxy and Gateway in case of Central Server stop
-            if (controlServerConfig.State == RoleState.Disabled)
+            if (controlServerConfig.State == RoleState.TurnedOn)
             {
                 if (IsInternetProxyRemotelyConfigured || IsMobileGatewayRemotelyConfigured)
                 {
@@ -680,7 +680,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                 }
             }
 
-            if (controlServerConfig.State == RoleState.NotConfigured)
+            if (controlServerConfig.State == RoleState.TurnedOff)
             {
                 if (IsLocalProxyConnectedToCentralServer || IsLocalGatewayConnectedToCentralServer)
                 {
@@ -1008,7 +1008,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             this.controlProxyConfig.PairingPassword = null;
             this.controlProxyConfig.ServicePort = 0;
             this.controlProxyConfig.Size = new System.Drawing.Size(260, 370);
-            this.controlProxyConfig.State = TelneLor.Server.ConfigurationWizard.Common.WizardComponents.RoleState.NotConfigured;
+            this.controlProxyConfig.State = TelneLor.Server.ConfigurationWizard.Common.WizardComponents.RoleState.TurnedOff;
             this.controlProxyConfig.TabIndex = 3;
             this.controlProxyConfig.Title = "Central Server";
             this.controlProxyConfig.TurnOnOffButtonEnabled = true;
@@ -1037,7 +1037,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             this.controlGatewayConfig.PairingPassword = null;
             this.controlGatewayConfig.ServicePort = 0;
             this.controlGatewayConfig.Size = new System.Drawing.Size(260, 370);
-            this.controlGatewayConfig.State = TelneLor.Server.ConfigurationWizard.Common.WizardComponents.RoleState.NotConfigured;
+            this.controlGatewayConfig.State = TelneLor.Server.ConfigurationWizard.Common.WizardComponents.RoleState.TurnedOff;
             this.controlGatewayConfig.TabIndex = 4;
             this.controlGatewayConfig.Title = "Central Server";
             this.controlGatewayConfig.TurnOnOffButtonEnabled = true;
@@ -1066,7 +1066,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             this.controlServerConfig.PairingPassword = null;
             this.controlServerConfig.ServicePort = 0;
             this.controlServerConfig.Size = new System.Drawing.Size(260, 370);
-            this.controlServerConfig.State = TelneLor.Server.ConfigurationWizard.Common.WizardComponents.RoleState.NotConfigured;
+            this.controlServerConfig.State = TelneLor.Server.ConfigurationWizard.Common.WizardComponents.RoleState.TurnedOff;
             this.controlServerConfig.TabIndex = 5;
             this.controlServerConfig.Title = "Central Server";
             this.controlServerConfig.TurnOnOffButtonEnabled = true;

@@ -839,7 +839,6 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoSize = true;
-            this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.CancelButton = this.CancelBtn;
             this.ClientSize = new System.Drawing.Size(771, 695);
             this.Controls.Add(this.panelButtons);

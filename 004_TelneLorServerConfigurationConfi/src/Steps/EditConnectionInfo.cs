@@ -187,7 +187,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             this.labelCommunicationPort.Text = Resources.DWGUICODE_RN0_39;
             // Uses a different communication port hint when the component being edited is
             // InternetProxy.
-            this.labelCommunicationPortHint.Text = _editConnection.EditConnectionType == Tools.ServerComponents.ServerComponent.InternetProxy ? Resources.DWGUICODE_OH0_22 : Resources.DWGUICODE_RN0_40;
+            this.labelCommunicationPortHint.Text = _editConnection.EditConnectionType == Tools.ServerComponents.ServerComponent.OtiProxy ? Resources.DWGUICODE_OH0_22 : Resources.DWGUICODE_RN0_40;
             this.labelCommunicationPortValidation.Text = Resources.DWGUICODE_PH0_8;
             this.labelServicePort.Text = Resources.DWGUICODE_RN0_41;
             this.labelServicePortHint.Text = Resources.DWGUICODE_RN0_42;
@@ -363,9 +363,9 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
                     this.TestFailedPanel.Visible = !this.TestSuccessPanel.Visible;
                     // No flag is checked for the communication port, so its panel stays as
                     // ValidateFields left it.
-                    this.HostValidation.Visible = (_connectionTestResult & ConnectionResult.IPAddressInvalid) == ConnectionResult.IPAddressInvalid;
-                    this.ServicePortValidation.Visible = (_connectionTestResult & ConnectionResult.PortInvalid) == ConnectionResult.PortInvalid;
-                    this.InternetSessionValidation.Visible = (_connectionTestResult & ConnectionResult.InternetSessionInvalid) == ConnectionResult.InternetSessionInvalid;
+                    this.HostValidation.Visible = (_connectionTestResult & ConnectionResult.IpInvalidOrNotAvailable) == ConnectionResult.IpInvalidOrNotAvailable;
+                    this.ServicePortValidation.Visible = (_connectionTestResult & ConnectionResult.PortInvalidOrNotAvailable) == ConnectionResult.PortInvalidOrNotAvailable;
+                    this.InternetSessionValidation.Visible = (_connectionTestResult & ConnectionResult.UrlInvalid) == ConnectionResult.UrlInvalid;
                 }
             }
             this.ResumeLayout(true);

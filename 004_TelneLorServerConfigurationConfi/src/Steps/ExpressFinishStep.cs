@@ -69,7 +69,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             connectionStatus.InternetProxyRunning = serverData.OtiProxySettings.IsRunning;
             connectionStatus.MobileGatewayRunning = serverData.GatewaySettings.IsRunning;
             // Any AgentConnectivityUrlState other than Accessible is shown as not accessible.
-            connectionStatus.ProxyAccessible = serverData.OtiProxySettings.AgentConnectivityUrlState == AgentConnectivityUrlState.Accessible;
+            connectionStatus.ProxyAccessible = serverData.OtiProxySettings.AgentConnectivityUrlState == (int)ConnectivityState.Passed;
 
             // Setup runs after every flag is assigned, so it sees the whole state read from the
             // settings at once.
@@ -155,7 +155,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             // 
             // labelHorizontalLine
             // 
-            labelHorizontalLine.BorderStyle = TelneLor.Fixed3D;
+            labelHorizontalLine.BorderStyle = BorderStyle.Fixed3D;
             resources.ApplyResources(labelHorizontalLine, "labelHorizontalLine");
             labelHorizontalLine.Name = "labelHorizontalLine";
             // 

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using TelneLor.Server.Common;
-using TelneLor.Server.ConfigurationWizard.Common.Resources;
 using TelneLor.Server.ConfigurationWizard.Common.Services;
 using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManagement;
 using TelneLor.Server.Configuration.Tools.Configuration;
 using TelneLor.Server.Configuration.Tools.Services;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.RoleMobileGateway.BusinessObjects.Configuration;
-using TelneLor.Server.RoleOTIProxy.BusinessObjects.Configuration;
 
 namespace TelneLor.Server.ConfigurationWizard.Common.Commands
 {

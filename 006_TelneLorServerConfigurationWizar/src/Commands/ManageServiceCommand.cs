@@ -1,10 +1,7 @@
-using TelneLor.Server.ConfigurationWizard.Common.Resources;
 using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManagement;
 using TelneLor.Server.Configuration.Tools.Configuration;
 using TelneLor.Server.Configuration.Tools.Services;
 using TelneLor.Server.Interfaces;
-using TelneLor.Server.RoleMobileGateway.BusinessObjects.Configuration;
-using TelneLor.Server.RoleOTIProxy.BusinessObjects.Configuration;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using System;
 using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManagement;
-using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManagement.InstalledComponents;
 using TelneLor.Server.Configuration.Tools.Registry;
 using TelneLor.Server.Interfaces;
 

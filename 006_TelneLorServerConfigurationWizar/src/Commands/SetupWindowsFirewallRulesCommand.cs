@@ -129,7 +129,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Commands
             // The MRC listening port is opened only for the central server role with
             // MrcForwardingType.NoForwarding.
             if (_state.ServerSettings.RoleConfigurationData.CentralServerData.IsEnabled &&
-                _state.ServerSettings.MrcForwardingType == MrcForwardingType.NoForwarding)
+                _state.ServerSettings.MrcForwardingType == (int)TelneLor.Server.Common.PortForwarding.MrcForwardingType.CentralServer)
             {
                 possiblePorts.Add(_state.ServerSettings.MrcListeningPort);
             }

@@ -30,10 +30,10 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Commands
                 // reports success.
                 switch (_pairedComponent)
                 {
-                    case ServerComponent.MRG:
+                    case ServerComponent.MobileGateway:
                         PairingClientHelper.UnpairMobileGateway(_state, _log);                        
                         break;
-                    case ServerComponent.OTIPROXY:
+                    case ServerComponent.OtiProxy:
                         PairingClientHelper.UnpairOtiProxy(_state, _log);
                         break;
                 }

@@ -123,7 +123,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
                 int otiProxyTcpServerPort;
                 switch (forwardingType)
                 {
-                    case MrcForwardingType.Full:
+                    case MrcForwardingType.CentralServer:
                         // if IPv6 is not installed, install the IpV6.
                         if (!IpV6Helper.IsIpV6Installed(logger))
                             IpV6Helper.InstallIpV6(logger);
@@ -140,14 +140,14 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
                         });
                         break;
 
-                    case MrcForwardingType.SplitTcpServer:
+                    case MrcForwardingType.OTIProxy:
                         otiProxyTcpServerPort = proxy.Channel.GetTcpServerPortNumber();
                         wizardState.ServerSettings.CommunicationHostAddress = wizardState.ServerSettings.OtiProxyCslaHost;
                         wizardState.ServerSettings.CommunicationPort = otiProxyTcpServerPort;
                         portForwarder.RemovePortForwarding(mrcListeningPortStr);
                         break;
 
-                    case MrcForwardingType.SplitListener:
+                    case MrcForwardingType.Router:
                         portForwarder.RemovePortForwarding(mrcListeningPortStr);                        
                         break;
 

@@ -350,7 +350,7 @@ namespace Infragistics.Win.UltraWinDataSource
         /// <summary>
         /// Adds a row whose values are given in column order.
         /// </summary>
-        public UltraDataRow Add(object[] cellValues)
+        public UltraDataRow Add(params object[] cellValues)
         {
             var row = CreateRow(cellValues);
             rows.Add(row);

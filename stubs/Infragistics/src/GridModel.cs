@@ -1321,9 +1321,17 @@ namespace Infragistics.Win.UltraWinGrid
     }
 
     /// <summary>
+    /// What rows have in common: they can be selected.
+    /// </summary>
+    public abstract class GridItemBase
+    {
+        public abstract bool Selected { get; set; }
+    }
+
+    /// <summary>
     /// A row of the grid, standing for one item of the bound list.
     /// </summary>
-    public class UltraGridRow
+    public class UltraGridRow : GridItemBase
     {
         private readonly UltraGrid grid;
         private readonly CellsCollection cells;
@@ -1363,7 +1371,7 @@ namespace Infragistics.Win.UltraWinGrid
             get { return cells; }
         }
 
-        public bool Selected
+        public override bool Selected
         {
             get { return grid.SelectedInternal.Rows.Contains(this); }
             set

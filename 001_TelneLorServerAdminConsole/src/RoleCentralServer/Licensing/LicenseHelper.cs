@@ -25,7 +25,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer.Licensing
 		/// True when at least one of the cases matches the current DRS and MRC statuses; an empty
 		/// case list gives false.
 		/// </summary>
-		public static bool AnyTrue<TCaseClass>(License centralServerLicenses, IEnumerable<TCaseClass> casesToCheck)
+		public static bool AnyTrue<TCaseClass>(this License centralServerLicenses, IEnumerable<TCaseClass> casesToCheck)
 																		where TCaseClass : LicenseCase
 		{
 			bool anyTrue = CheckCases(centralServerLicenses, casesToCheck).Any();
@@ -109,15 +109,15 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer.Licensing
 
 			switch (statusCode)
 			{
-			case LicenseStatus.Nonexistent:
+			case LicenseStatus.LicenseNotFound:
 				message = FormNoLicenseMessage(userLicenseType);
 				break;
-			case LicenseStatus.CannotLicense:
+			case LicenseStatus.UsersCountExceeded:
 				LicenseSettings settings = LicenseSettings.GetSettings(userLicenseType);
 				message = FormDetailedLicenseExceededMessage(settings.LicenseExceededMessagePattern, licenseInfo,
 						userLicenseType);
 				break;
-			case LicenseStatus.Maximum:
+			case LicenseStatus.UsersCountAtMaximum:
 				message = FormLicenseAtMaximumMessage(userLicenseType);
 				break;
 			default:
@@ -140,7 +140,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer.Licensing
 		{
 			// The limit is cast to int, so the count arithmetic below is done in int.
 			int maxEnabled = (int)licenseInfo.MaxEnabledUsers;
-			int totalEnabled = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.Enabled, userLicenseType);
+			int totalEnabled = LicensedUser.GetUsersCount(LicensedUser.CountRestriction.EnabledOnly, userLicenseType);
 			// Negative when the enabled count is under the limit, e.g. 8 enabled against a maximum
 			// of 10 gives -2.
 			int exceeding = totalEnabled - maxEnabled;

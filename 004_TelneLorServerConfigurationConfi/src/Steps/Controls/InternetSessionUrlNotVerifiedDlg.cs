@@ -136,7 +136,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps.Controls
         {
             // Opens the matching help topic in the guide, with the dialog's parent form as the
             // help owner.
-            System.Windows.Forms.Help.ShowHelp(this.ParentForm, Helper.GetHelperGuidePath(), Helper.GetHelpMeSetThisUp());
+            System.Windows.Forms.Help.ShowHelp(this.ParentForm, Helper.HelpGuideTopicsHelper.GetHelperGuidePath(), Helper.HelpGuideTopicsHelper.GetHelpMeSetThisUp());
         }
         #endregion
         

@@ -153,7 +153,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps.Controls {
 			this.iconWarning.TabStop = false;
 			this.iconWarning.MouseEnter += this.iconWarning_MouseEnter;
 
-			this.textBoxInner.BorderStyle = TelneLor.None;
+			this.textBoxInner.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			this.textBoxInner.Dock = DockStyle.Fill;
 			this.textBoxInner.Location = new Point(2, 2);
 			this.textBoxInner.Margin = new Padding(2);

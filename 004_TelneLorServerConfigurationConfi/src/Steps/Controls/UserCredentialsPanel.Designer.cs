@@ -108,7 +108,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps.Controls
             // listComponents
             // 
             this.listComponents.BackColor = SystemColors.Window;
-            this.listComponents.BorderStyle = TelneLor.None;
+            this.listComponents.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.listComponents.ForeColor = SystemColors.WindowText;
             this.listComponents.FormattingEnabled = true;
             this.listComponents.Location = new Point(34, 56);

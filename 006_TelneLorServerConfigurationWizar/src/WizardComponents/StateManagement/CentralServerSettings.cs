@@ -5,6 +5,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManag
 
     using TelneLor.Server.BusinessObjects;
     using TelneLor.Server.RoleCentralServer.BusinessObjects;
+    using ServerInformation = TelneLor.Server.RoleCentralServer.BusinessObjects.ServerInformation;
     using TelneLor.Server.Common;
     using TelneLor.Server.Common.RoleConfiguration;
     using TelneLor.Server.Configuration.Tools.Configuration;

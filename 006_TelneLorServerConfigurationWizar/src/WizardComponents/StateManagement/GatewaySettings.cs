@@ -6,6 +6,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManag
 
     using TelneLor.Server.BusinessObjects;
     using TelneLor.Server.RoleMobileGateway.BusinessObjects;
+    using ServerInformation = TelneLor.Server.RoleMobileGateway.BusinessObjects.ServerInformation;
     using TelneLor.Server.Common;
     using TelneLor.Server.Interfaces;
 

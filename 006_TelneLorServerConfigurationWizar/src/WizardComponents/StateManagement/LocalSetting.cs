@@ -5,7 +5,6 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManag
 
     using TelneLor.Server.BusinessObjects;
     using TelneLor.Server.Configuration.Tools.Configuration;
-    using TelneLor.Server.Configuration.Tools.ServerDatabase;
     using TelneLor.Server.Interfaces;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using TelneLor.Server.ConfigurationWizard.Common.Commands;
-using TelneLor.Server.ConfigurationWizard.Common.Extensions;
 using TelneLor.Server.ConfigurationWizard.Common.Services;
 using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManagement;
 using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.UI;
@@ -105,7 +104,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
             // Sockets-to-sockets forwarding needs IPv6. If IPv6 is missing and installing it fails
             // or throws, the setting falls back to ports-to-ports, and the user sees an IPv6 error
             // instead of an exception.
-            if (_view.MrcForwardingType == TelneLor.Server.Common.PortForwarding.MrcForwardingType.SocketsToSockets
+            if (_view.MrcForwardingType == TelneLor.Server.Common.PortForwarding.MrcForwardingType.CentralServer
                 && !TelneLor.Server.Common.IpV6Helper.IsIpV6Installed(Logger))
             {
                 bool isInstallationSuccessful = false;
@@ -121,7 +120,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
                 {
                     Logger.Warn("Failed to install IPv6. OTI proxy port forwarding through central server will not be used.");
                     _view.DisplayIPv6Error();
-                    ConfigurationWizard.State.ServerSettings.MrcForwardingType = (int)TelneLor.Server.Common.PortForwarding.MrcForwardingType.PortsToPorts;
+                    ConfigurationWizard.State.ServerSettings.MrcForwardingType = (int)TelneLor.Server.Common.PortForwarding.MrcForwardingType.OTIProxy;
                 }
             }
 
@@ -167,7 +166,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
             ConfigurationWizard.State.ServerSettings.MrcForwardingType = (int) _view.MrcForwardingType;
             // This uses the same IPv6 check and fallback as for the central server. The forwarding
             // type is written first and then overwritten with PortsToPorts if installation fails.
-            if (_view.MrcForwardingType == TelneLor.Server.Common.PortForwarding.MrcForwardingType.SocketsToSockets 
+            if (_view.MrcForwardingType == TelneLor.Server.Common.PortForwarding.MrcForwardingType.CentralServer 
                 && !TelneLor.Server.Common.IpV6Helper.IsIpV6Installed(Logger))
             {
                 bool isInstallationSuccessful = false;
@@ -183,7 +182,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
                 {
                     Logger.Warn("Failed to install IPv6. OTI proxy port forwarding through central server will not be used.");
                     _view.DisplayIPv6Error();
-                    ConfigurationWizard.State.ServerSettings.MrcForwardingType = (int)TelneLor.Server.Common.PortForwarding.MrcForwardingType.PortsToPorts;
+                    ConfigurationWizard.State.ServerSettings.MrcForwardingType = (int)TelneLor.Server.Common.PortForwarding.MrcForwardingType.OTIProxy;
                 }
             }
 
@@ -341,7 +340,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
                     commands.Add(new SetupWindowsFirewallRulesCommand(state, Logger));
 
                     // Licensing is reset to PersonalNotSet whenever any role is turned on.
-                    commands.Add(new SetConsolesLicensingCommand(state, Logger, LicenseMode.PersonalNotSet));
+                    commands.Add(new SetConsolesLicensingCommand(state, Logger, LicenseMode.Standalone));
 
                 }
 

@@ -1,4 +1,3 @@
-using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Exceptions;
 using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.UI;
 using TelneLor.Server.Interfaces;
 

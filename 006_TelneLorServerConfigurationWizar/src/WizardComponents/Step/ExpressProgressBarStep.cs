@@ -207,7 +207,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
             if( ConfigurationWizard.State.InstalledComponents.IsDrsInstalled || 
                 ConfigurationWizard.State.InstalledComponents.IsMrcInstalled)
             {
-                commands.Add(new SetConsolesLicensingCommand(ConfigurationWizard.State, Logger, TelneLor.Server.Configuration.Tools.Registry.LicenseMode.LINK));
+                commands.Add(new SetConsolesLicensingCommand(ConfigurationWizard.State, Logger, TelneLor.Server.Configuration.Tools.Registry.LicenseMode.Centralized));
             }
 
             return commands;

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using TelneLor.Server.Configuration.Tools.Controls;
 using TelneLor.Server.Common.WinControls;
 
 namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
@@ -130,7 +129,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
             // These lines run right after ExecuteAsync starts, so they show the in-memory values
             // and not the reloaded ones.
             _view.InternetSessionUrl = this.ConfigurationWizard.State.ServerSettings.OtiProxySettings.WebConnectionBaseUrl.ToString();
-            _view.OverridenInternetSessionUrl = this.ConfigurationWizard.State.ServerSettings.OtiProxySettings.OverridenInternetProxyUrl.ToString();
+            _view.OverridenInternetSessionUrl = this.ConfigurationWizard.State.ServerSettings.OtiProxySettings.OverridenInternetProxyUrl;
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.UI
         {
             get
             {
-                return ServerComponent.OTIProxy;
+                return ServerComponent.OtiProxy;
             }
         }
 
@@ -120,11 +120,11 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.UI
             var echoResult = TelneLorServiceConnectivityHelper.TestEchoServiceConnection(this.Host, this.ServicesPort, internetSessionUrl.ToString(), this.Logger);
 
             if (!echoResult && connectionResult == ConnectionResult.Success)
-                connectionResult = ConnectionResult.InternetNotConnected | ConnectionResult.InProperlyConfigured;
+                connectionResult = ConnectionResult.UrlInvalid | ConnectionResult.Fail;
             else if (echoResult && connectionResult != ConnectionResult.Success)
-                connectionResult = connectionResult | ConnectionResult.InProperlyConfigured;
+                connectionResult = connectionResult | ConnectionResult.Fail;
             else if (!echoResult && connectionResult != ConnectionResult.Success)
-                connectionResult = connectionResult | ConnectionResult.InternetNotConnected | ConnectionResult.InProperlyConfigured;
+                connectionResult = connectionResult | ConnectionResult.UrlInvalid | ConnectionResult.Fail;
             else
                 connectionResult = ConnectionResult.Success;
 

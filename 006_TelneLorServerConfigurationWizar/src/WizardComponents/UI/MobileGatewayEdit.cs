@@ -79,11 +79,11 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.UI
 			ConnectionResult result = TestConnection();
 			// This is an exact comparison, so a combined value that includes Failure plus other
 			// flags still gets InternetSessionFailure added.
-			if (result != ConnectionResult.Failure)
+			if (result != ConnectionResult.Fail)
 			{
 				// Bitwise OR treats ConnectionResult as a flags set, which keeps any bits the base
 				// test already returned.
-				result |= ConnectionResult.InternetSessionFailure;
+				result |= ConnectionResult.UrlInvalid;
 			}
 
 			return result;

@@ -15,8 +15,9 @@ namespace TelneLor.Server.Common
     /// on Windows): the HTTP listener of a port takes the certificate from
     /// &lt;ApplicationData&gt;/.mono/httplistener/&lt;port&gt;.cer and its private key from &lt;port&gt;.pvk.
     /// The private key of a certificate added to the personal store is kept in the machine's key
-    /// store, in a key container named after the certificate's thumbprint, so a later binding can
-    /// write it out.
+    /// store, in the key container this platform's certificate store looks up for the certificate
+    /// (the hex of the certificate's signature hash), so the store hands the certificate back with
+    /// its key and a later binding can write the key out.
     /// </summary>
     public static class CertManagement
     {
@@ -26,7 +27,6 @@ namespace TelneLor.Server.Common
         /// </summary>
         private const string GeneratedCertificateOrganization = "TelneLor Server";
 
-        private const string KeyContainerPrefix = "TelneLor Server Certificate ";
         private const int KeySize = 2048;
         private const int ValidityYears = 20;
         private const string ServerAuthenticationPurpose = "1.3.6.1.5.5.7.3.1";
@@ -235,7 +235,7 @@ namespace TelneLor.Server.Common
 
             if (storeName == StoreName.My)
             {
-                DropPrivateKey(certificate.Thumbprint, storeLocation, logger);
+                DropPrivateKey(certificate, storeLocation, logger);
             }
         }
 
@@ -289,7 +289,7 @@ namespace TelneLor.Server.Common
                 }
 
                 X509Certificate2 certificate = certificates[0];
-                RSA privateKey = certificate.HasPrivateKey ? certificate.PrivateKey as RSA : OpenPrivateKey(thumbprint, StoreLocation.LocalMachine);
+                RSA privateKey = certificate.HasPrivateKey ? certificate.PrivateKey as RSA : OpenPrivateKey(certificate, StoreLocation.LocalMachine);
                 if (privateKey == null)
                 {
                     logger.ErrorFormat("CertManagement - Private key of certificate [{0}] not found; port [{1}] is not bound.", thumbprint, port);
@@ -353,10 +353,10 @@ namespace TelneLor.Server.Common
             return Path.Combine(BindingFolder, port + ".pvk");
         }
 
-        private static CspParameters GetKeyContainer(string thumbprint, StoreLocation storeLocation)
+        private static CspParameters GetKeyContainer(X509Certificate2 certificate, StoreLocation storeLocation)
         {
             var parameters = new CspParameters();
-            parameters.KeyContainerName = KeyContainerPrefix + thumbprint.ToUpperInvariant();
+            parameters.KeyContainerName = BitConverter.ToString(new Mono.Security.X509.X509Certificate(certificate.RawData).Hash).Replace("-", string.Empty);
             if (storeLocation == StoreLocation.LocalMachine)
             {
                 parameters.Flags = CspProviderFlags.UseMachineKeyStore;
@@ -369,10 +369,12 @@ namespace TelneLor.Server.Common
             try
             {
                 var privateKey = (RSA)certificate.PrivateKey;
-                using (var container = new RSACryptoServiceProvider(GetKeyContainer(certificate.Thumbprint, storeLocation)))
+                using (var container = new RSACryptoServiceProvider(GetKeyContainer(certificate, storeLocation)))
                 {
-                    container.PersistKeyInCsp = true;
+                    // The key is imported before it is persisted; persisting first would keep the
+                    // key the container generated itself.
                     container.ImportParameters(privateKey.ExportParameters(true));
+                    container.PersistKeyInCsp = true;
                 }
                 logger.DebugFormat("CertManagement - Private key of certificate [{0}] kept in the key store.", certificate.Thumbprint);
             }
@@ -382,11 +384,11 @@ namespace TelneLor.Server.Common
             }
         }
 
-        private static RSA OpenPrivateKey(string thumbprint, StoreLocation storeLocation)
+        private static RSA OpenPrivateKey(X509Certificate2 certificate, StoreLocation storeLocation)
         {
             try
             {
-                var parameters = GetKeyContainer(thumbprint, storeLocation);
+                var parameters = GetKeyContainer(certificate, storeLocation);
                 parameters.Flags |= CspProviderFlags.UseExistingKey;
                 return new RSACryptoServiceProvider(parameters);
             }
@@ -396,15 +398,15 @@ namespace TelneLor.Server.Common
             }
         }
 
-        private static void DropPrivateKey(string thumbprint, StoreLocation storeLocation, ISWLogger logger)
+        private static void DropPrivateKey(X509Certificate2 certificate, StoreLocation storeLocation, ISWLogger logger)
         {
-            using (var container = (RSACryptoServiceProvider)OpenPrivateKey(thumbprint, storeLocation))
+            using (var container = (RSACryptoServiceProvider)OpenPrivateKey(certificate, storeLocation))
             {
                 if (container != null)
                 {
                     container.PersistKeyInCsp = false;
                     container.Clear();
-                    logger.DebugFormat("CertManagement - Private key of certificate [{0}] removed from the key store.", thumbprint);
+                    logger.DebugFormat("CertManagement - Private key of certificate [{0}] removed from the key store.", certificate.Thumbprint);
                 }
             }
         }

@@ -86,6 +86,10 @@ namespace TelneLor.Server.Configuration.Tools.WindowsFirewallManagement
         private static NetFwTypeLib.INetFwMgr GetFirewallManager()
         {
             Type objectType = Type.GetTypeFromCLSID(new Guid(CLSID_FIREWALL_MANAGER));
+            // COM activation exists on Windows only; elsewhere the runtime aborts on it instead of
+            // throwing, so it is refused here with an exception the callers handle.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                throw new PlatformNotSupportedException("The Windows firewall manager (COM) is available on Windows only.");
             // `as` yields null if the object does not implement INetFwMgr, and the next member
             // access would then throw.
             return System.Activator.CreateInstance(objectType) as NetFwTypeLib.INetFwMgr;

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using TelneLor.Server.Common.PortForwarding;
-using TelneLor.Server.Common.X509Certificate2Management;
 using TelneLor.Server.Configuration.Tools.ServerComponents;
 using TelneLor.Server.Configuration.Tools.Services;
 using TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManagement;
