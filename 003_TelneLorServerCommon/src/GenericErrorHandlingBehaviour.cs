@@ -54,6 +54,9 @@ namespace TelneLor.Server.Common
 		/// Client-facing text is either a HandledException message or a generic resource string;
 		/// details of other exceptions only reach the log.
 		/// </summary>
+		// Each fault names its code: Mono cannot write a fault without one.
+		private static readonly FaultCode SenderFaultCode = new FaultCode("Sender");
+
 		public void ProvideFault(Exception error, MessageVersion version, ref Message fault) {
 			
 			// Faults the service raised itself are left as WCF built them.
@@ -62,7 +65,7 @@ namespace TelneLor.Server.Common
 			}
 
 			if (error is HandledException) {
-				FaultException handledFaultException = new FaultException(error.Message);
+				FaultException handledFaultException = new FaultException(new FaultReason(error.Message), SenderFaultCode);
 				MessageFault handledMessageFault = handledFaultException.CreateMessageFault();
 				fault = Message.CreateMessage(version, handledMessageFault, handledFaultException.Action);
 				return;
@@ -71,14 +74,15 @@ namespace TelneLor.Server.Common
 			// GetBaseException walks to the innermost exception, so a HandledException wrapped by
 			// other layers still passes its message through.
 			if (error.GetBaseException() is HandledException) {
-				FaultException handledFaultException = new FaultException(error.GetBaseException().Message);
+				FaultException handledFaultException = new FaultException(new FaultReason(error.GetBaseException().Message), SenderFaultCode);
 				MessageFault handledMessageFault = handledFaultException.CreateMessageFault();
 				fault = Message.CreateMessage(version, handledMessageFault, handledFaultException.Action);
 				return;
 			}
 
 			// Get action name.
-			string action = OperationContext.Current.IncomingMessageHeaders.Action;
+			// An error outside any operation (a request that reaches no operation) has no context.
+			string action = OperationContext.Current?.IncomingMessageHeaders.Action ?? "urn:unknown";
 			var uri = new UriBuilder(action);
 			string[] actionNameParts = uri.Path.Split('/');
 			string actionName = actionNameParts.Last();
@@ -87,7 +91,7 @@ namespace TelneLor.Server.Common
 			logger.ErrorFormat("{0}.{1} service - Unexpected error occured. Error: {2}, \r\nStackTrace: {3}", serviceName, actionName, error.Message, error.StackTrace);
 
 			// Provide generic info to client.
-			var genericFaultException = new FaultException(Resources.RoleCentralServer_Common_InternalServerErrorMessage);
+			var genericFaultException = new FaultException(new FaultReason(Resources.RoleCentralServer_Common_InternalServerErrorMessage), SenderFaultCode);
 			MessageFault messageFault = genericFaultException.CreateMessageFault();
 			fault = Message.CreateMessage(version, messageFault, genericFaultException.Action);
 		}

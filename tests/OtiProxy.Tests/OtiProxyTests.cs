@@ -115,7 +115,7 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
         public void RetentionDeletesSessionRowsTheEngineNoLongerHolds()
         {
             OtiSession active = CreateSession();
-            string stale = "9" + active.SessionId.Substring(1);
+            string stale = (active.SessionId[0] == '9' ? "8" : "9") + active.SessionId.Substring(1);
             OtiProxyFixture.Execute("INSERT INTO [OTIProxy_Session] ([SessionId], [SessionState], [Traffic]) VALUES (@Name, @Value, 0)", stale, (int)OtiSessionState.SessionCreated);
 
             Assert.True(OtiProxyFixture.WaitFor(() => OtiProxyFixture.Query("SELECT [SessionId] FROM [OTIProxy_Session] WHERE [SessionId] = @Name", stale) == null));
