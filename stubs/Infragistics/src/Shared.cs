@@ -60,6 +60,19 @@ namespace Infragistics.Shared
             get { return typeof(T); }
         }
 
+        /// <summary>The item that matches its key; an unknown key throws, as a keyed lookup does.</summary>
+        protected T ItemWithKey(Func<T, bool> match, string key)
+        {
+            foreach (var item in Items)
+            {
+                if (match(item))
+                {
+                    return item;
+                }
+            }
+            throw new ArgumentException("Key not found: " + key, "key");
+        }
+
         public T this[int index]
         {
             get { return Items[index]; }

@@ -208,12 +208,7 @@ namespace Infragistics.Win.UltraWinTabControl
         {
             get
             {
-                var tab = Items.FirstOrDefault(t => t.Key == key);
-                if (tab == null)
-                {
-                    throw new ArgumentException("Key not found: " + key, "key");
-                }
-                return tab;
+                return ItemWithKey(t => t.Key == key, key);
             }
         }
 
@@ -635,12 +630,7 @@ namespace Infragistics.Win.UltraWinStatusBar
         {
             get
             {
-                var panel = Items.FirstOrDefault(p => p.Key == key);
-                if (panel == null)
-                {
-                    throw new ArgumentException("Key not found: " + key, "key");
-                }
-                return panel;
+                return ItemWithKey(p => p.Key == key, key);
             }
         }
 

@@ -619,12 +619,7 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             get
             {
-                var group = Items.FirstOrDefault(g => g.Key == key);
-                if (group == null)
-                {
-                    throw new ArgumentException("Key not found: " + key, "key");
-                }
-                return group;
+                return ItemWithKey(g => g.Key == key, key);
             }
         }
 
@@ -694,12 +689,7 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             get
             {
-                var tab = Items.FirstOrDefault(t => t.Key == key);
-                if (tab == null)
-                {
-                    throw new ArgumentException("Key not found: " + key, "key");
-                }
-                return tab;
+                return ItemWithKey(t => t.Key == key, key);
             }
         }
 

@@ -117,12 +117,7 @@ namespace Infragistics.Win.UltraWinListView
         {
             get
             {
-                var column = Items.FirstOrDefault(c => c.Key == key);
-                if (column == null)
-                {
-                    throw new ArgumentException("Key not found: " + key, "key");
-                }
-                return column;
+                return ItemWithKey(c => c.Key == key, key);
             }
         }
 

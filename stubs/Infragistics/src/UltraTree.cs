@@ -568,12 +568,7 @@ namespace Infragistics.Win.UltraWinTree
         {
             get
             {
-                var node = Items.FirstOrDefault(n => n.Key == key);
-                if (node == null)
-                {
-                    throw new ArgumentException("Key not found: " + key, "key");
-                }
-                return node;
+                return ItemWithKey(n => n.Key == key, key);
             }
         }
 

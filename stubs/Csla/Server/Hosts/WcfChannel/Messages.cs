@@ -46,18 +46,18 @@ namespace Csla.Server.Hosts.WcfChannel
     }
 
     /// <summary>
-    /// Request to create an object.
+    /// Base of the requests that name a business object type and its criteria.
     /// </summary>
     [DataContract(Namespace = WcfPortalNamespace.Value)]
-    public class CreateRequest : WcfMessage
+    public abstract class CriteriaRequest : WcfMessage
     {
         /// <summary>Creates an empty request.</summary>
-        public CreateRequest()
+        protected CriteriaRequest()
         {
         }
 
         /// <summary>Creates a request.</summary>
-        public CreateRequest(Type objectType, object criteria, DataPortalContext context)
+        protected CriteriaRequest(Type objectType, object criteria, DataPortalContext context)
         {
             ObjectType = objectType;
             Criteria = criteria;
@@ -87,10 +87,28 @@ namespace Csla.Server.Hosts.WcfChannel
     }
 
     /// <summary>
+    /// Request to create an object.
+    /// </summary>
+    [DataContract(Namespace = WcfPortalNamespace.Value)]
+    public class CreateRequest : CriteriaRequest
+    {
+        /// <summary>Creates an empty request.</summary>
+        public CreateRequest()
+        {
+        }
+
+        /// <summary>Creates a request.</summary>
+        public CreateRequest(Type objectType, object criteria, DataPortalContext context)
+            : base(objectType, criteria, context)
+        {
+        }
+    }
+
+    /// <summary>
     /// Request to fetch an object.
     /// </summary>
     [DataContract(Namespace = WcfPortalNamespace.Value)]
-    public class FetchRequest : WcfMessage
+    public class FetchRequest : CriteriaRequest
     {
         /// <summary>Creates an empty request.</summary>
         public FetchRequest()
@@ -99,31 +117,8 @@ namespace Csla.Server.Hosts.WcfChannel
 
         /// <summary>Creates a request.</summary>
         public FetchRequest(Type objectType, object criteria, DataPortalContext context)
+            : base(objectType, criteria, context)
         {
-            ObjectType = objectType;
-            Criteria = criteria;
-            Context = context;
-        }
-
-        /// <summary>Gets or sets the business object type.</summary>
-        public Type ObjectType { get; set; }
-
-        /// <summary>Gets or sets the criteria.</summary>
-        public object Criteria { get; set; }
-
-        /// <summary>Gets or sets the client context (user).</summary>
-        public DataPortalContext Context { get; set; }
-
-        internal override object[] GetContent()
-        {
-            return new object[] { WriteType(ObjectType), Criteria, Context };
-        }
-
-        internal override void SetContent(object[] content)
-        {
-            ObjectType = ReadType(content[0]);
-            Criteria = content[1];
-            Context = (DataPortalContext)content[2];
         }
     }
 
@@ -167,7 +162,7 @@ namespace Csla.Server.Hosts.WcfChannel
     /// Request to delete an object.
     /// </summary>
     [DataContract(Namespace = WcfPortalNamespace.Value)]
-    public class DeleteRequest : WcfMessage
+    public class DeleteRequest : CriteriaRequest
     {
         /// <summary>Creates an empty request.</summary>
         public DeleteRequest()
@@ -176,31 +171,8 @@ namespace Csla.Server.Hosts.WcfChannel
 
         /// <summary>Creates a request.</summary>
         public DeleteRequest(Type objectType, object criteria, DataPortalContext context)
+            : base(objectType, criteria, context)
         {
-            ObjectType = objectType;
-            Criteria = criteria;
-            Context = context;
-        }
-
-        /// <summary>Gets or sets the business object type.</summary>
-        public Type ObjectType { get; set; }
-
-        /// <summary>Gets or sets the criteria.</summary>
-        public object Criteria { get; set; }
-
-        /// <summary>Gets or sets the client context (user).</summary>
-        public DataPortalContext Context { get; set; }
-
-        internal override object[] GetContent()
-        {
-            return new object[] { WriteType(ObjectType), Criteria, Context };
-        }
-
-        internal override void SetContent(object[] content)
-        {
-            ObjectType = ReadType(content[0]);
-            Criteria = content[1];
-            Context = (DataPortalContext)content[2];
         }
     }
 
