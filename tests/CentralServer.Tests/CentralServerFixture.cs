@@ -41,6 +41,14 @@ namespace TelneLor.Server.RoleCentralServer.Tests
     /// </summary>
     public sealed class CentralServerFixture : IDisposable
     {
+        /// <summary>A random serial number kept positive (high bit clear), as X.509 wants it.</summary>
+        private static byte[] PositiveSerialNumber()
+        {
+            byte[] serial = Guid.NewGuid().ToByteArray();
+            serial[0] &= 0x7F;
+            return serial;
+        }
+
         public const string CentralServerRoleName = "TelneLor.Server.RoleCentralServer.Executive.ExecutiveSubSystems";
         private const string OtiProxyRoleName = "TelneLor.Server.RoleOTIProxy.Executive.ExecutiveSubSystems";
 
@@ -232,7 +240,7 @@ namespace TelneLor.Server.RoleCentralServer.Tests
             var key = new RSACryptoServiceProvider(2048);
             var builder = new Mono.Security.X509.X509CertificateBuilder(3)
             {
-                SerialNumber = Guid.NewGuid().ToByteArray(),
+                SerialNumber = PositiveSerialNumber(),
                 IssuerName = "CN=localhost",
                 SubjectName = "CN=localhost",
                 NotBefore = DateTime.UtcNow.AddDays(-1),

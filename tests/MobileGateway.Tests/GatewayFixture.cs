@@ -231,6 +231,14 @@ namespace TelneLor.Server.RoleMobileGateway.Tests
     /// </summary>
     public sealed class TestCertificate : IDisposable
     {
+        /// <summary>A random serial number kept positive (high bit clear), as X.509 wants it.</summary>
+        private static byte[] PositiveSerialNumber()
+        {
+            byte[] serial = Guid.NewGuid().ToByteArray();
+            serial[0] &= 0x7F;
+            return serial;
+        }
+
         private readonly RSACryptoServiceProvider key;
         private readonly string keyContainerName;
         private readonly List<StoreName> stores = new List<StoreName>();
@@ -249,7 +257,7 @@ namespace TelneLor.Server.RoleMobileGateway.Tests
         {
             var key = new RSACryptoServiceProvider(2048);
             var builder = new Mono.Security.X509.X509CertificateBuilder(3);
-            builder.SerialNumber = Guid.NewGuid().ToByteArray();
+            builder.SerialNumber = PositiveSerialNumber();
             builder.IssuerName = "CN=localhost";
             builder.SubjectName = "CN=localhost";
             builder.NotBefore = DateTime.UtcNow.AddDays(-1);

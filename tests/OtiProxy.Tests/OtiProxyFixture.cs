@@ -39,6 +39,14 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
     /// </summary>
     public sealed class OtiProxyFixture : IDisposable
     {
+        /// <summary>A random serial number kept positive (high bit clear), as X.509 wants it.</summary>
+        private static byte[] PositiveSerialNumber()
+        {
+            byte[] serial = Guid.NewGuid().ToByteArray();
+            serial[0] &= 0x7F;
+            return serial;
+        }
+
         private readonly ISWLogger log = new SWLogger();
         private readonly CancellationTokenSource shutdown = new CancellationTokenSource();
         private readonly string folder = Path.Combine(Path.GetTempPath(), "OtiProxyTests-" + Guid.NewGuid().ToString("N"));
@@ -245,7 +253,7 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
         {
             var key = new RSACryptoServiceProvider(2048);
             var builder = new Mono.Security.X509.X509CertificateBuilder(3);
-            builder.SerialNumber = Guid.NewGuid().ToByteArray();
+            builder.SerialNumber = PositiveSerialNumber();
             builder.IssuerName = "CN=localhost";
             builder.SubjectName = "CN=localhost";
             builder.NotBefore = DateTime.UtcNow.AddDays(-1);

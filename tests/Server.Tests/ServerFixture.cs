@@ -25,6 +25,14 @@ namespace TelneLor.Server.Executive.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
+        /// <summary>A random serial number kept positive (high bit clear), as X.509 wants it.</summary>
+        private static byte[] PositiveSerialNumber()
+        {
+            byte[] serial = Guid.NewGuid().ToByteArray();
+            serial[0] &= 0x7F;
+            return serial;
+        }
+
         public readonly string TempFolder = Path.Combine(Path.GetTempPath(), "ServerTests_" + Guid.NewGuid().ToString("N"));
         public readonly int Port;
         public readonly X509Certificate2 Certificate;
@@ -44,7 +52,7 @@ namespace TelneLor.Server.Executive.Tests
 
             var key = new RSACryptoServiceProvider(2048) { PersistKeyInCsp = false };
             var builder = new Mono.Security.X509.X509CertificateBuilder(3);
-            builder.SerialNumber = Guid.NewGuid().ToByteArray();
+            builder.SerialNumber = PositiveSerialNumber();
             builder.IssuerName = "CN=localhost";
             builder.SubjectName = "CN=localhost";
             builder.NotBefore = DateTime.UtcNow.AddDays(-1);
