@@ -3,6 +3,7 @@ namespace Csla.DataPortalClient
 {
     using System;
     using System.ServiceModel;
+    using System.Threading;
 
     using Csla.Server;
     using Csla.Server.Hosts;
@@ -97,6 +98,10 @@ namespace Csla.DataPortalClient
                 factory.Credentials.UserName.UserName = Environment.UserName;
             }
             WcfResponse response;
+            // Mono's HttpWebRequest resumes on the caller's synchronization context: a call made
+            // from a UI thread, which waits here for the reply, would wait on itself.
+            var callerContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 var portal = GetProxy(factory);
@@ -125,6 +130,10 @@ namespace Csla.DataPortalClient
             {
                 factory.Abort();
                 throw;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(callerContext);
             }
 
             if (response == null)

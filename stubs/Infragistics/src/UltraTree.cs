@@ -469,20 +469,31 @@ namespace Infragistics.Win.UltraWinTree
 
         internal void ApplyExpansion()
         {
-            if (viewNode.TreeView == null)
+            var view = viewNode.TreeView;
+            if (view == null)
             {
                 return;
             }
-            if (expanded)
+            // Within an update the view redraws once at its end instead of scrolling the window
+            // for each node, which under Mono's X11 driver can wait for ever on a window being created.
+            view.BeginUpdate();
+            try
             {
-                if (!viewNode.IsExpanded)
+                if (expanded)
                 {
-                    viewNode.Expand();
+                    if (!viewNode.IsExpanded)
+                    {
+                        viewNode.Expand();
+                    }
+                }
+                else if (viewNode.IsExpanded)
+                {
+                    viewNode.Collapse();
                 }
             }
-            else if (viewNode.IsExpanded)
+            finally
             {
-                viewNode.Collapse();
+                view.EndUpdate();
             }
         }
 
