@@ -17,7 +17,8 @@ namespace TelneLor.Server.Common
     /// The private key of a certificate added to the personal store is kept in the machine's key
     /// store, in the key container this platform's certificate store looks up for the certificate
     /// (the hex of the certificate's signature hash), so the store hands the certificate back with
-    /// its key and a later binding can write the key out.
+    /// its key and a later binding can write the key out. A certificate added to the root store
+    /// is also made a trusted root of this platform's TLS, as the root store is on Windows.
     /// </summary>
     public static class CertManagement
     {
@@ -205,6 +206,11 @@ namespace TelneLor.Server.Common
             {
                 KeepPrivateKey(certificate, storeLocation, logger);
             }
+
+            if (storeName == StoreName.Root)
+            {
+                TrustedRoots(storeLocation).Import(new Mono.Security.X509.X509Certificate(certificate.RawData));
+            }
         }
 
         /// <summary>
@@ -237,6 +243,20 @@ namespace TelneLor.Server.Common
             {
                 DropPrivateKey(certificate, storeLocation, logger);
             }
+
+            if (storeName == StoreName.Root)
+            {
+                TrustedRoots(storeLocation).Remove(new Mono.Security.X509.X509Certificate(certificate.RawData));
+            }
+        }
+
+        /// <summary>
+        /// The trusted roots this platform's TLS checks a server's certificate against (what the
+        /// root store is for SChannel on Windows); the root store above does not reach them.
+        /// </summary>
+        private static Mono.Security.X509.X509Store TrustedRoots(StoreLocation storeLocation)
+        {
+            return (storeLocation == StoreLocation.LocalMachine ? Mono.Security.X509.X509StoreManager.NewLocalMachine : Mono.Security.X509.X509StoreManager.NewCurrentUser).TrustedRoot;
         }
 
         #endregion
