@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Configuration;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -75,12 +77,21 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
             Assert.Equal(PingbackStatusCode.Ok, known.StatusCode);
             Assert.Equal(PingbackStatusCode.SessionNotExists, unknown.StatusCode);
 
-            // The pingback service asks the echo service (EchoServiceUrl "{0}": the address itself)
-            // and keeps the answer's status as the agent connectivity state.
+            // The pingback service asks the echo service (the stand-in at EchoServiceUrl) to reach the web
+            // agent URL, as the wizard asks it; the SignalR connection answers the echo service's pingback,
+            // and the answer's status is kept as the agent connectivity state.
+            using (Process echo = StartEchoService())
             using (var factory = new ChannelFactory<IPingbackService>(SecuredBinding(), ServerAddress(CommonConstants.PingbackServiceEndPointPath)))
             {
-                string json = factory.CreateChannel().CheckOtiProxyConnectivity(pingUrl + session.SessionId);
-                Assert.Equal(PingbackStatusCode.Ok, JsonConvert.DeserializeObject<PingbackResponseMessage>(json).StatusCode);
+                try
+                {
+                    string json = factory.CreateChannel().CheckOtiProxyConnectivity(fixture.BaseUrl + "/sess");
+                    Assert.Equal(PingbackStatusCode.Ok, JsonConvert.DeserializeObject<PingbackResponseMessage>(json).StatusCode);
+                }
+                finally
+                {
+                    echo.Kill();
+                }
             }
             Assert.Equal(((int)PingbackStatusCode.Ok).ToString(), OtiProxyFixture.Query("SELECT [Value] FROM [Settings] WHERE [Name] = @Name", CommonConstants.OTIProxy_AgentConnectionConnectivityState));
         }
@@ -164,6 +175,23 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
             }
             while (message.StartsWith("timestamp|", StringComparison.Ordinal));
             return message;
+        }
+
+        /// <summary>
+        /// The echo service stand-in beside this assembly, listening where EchoServiceUrl points.
+        /// </summary>
+        private static Process StartEchoService()
+        {
+            var echoUri = new Uri(string.Format(ConfigurationManager.AppSettings[CommonConstants.EchoServiceUrl], string.Empty));
+            string file = Path.Combine(Path.GetDirectoryName(typeof(OtiProxyTests).Assembly.Location), "EchoService.exe");
+            Process echo = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1}", file, echoUri.GetLeftPart(UriPartial.Authority) + "/"))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            // It writes its first line once it listens.
+            echo.StandardOutput.ReadLine();
+            return echo;
         }
 
         private static void Write(Stream stream, byte[] data)
