@@ -801,7 +801,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         [Serializable]
         [LicenseCheck("DRSC", false, false, false, false, false)]
         [LicenseCheck("DMRCC", false, false, false, false, false)]
-        private sealed class GetUsersAsDtoCommand : CommandBase<GetUsersAsDtoCommand>
+        private sealed class GetUsersAsDtoCommand : SecuredCommandBase<GetUsersAsDtoCommand>
         {
             private readonly LicensedUserList.SearchCriteriaEnum filter;
 
@@ -831,7 +831,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         [Serializable]
         [LicenseCheck("DRSC", false, false, false, false, false)]
         [LicenseCheck("DMRCC", false, false, false, false, false)]
-        private sealed class GetUsersCountCommand : CommandBase<GetUsersCountCommand>
+        private sealed class GetUsersCountCommand : SecuredCommandBase<GetUsersCountCommand>
         {
             private readonly CountRestriction restriction;
             private readonly UserLicenseType licenseType;
@@ -863,7 +863,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         [Serializable]
         [LicenseCheck("DRSC", false, false, false, false, false)]
         [LicenseCheck("DMRCC", false, false, false, false, false)]
-        private sealed class IsLoginNameTakenCommand : CommandBase<IsLoginNameTakenCommand>
+        private sealed class IsLoginNameTakenCommand : SecuredCommandBase<IsLoginNameTakenCommand>
         {
             private readonly string loginName;
             private readonly Guid userId;
@@ -894,7 +894,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         [Serializable]
         [LicenseCheck("DRSC", false, false, false, false, false)]
         [LicenseCheck("DMRCC", false, false, false, false, false)]
-        private sealed class ChangePasswordCommand : CommandBase<ChangePasswordCommand>
+        private sealed class ChangePasswordCommand : SecuredCommandBase<ChangePasswordCommand>
         {
             private readonly Guid userId;
             private readonly string loginName;
@@ -938,7 +938,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         [Serializable]
         [LicenseCheck("DRSC", false, false, false, false, false)]
         [LicenseCheck("DMRCC", false, false, false, false, false)]
-        private sealed class EnableUserCommand : CommandBase<EnableUserCommand>
+        private sealed class EnableUserCommand : SecuredCommandBase<EnableUserCommand>
         {
             private readonly Guid userId;
             private readonly bool enable;
@@ -968,7 +968,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         [Serializable]
         [LicenseCheck("DRSC", false, false, false, false, false)]
         [LicenseCheck("DMRCC", false, false, false, false, false)]
-        private sealed class ChangeUserCommand : CommandBase<ChangeUserCommand>
+        private sealed class ChangeUserCommand : SecuredCommandBase<ChangeUserCommand>
         {
             private readonly Guid userId;
             private readonly UserLicenseType? licenseType;
@@ -1002,7 +1002,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         [Serializable]
         [LicenseCheck("DRSC", false, false, false, false, false)]
         [LicenseCheck("DMRCC", false, false, false, false, false)]
-        private sealed class SyncSourceCommand : CommandBase<SyncSourceCommand>
+        private sealed class SyncSourceCommand : SecuredCommandBase<SyncSourceCommand>
         {
             public enum Operation
             {

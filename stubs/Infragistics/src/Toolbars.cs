@@ -1307,6 +1307,9 @@ namespace Infragistics.Win.UltraWinToolbars
                 anyBefore = anyBefore || groupShown;
             }
             ribbonStrip.ResumeLayout(true);
+            // A second pass: Mono's ToolStrip leaves an item that comes back from the overflow at
+            // its overflow position, over the first item.
+            ribbonStrip.PerformLayout();
         }
 
         protected override void Dispose(bool disposing)
