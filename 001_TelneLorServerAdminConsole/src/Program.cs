@@ -126,7 +126,8 @@ namespace TelneLor.Server.AdminConsole
           //add the cert to the trusted people store on this system so that we don't 
           //repeat this process on every request
           X509Store store = new X509Store(StoreName.TrustedPeople, StoreLocation.CurrentUser);
-          store.Open(OpenFlags.MaxAllowed);
+          // ReadWrite as well: Mono opens a store read-only for MaxAllowed alone.
+          store.Open(OpenFlags.ReadWrite | OpenFlags.MaxAllowed);
           _log.Info("Opened store for adding certificates to local trusted people store for current user");
           store.Add(server);
           _log.Info("Added server certificate to local trusted people store for current user");
