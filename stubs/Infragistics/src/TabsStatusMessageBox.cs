@@ -406,6 +406,12 @@ namespace Infragistics.Win.UltraWinTabControl
                 if (selectedTab != null && selectedTab.TabPage != null && TabPages.Contains(selectedTab.TabPage))
                 {
                     base.SelectedTab = selectedTab.TabPage;
+                    // Mono's TabControl shows a page only when the selected index changes, not when the page
+                    // is inserted at that index; its TabPage.Visible setter does nothing, Control's does.
+                    foreach (Control page in TabPages)
+                    {
+                        page.Visible = page == selectedTab.TabPage;
+                    }
                 }
             }
             finally
