@@ -13,10 +13,12 @@ using System.Threading;
 
 using TelneLor.Server.Common;
 using TelneLor.Server.Common.ServiceProvider;
+using TelneLor.Server.Configuration.Tools.Database;
 using TelneLor.Server.Executive;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.DataAccessLayer;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement;
+using TelneLor.Server.Tests;
 using Csla;
 using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using Xunit;
@@ -41,19 +43,11 @@ namespace TelneLor.Server.RoleCentralServer.Tests
     /// </summary>
     public sealed class CentralServerFixture : IDisposable
     {
-        /// <summary>A random serial number kept positive (high bit clear), as X.509 wants it.</summary>
-        private static byte[] PositiveSerialNumber()
-        {
-            byte[] serial = Guid.NewGuid().ToByteArray();
-            serial[0] &= 0x7F;
-            return serial;
-        }
-
         public const string CentralServerRoleName = "TelneLor.Server.RoleCentralServer.Executive.ExecutiveSubSystems";
         private const string OtiProxyRoleName = "TelneLor.Server.RoleOTIProxy.Executive.ExecutiveSubSystems";
 
         private readonly CancellationTokenSource shutdown = new CancellationTokenSource();
-        private readonly List<string> certificateFiles = new List<string>();
+        private readonly TestCertificate certificate = TestCertificate.Create(false);
 
         public CentralServerFixture()
         {
@@ -61,10 +55,10 @@ namespace TelneLor.Server.RoleCentralServer.Tests
             Directory.CreateDirectory(Folder);
             AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
             Environment.SetEnvironmentVariable("CENTRALSERVER_TESTS", Folder);
-            Port = FreePort();
-            BindCertificate(Port);
+            Port = TestHost.FreePort();
+            certificate.BindToHttpListenerPort(Port);
 
-            CreateDatabase();
+            DatabaseOperations.CreateDatabase(ConnectionString, new SWLogger());
             Execute("UPDATE [Settings] SET [Value] = @p0 WHERE [Name] = 'CW_ServerPort'", Port.ToString());
             Execute("UPDATE [RoleConfiguration] SET [Status] = 1 WHERE [Role] IN (@p0, @p1)", CentralServerRoleName, OtiProxyRoleName);
 
@@ -80,7 +74,7 @@ namespace TelneLor.Server.RoleCentralServer.Tests
             // Proxy role's start opens it.
             Assert.True(CslaDataPortalServer.Start(new SWLogger()));
             LongPoll.Start();
-            Role.LoadSubsystems(shutdown.Token, ServerSettingsCache());
+            Role.LoadSubsystems(shutdown.Token, TestHost.ServerSettingsCache());
             Role.IsRunning = true;
 
             // The client side trusts the test certificate (appended after the role's own check).
@@ -201,7 +195,7 @@ namespace TelneLor.Server.RoleCentralServer.Tests
             {
                 CslaDataPortalServer.Stop(new SWLogger());
                 shutdown.Cancel();
-                certificateFiles.ForEach(File.Delete);
+                certificate.Dispose();
                 try
                 {
                     Directory.Delete(Folder, true);
@@ -209,87 +203,6 @@ namespace TelneLor.Server.RoleCentralServer.Tests
                 catch (IOException)
                 {
                     // A file still held open stays in the temporary folder.
-                }
-            }
-        }
-
-        /// <summary>
-        /// The server core's (internal) settings cache, which the core hands to each role.
-        /// </summary>
-        private static ISettingsCache ServerSettingsCache()
-        {
-            Type cacheType = typeof(TelneLor.Server.Executive.LicensingManager).Assembly.GetType("TelneLor.Server.Executive.SettingsCache", true);
-            return (ISettingsCache)cacheType.GetProperty("Instance").GetValue(null, null);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        /// <summary>
-        /// A new self-signed certificate for localhost, bound to the port the way Mono's
-        /// HttpListener takes one: ~/.config/.mono/httplistener/PORT.cer and PORT.pvk.
-        /// </summary>
-        private void BindCertificate(int port)
-        {
-            var key = new RSACryptoServiceProvider(2048);
-            var builder = new Mono.Security.X509.X509CertificateBuilder(3)
-            {
-                SerialNumber = PositiveSerialNumber(),
-                IssuerName = "CN=localhost",
-                SubjectName = "CN=localhost",
-                NotBefore = DateTime.UtcNow.AddDays(-1),
-                NotAfter = DateTime.UtcNow.AddDays(30),
-                SubjectPublicKey = key,
-                Hash = "SHA256"
-            };
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
-            Directory.CreateDirectory(folder);
-            string cer = Path.Combine(folder, port + ".cer");
-            string pvk = Path.Combine(folder, port + ".pvk");
-            File.WriteAllBytes(cer, builder.Sign(key));
-            certificateFiles.Add(cer);
-            new Mono.Security.Authenticode.PrivateKey { RSA = key }.Save(pvk);
-            certificateFiles.Add(pvk);
-        }
-
-        /// <summary>
-        /// Every command of the schema script (separated by GO lines), without its guard comments.
-        /// </summary>
-        private static void CreateDatabase()
-        {
-            using (var engine = new SqlCeEngine(ConnectionString))
-            {
-                engine.CreateDatabase();
-            }
-
-            string script;
-            using (var stream = typeof(CentralServerFixture).Assembly.GetManifestResourceStream("CreateDatabase.sqlce"))
-            using (var reader = new StreamReader(stream))
-            {
-                script = reader.ReadToEnd();
-            }
-
-            var statement = new List<string>();
-            foreach (var line in script.Replace("\r", string.Empty).Split('\n').Concat(new[] { "GO" }))
-            {
-                if (line.Trim().Equals("GO", StringComparison.OrdinalIgnoreCase))
-                {
-                    string text = string.Join("\n", statement).Trim();
-                    if (text.Length > 0)
-                    {
-                        Execute(text);
-                    }
-                    statement.Clear();
-                }
-                else if (!line.TrimStart().StartsWith("--"))
-                {
-                    statement.Add(line);
                 }
             }
         }

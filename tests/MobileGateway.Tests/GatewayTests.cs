@@ -20,6 +20,7 @@ using TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingService;
 using TelneLor.Server.ServiceContracts.RoleMobileGateway.PairingService;
 using TelneLor.Server.ServiceContracts.Shared.CommunicationContracts;
 using TelneLor.Server.Strings;
+using TelneLor.Server.Tests;
 using Xunit;
 
 namespace TelneLor.Server.RoleMobileGateway.Tests

@@ -17,6 +17,7 @@ using TelneLor.Server.Common.ServiceProvider;
 using TelneLor.Server.Configuration.Tools.Database;
 using TelneLor.Server.Executive;
 using TelneLor.Server.Interfaces;
+using TelneLor.Server.Tests;
 using Xunit;
 
 // The role's parts are process-wide singletons, so the tests run one at a time.
@@ -39,27 +40,21 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
     /// </summary>
     public sealed class OtiProxyFixture : IDisposable
     {
-        /// <summary>A random serial number kept positive (high bit clear), as X.509 wants it.</summary>
-        private static byte[] PositiveSerialNumber()
-        {
-            byte[] serial = Guid.NewGuid().ToByteArray();
-            serial[0] &= 0x7F;
-            return serial;
-        }
-
         private readonly ISWLogger log = new SWLogger();
         private readonly CancellationTokenSource shutdown = new CancellationTokenSource();
         private readonly string folder = Path.Combine(Path.GetTempPath(), "OtiProxyTests-" + Guid.NewGuid().ToString("N"));
-        private readonly string[] certificateFiles;
+        private readonly TestCertificate webCertificate = TestCertificate.Create(false);
+        private readonly TestCertificate serverCertificate = TestCertificate.Create(false);
         private readonly RemoteCertificateValidationCallback previousCallback;
         private string entryProgram;
 
         public OtiProxyFixture()
         {
-            WebPort = FreePort();
-            TcpPort = FreePort();
-            ServerPort = FreePort();
-            certificateFiles = BindNewCertificate(WebPort).Concat(BindNewCertificate(ServerPort)).ToArray();
+            WebPort = TestHost.FreePort();
+            TcpPort = TestHost.FreePort();
+            ServerPort = TestHost.FreePort();
+            webCertificate.BindToHttpListenerPort(WebPort);
+            serverCertificate.BindToHttpListenerPort(ServerPort);
             previousCallback = ServicePointManager.ServerCertificateValidationCallback;
             ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => certificate.Subject == "CN=localhost";
 
@@ -90,7 +85,7 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
             Role = (IExecutiveSubSystems)Activator.CreateInstance(roleType);
             ServiceProvider.Instance.RegisterService(roleType, Role);
             Assert.True(Role.Enabled);
-            Role.LoadSubsystems(shutdown.Token, ServerSettingsCache());
+            Role.LoadSubsystems(shutdown.Token, TestHost.ServerSettingsCache());
             Role.IsRunning = true;
         }
 
@@ -189,10 +184,8 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
             {
                 File.Delete(entryProgram);
             }
-            foreach (var file in certificateFiles)
-            {
-                File.Delete(file);
-            }
+            webCertificate.Dispose();
+            serverCertificate.Dispose();
             try
             {
                 Directory.Delete(folder, true);
@@ -201,15 +194,6 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
             {
                 // A file still held open stays in the temporary folder.
             }
-        }
-
-        /// <summary>
-        /// The server core's (internal) settings cache, which the core hands to each role.
-        /// </summary>
-        private static ISettingsCache ServerSettingsCache()
-        {
-            Type cacheType = typeof(CslaDataPortalServer).Assembly.GetType("TelneLor.Server.Executive.SettingsCache", true);
-            return (ISettingsCache)cacheType.GetProperty("Instance").GetValue(null, null);
         }
 
         /// <summary>
@@ -233,41 +217,6 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
             AppDomain.CurrentDomain.ExecuteAssembly(file);
             Assert.Equal(directory, Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
             return file;
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        /// <summary>
-        /// Binds a new self-signed localhost certificate to the port for HttpListener
-        /// (~/.config/.mono/httplistener/PORT.cer and .pvk, Mono's counterpart of http.sys's binding);
-        /// returns the two files.
-        /// </summary>
-        private static string[] BindNewCertificate(int port)
-        {
-            var key = new RSACryptoServiceProvider(2048);
-            var builder = new Mono.Security.X509.X509CertificateBuilder(3);
-            builder.SerialNumber = PositiveSerialNumber();
-            builder.IssuerName = "CN=localhost";
-            builder.SubjectName = "CN=localhost";
-            builder.NotBefore = DateTime.UtcNow.AddDays(-1);
-            builder.NotAfter = DateTime.UtcNow.AddDays(30);
-            builder.SubjectPublicKey = key;
-            builder.Hash = "SHA256";
-
-            string directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
-            Directory.CreateDirectory(directory);
-            string certificateFile = Path.Combine(directory, port + ".cer");
-            string keyFile = Path.Combine(directory, port + ".pvk");
-            File.WriteAllBytes(certificateFile, builder.Sign(key));
-            new Mono.Security.Authenticode.PrivateKey { RSA = key }.Save(keyFile);
-            return new[] { certificateFile, keyFile };
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Threading;
 
 using TelneLor.Server.Common;
 using TelneLor.Server.Common.ServiceProvider;
+using TelneLor.Server.Tests;
 using Xunit;
 
 // The database beside the assemblies, the data portal settings, the signed-in user and the
@@ -25,19 +26,10 @@ namespace TelneLor.Server.Executive.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        /// <summary>A random serial number kept positive (high bit clear), as X.509 wants it.</summary>
-        private static byte[] PositiveSerialNumber()
-        {
-            byte[] serial = Guid.NewGuid().ToByteArray();
-            serial[0] &= 0x7F;
-            return serial;
-        }
-
         public readonly string TempFolder = Path.Combine(Path.GetTempPath(), "ServerTests_" + Guid.NewGuid().ToString("N"));
         public readonly int Port;
         public readonly X509Certificate2 Certificate;
-        private readonly string certificateFile;
-        private readonly string keyFile;
+        private readonly TestCertificate certificate = TestCertificate.Create(false);
 
         public ServerFixture()
         {
@@ -45,28 +37,9 @@ namespace TelneLor.Server.Executive.Tests
             DeleteDatabaseFiles();
             Database.InitDatabase();
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            var key = new RSACryptoServiceProvider(2048) { PersistKeyInCsp = false };
-            var builder = new Mono.Security.X509.X509CertificateBuilder(3);
-            builder.SerialNumber = PositiveSerialNumber();
-            builder.IssuerName = "CN=localhost";
-            builder.SubjectName = "CN=localhost";
-            builder.NotBefore = DateTime.UtcNow.AddDays(-1);
-            builder.NotAfter = DateTime.UtcNow.AddDays(1);
-            builder.SubjectPublicKey = key;
-            builder.Hash = "SHA256";
-            Certificate = new X509Certificate2(builder.Sign(key));
-
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
-            Directory.CreateDirectory(folder);
-            certificateFile = Path.Combine(folder, Port + ".cer");
-            keyFile = Path.Combine(folder, Port + ".pvk");
-            File.WriteAllBytes(certificateFile, Certificate.RawData);
-            new Mono.Security.Authenticode.PrivateKey { RSA = key }.Save(keyFile);
+            Port = TestHost.FreePort();
+            certificate.BindToHttpListenerPort(Port);
+            Certificate = certificate.Certificate;
 
             // What the configuration wizard stores: the server's port and certificate.
             SetSetting(CommonConstants.CW_ServerPort, Port.ToString());
@@ -144,8 +117,7 @@ namespace TelneLor.Server.Executive.Tests
 
         public void Dispose()
         {
-            File.Delete(certificateFile);
-            File.Delete(keyFile);
+            certificate.Dispose();
             DeleteDatabaseFiles();
             Directory.Delete(TempFolder, true);
         }
