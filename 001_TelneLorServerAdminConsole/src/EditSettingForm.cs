@@ -74,6 +74,7 @@ namespace TelneLor.Server.AdminConsole
 			// The hint label is reused to show the validation error in red.
 			labelDefaultValue.Text = _editSetting.GetValidationMessage();
 			labelDefaultValue.Appearance.ForeColor = Color.Red;
+			labelDefaultValue.Visible = true;
 			DialogResult = DialogResult.None;
 		}
 
