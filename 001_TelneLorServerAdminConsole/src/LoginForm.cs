@@ -302,6 +302,7 @@ namespace TelneLor.Server.AdminConsole
             progress.CancelButtonEnabled = true;
             autCancellationTokenSource = new CancellationTokenSource();
             var cancellationToken = autCancellationTokenSource.Token;
+            Enabled = false;
                     
             Task.Factory.StartNew(() => 
             {
@@ -465,8 +466,14 @@ namespace TelneLor.Server.AdminConsole
                 }
                 catch (OperationCanceledException)
                 {
-                    _log.Error("Autentication operation is cancelled by user");
-                    Enabled = true;
+                    this.InvokeControlAction(
+                    () =>
+                    {
+                        Enabled = true;
+                        progress.Progress = 100;
+
+                        _log.Error("Autentication operation is cancelled by user");
+                    });
                 }
                 catch (Exception ex)
                 {
@@ -498,17 +505,26 @@ namespace TelneLor.Server.AdminConsole
         /// <returns></returns>
         private AuthenticationResultCode Authenticate<T>() where T : IdentityBase
         {
+            string textUserName = null, userName = null, password = null, server = null, port = null;
+            Invoke(new Action(() =>
+            {
+                textUserName = ultraTextUserName.Text;
+                userName = Username;
+                password = Password;
+                server = ultraTextServer.Text;
+                port = ultraTextPort.Text;
+            }));
             var autheticateUserMessage =
                     "User [{0}] from server [{1}], port [{2}] is trying to authenticate.";
-            _log.InfoFormat(autheticateUserMessage, ultraTextUserName.Text,
-                    ultraTextServer.Text, ultraTextPort.Text);
+            _log.InfoFormat(autheticateUserMessage, textUserName,
+                    server, port);
            // The port text is already checked by ControlsValidation before any login, so this
            // conversion receives a number from 1 to 65535.
            return ServerPrincipal.Authenticate<T>(
-                Username,
-                () => Password,
-                ultraTextServer.Text,
-                Convert.ToInt32(ultraTextPort.Text));
+                userName,
+                () => password,
+                server,
+                Convert.ToInt32(port));
         }
 
         /// <summary>
