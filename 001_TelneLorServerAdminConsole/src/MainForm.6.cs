@@ -90,6 +90,20 @@ namespace TelneLor.Server.AdminConsole
           catch (Exception ex)
           {
             _log.Error("Exception occured durring exporting users from the Central Server.", ex);
+            Invoke(new MethodInvoker(() =>
+            {
+              progressForm.Close();
+              ControlBox = true;
+              if (!(ex is OperationCanceledException))
+              {
+                MessageBox.Show(
+                  ex.Message,
+                  Resources.DWGUICODE_OK0_10,
+                  MessageBoxButtons.OK,
+                  MessageBoxIcon.Error
+                );
+              }
+            }));
           }
         });
       }
