@@ -266,20 +266,33 @@ namespace TelneLor.Server.AdminConsole
 
             result = default(TResult);
 
-            Task.Factory.StartNew(() =>
+            var observation = Task.Factory.StartNew(() =>
             {
                 log.Info("ObserverProgressForm is starting observation in a new thread.");
-                result = ticket.WaitForResult();
-                form.Invoke((Action) (() =>
+                try
                 {
-                    form.FormClosing -= form_FormClosing;
-                    form.Close(); 
-                }));
+                    result = ticket.WaitForResult();
+                }
+                finally
+                {
+                    // wait until the dialog's window exists before closing it
+                    while (!form.IsHandleCreated)
+                    {
+                        Thread.Sleep(10);
+                    }
+                    form.Invoke((Action) (() =>
+                    {
+                        form.FormClosing -= form_FormClosing;
+                        form.Close(); 
+                    }));
+                }
             });
 
             form.ShowDialog(owner);
             log.Info("ObserverProgressForm closed.");
 
+            // An exception of the observation reaches the caller here, not a default result.
+            observation.GetAwaiter().GetResult();
             return result;
         }
 
