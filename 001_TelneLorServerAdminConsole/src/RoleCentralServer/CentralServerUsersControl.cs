@@ -272,7 +272,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 					AddNewCentralServerUser();
 					break;
 				case Keys.Enter:
-					EditSelectedCentralServerUser();
+					if (ultraGridCentralServerUsers.Selected.Rows.Count > 0)
+						EditSelectedCentralServerUser();
 					break;
                 case Keys.Delete:
 					DeleteSelectedCentralServerUsers();
