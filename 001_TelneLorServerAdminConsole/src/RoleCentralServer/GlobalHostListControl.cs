@@ -265,6 +265,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             {
                 // Reset the Active Node
                 globalHostsUltraTree.ResetActiveNode();
+                if (globalHostsUltraTree.ActiveNode == null)
+                {
+                    GlobalHostsTabState = GlobalHostsTabState.Unselected;
+                    return;
+                }
             }
 
             // The root node maps to RootNodeSelected and any other node to FolderSelected.
@@ -278,7 +283,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
         private void GlobalHostsUltraTree_Enter(object sender, EventArgs e)
         {
-            GlobalHostsTabState = globalHostsUltraTree.ActiveNode.IsRootLevelNode == true ? GlobalHostsTabState.RootNodeSelected : GlobalHostsTabState.FolderSelected;
+            SetGlobalHostTabStateFromTree();
             OnUpdateToolbarIconsState();
         }
 
@@ -1118,6 +1123,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 string outputFileName = string.Empty;
 
                 var dialogTargetNode = ContextHostListFolderTreeNode;
+                HostListFolderUIReference exportFolderReference = null;
                 using (var exportDialog = new ExportHostsForm(GetHostListFolderReference().Name))
                 {                    
                     var dialogResult = exportDialog.ShowDialog();
@@ -1127,9 +1133,11 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                         {
                             case ExportHostsForm.Sources.AllHosts:
                                 var genesisNodeOfTree = dialogTargetNode.RootNode;
+                                exportFolderReference = new HostListFolderUIReference((Guid)genesisNodeOfTree.DataKey, genesisNodeOfTree.Text);
                                 break;
                             case ExportHostsForm.Sources.SelectedFolder:
                                  var folderNodeOfTree = dialogTargetNode; 
+                                 exportFolderReference = GetHostListFolderReference();
                                  break;
                             default:
                                 throw new NotSupportedException("Specified host export source is not supported.");
@@ -1149,9 +1157,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     progressForm.CancelButtonEnabled = false;
                     progressForm.CancelButtonVisible = false;
 
-                    // The folder is read again at export time from the current focus and
-                    // selection.
-                    HostListFolderUIReference currentHostListFolder = GetHostListFolderReference();
+                    // The folder is the one resolved from the source chosen in the dialog.
+                    HostListFolderUIReference currentHostListFolder = exportFolderReference;
                     var task = HostExportHelper.ExportToFile(currentHostListFolder.Id, currentHostListFolder.Name, outputFileName, _log);
 
                     // The continuation runs on the UI context. The post is processed only once the
@@ -1287,6 +1294,10 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     var folderNode = ContextHostListFolderTreeNode;
 
                     Guid folderId = GetHostListFolderReference().Id;
+                    if (folderId == Guid.Empty)
+                    {
+                        folderId = (Guid)folderNode.DataKey;
+                    }
 
                     _log.InfoFormat(
                         "RoleCentralServer: Adding new global host entry with host name [{0}], alias [{1}], protocol type [{2}] to folder [{3}] with ID [{4}].",
@@ -1441,7 +1452,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
                 UltraTreeNode folderNode = globalHostsUltraTree.ActiveNode;
                 
-                var activeTreeEntryData = folderNode.Tag as HostEntity;
+                var activeTreeEntryData = folderNode == null ? null : folderNode.Tag as HostEntity;
                 if (activeTreeEntryData == null)
                 {
                     // UltraTree doesn't have an ActiveNode, ignore.
@@ -1498,8 +1509,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                     }
 
                     // A cut is carried out as a copy into the target followed by deleting the
-                    // source items.
-                    if (operation == ClipboardOperations.Cut)
+                    // source items, once every item has been copied.
+                    else if (operation == ClipboardOperations.Cut)
                     {
                         _log.Warn( "Removing data, end of cut operation.");
                         RemoveGlobalHostsData(pasteViewItems);
