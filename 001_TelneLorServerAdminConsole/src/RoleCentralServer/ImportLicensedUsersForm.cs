@@ -178,8 +178,20 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                 catch (Exception ex)
                 {
                     // This also catches the OperationCanceledException from
-                    // ThrowIfCancellationRequested. Failures are only logged here.
+                    // ThrowIfCancellationRequested. Failures are logged and shown, and the dialog is enabled again.
                     _log.Error("Exception occured durring importing users into the Central Server.", ex);
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        progressForm.Close();
+                        cancel = false;
+                        textEditorFile.Enabled = true;
+                        textDefaultPassword.Enabled = true;
+                        buttonCancel.Enabled = true;
+                        buttonImport.Enabled = true;
+                        buttonBrowse.Enabled = true;
+                        ControlBox = true;
+                        Utils.ShowAppErrorMessage(ex.Message);
+                    }));
                 }
             }, cancelationToken);
         }
