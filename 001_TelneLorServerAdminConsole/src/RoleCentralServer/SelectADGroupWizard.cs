@@ -486,7 +486,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
         private void ultraGridGroups_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Space)
+            if (e.KeyCode == Keys.Space && ultraGridGroups.Selected.Rows.Count > 0)
             {
                 // Row selection is single, so this toggles the one selected row.
                 var group = ultraGridGroups.Selected.Rows[0].ListObject as GroupWrap;
