@@ -650,6 +650,13 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             this.ultraGridCentralServerAgents.Selected.Rows.Clear();
             this.ultraGridCentralServerAgents.Selected.Rows.AddRange(selectedRows);
 
+            // Only rows that are visible and selected stay marked for bulk actions.
+            var visibleSelected = new HashSet<AgentRowView>(selectedRows.Select(o => o.ListObject as AgentRowView));
+            foreach (var row in agentList)
+            {
+                row.IsSelected = visibleSelected.Contains(row);
+            }
+
             this.supressSelectChange = false;
             OnToolbarIconsStateChanged();
         }
