@@ -203,8 +203,7 @@ namespace TelneLor.Server.AdminConsole.RoleOtiProxy
                     displayValue += " [" + internetProxySettings.First(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningPort, StringComparison.InvariantCultureIgnoreCase)).Value + "]";
             }
             else if (internetProxySettings.Any(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningIpAddress, StringComparison.InvariantCultureIgnoreCase)))
-                displayValue = settingValueType.GetDisplayValue() + " [" + internetProxySettings.First(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningIpAddress, StringComparison.InvariantCultureIgnoreCase)).Value + ", " +
-                                   internetProxySettings.First(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningPort, StringComparison.InvariantCultureIgnoreCase)).Value + "]";
+                displayValue = settingValueType.GetDisplayValue() + " [" + internetProxySettings.First(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningIpAddress, StringComparison.InvariantCultureIgnoreCase)).Value + "]";
             return displayValue;
         }
         /// <summary>
