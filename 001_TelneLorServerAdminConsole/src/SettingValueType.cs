@@ -189,7 +189,12 @@ namespace TelneLor.Server.AdminConsole
 
 		public string GetValidationMessage()
 		{
-			return SettingResourceManager.GetString(ValidationMessage) ?? ValidationMessage;
+			string message = ValidationMessage;
+			if (string.IsNullOrEmpty(message))
+			{
+				return string.Empty;
+			}
+			return SettingResourceManager.GetString(message) ?? message;
 		}
 	}
 }
