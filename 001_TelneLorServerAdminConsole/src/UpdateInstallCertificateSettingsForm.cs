@@ -115,7 +115,8 @@ namespace TelneLor.Server.AdminConsole
 
         private void ultraButtonViewInstallCert_Click(object sender, EventArgs e)
         {
-            X509Certificate2UI.DisplayCertificate(installCert);
+            if (installCert != null)
+                X509Certificate2UI.DisplayCertificate(installCert);
 
         }
 
