@@ -44,7 +44,6 @@ namespace TelneLor.Server.BusinessObjects
                     throw new UnauthorizedAccessException( s );
                 }
 
-                ApplicationContext.LocalContext["CslaIdentity"] = principal.Identity;
                 log.DebugFormat("CheckUserAuthorization, ObjectType: {0}", objectType.FullName);
 
                 //Check if Business Object type has custom authentication authorization.  Use it if it present.
@@ -55,6 +54,7 @@ namespace TelneLor.Server.BusinessObjects
                 if (csln.Any()) 
                 {
                     /* For this type, custom authentication was used; don't do any default checking. */
+                    ApplicationContext.LocalContext["CslaIdentity"] = principal.Identity;
                     return;
                 }
 
@@ -97,6 +97,8 @@ namespace TelneLor.Server.BusinessObjects
                     EventLogger.Instance.LogError(s, EventLogger.EventId.OtiAuthorize);
                     throw new UnauthorizedAccessException(s);
                 }
+
+                ApplicationContext.LocalContext["CslaIdentity"] = principal.Identity;
             }
 
             log.Debug("CheckUserAuthorization, Access Allowed");
