@@ -138,7 +138,7 @@ namespace TelneLor.Server.BusinessObjects.Observables
             //This will allow us to pass context in the current thread.
             object identity = ApplicationContext.LocalContext["CslaIdentity"];
 
-            var task = System.Threading.Tasks.Task.Factory.StartNew<TResult>(() =>
+            var task = new System.Threading.Tasks.Task<TResult>(() =>
             {
                 //Using the stored identity to define identity for running thread.
                 //So now we have synchronized identity - thread and context.
@@ -154,6 +154,7 @@ namespace TelneLor.Server.BusinessObjects.Observables
             {
                 executionStack.Add(ticket.ID, new TaskData(task));
             }
+            task.Start();
 
             log.InfoFormat("ExecuteAsObservable finnished on command '{0}'. ObservationTicket ID: '{1}'", commandName, ticket.ID);
             return ticket;
@@ -182,6 +183,10 @@ namespace TelneLor.Server.BusinessObjects.Observables
             {
                 throw new Exception(String.Format("Cannot find executed task with ID: '{0}'", observationTicketID));
             }
+            if (!task.IsFaulted)
+            {
+                taskData.Status.Result = task.Result;
+            }
             if (task.IsFaulted)
             {
                 taskData.Status.State = ObservationStatus.ExecutionState.Faulted;
@@ -198,10 +203,6 @@ namespace TelneLor.Server.BusinessObjects.Observables
                     taskData.Status.State = ObservationStatus.ExecutionState.Completed;
                 }
                 log.DebugFormat("Invoke execution with ID: '{0}' completed.", observationTicketID);
-            }
-            if (!task.IsFaulted)
-            {
-                taskData.Status.Result = task.Result;
             }
         }
 
