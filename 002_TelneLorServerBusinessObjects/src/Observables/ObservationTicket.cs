@@ -38,7 +38,11 @@ namespace TelneLor.Server.BusinessObjects.Observables
                     {
                         IsCanceled = true;
                     }
-                    return (TResult)status.Result;
+                    if (status.State == ObservationStatus.ExecutionState.Faulted)
+                    {
+                        throw new Exception(String.Format("Execution with ID: '{0}' failed", ID));
+                    }
+                    return status.Result == null ? default(TResult) : (TResult)status.Result;
                 }
                 Thread.Sleep(UpdateInterval);
             }
