@@ -95,7 +95,7 @@ namespace TelneLor.Server.BusinessObjects
 
         DataPortalResult IDataPortalServer.Update(object obj, DataPortalContext context)
         {
-            CheckPermission(new DataPortalEventArgs(context, obj.GetType(), DataPortalOperations.Update));
+            CheckPermission(new DataPortalEventArgs(context, obj.GetType(), obj is ICommandObject ? DataPortalOperations.Execute : DataPortalOperations.Update));
             return base.Update(obj, context);
         }
 
