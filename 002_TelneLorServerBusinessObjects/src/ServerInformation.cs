@@ -107,10 +107,13 @@ namespace TelneLor.Server.BusinessObjects
                                     // Now calculate the % the interface is being used by summing the bytes received/sec and bytes sent/sec counters.
                                     float sent = 0;
                                     float received = 0;
-                                    // Reads follow each other with no delay, so the ten samples
-                                    // cover a short span rather than ten seconds.
+                                    // The first read of a rate counter is always zero, so it is
+                                    // taken and discarded; samples are then a second apart.
+                                    bytesSentPC.NextValue();
+                                    bytesReceivedPC.NextValue();
                                     for (int i = 0; i < NumberOfIterations; i++)
                                     {
+                                        Thread.Sleep(1000);
                                         sent += bytesSentPC.NextValue();
                                         received += bytesReceivedPC.NextValue();
                                     }
