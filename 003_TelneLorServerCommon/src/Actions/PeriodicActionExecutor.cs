@@ -68,6 +68,11 @@ namespace TelneLor.Server.Common.Actions
         {
             _cancellationTokenSource.Cancel();
 
+            if (_workerTask == null)
+            {
+                return;
+            }
+
             Task[] taskArr = {_workerTask};
 
             // TimeSpan.Milliseconds is only the 0-999 millisecond part, not the total. An interval
