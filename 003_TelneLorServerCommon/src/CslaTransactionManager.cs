@@ -101,6 +101,8 @@ namespace TelneLor.Server.Common
                 {
                     lock (syncLock)
                     {
+                        try
+                        {
                         // A count of 1 means this is the outermost instance. Inner instances only
                         // release their reference.
                         if (this.connection.RefCount == 1) // this is the last item in the nest
@@ -135,7 +137,12 @@ namespace TelneLor.Server.Common
                             }
                         }
 
-                        this.connection.Dispose();
+                        }
+                        finally
+                        {
+                            // Released even when commit, rollback or the callback throws.
+                            this.connection.Dispose();
+                        }
                     }
                 }
 
