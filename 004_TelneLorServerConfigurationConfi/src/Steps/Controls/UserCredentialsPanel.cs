@@ -75,7 +75,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps.Controls
 
             // userCredential must not be null, or this line throws NullReferenceException.
             this.userTextEditor.Text = _userCredential.UserName;
-            this.passTextEditor.Text = _userCredential.UserName;
+            this.passTextEditor.Text = _userCredential.Password;
 
             this.hostPanel.Appearance.BackColor = System.Drawing.Color.White;
             this.hostPanel.Appearance.BorderColor = System.Drawing.Color.FromArgb(192, 192, 192);
