@@ -57,10 +57,10 @@ namespace TelneLor.Server.Configuration.Tools.Configuration
         public static string GetMrcListeningPort(IDbConnection connection, string defaultValue,
             IDbTransaction transaction = null)
         {
-            // The transaction is not forwarded here, so this read runs outside the caller's
-            // transaction, unlike the Try variant.
+            // The transaction is forwarded here, so this read runs inside the caller's
+            // transaction, like the Try variant.
             return GetValue<string>(connection, TelneLor.Server.Common.CommonConstants.CentralServer_MrcListeningPort,
-                defaultValue);
+                defaultValue, transaction);
         }
 
         public static bool TryGetMrcListeningPort(IDbConnection connection, out string port,
