@@ -29,7 +29,7 @@ namespace TelneLor.Server.Configuration.Tools
                     _logger.Warn("Certificate thumbprint is null or empty.");
                     return false;
                 }
-                ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => true;
+                ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => certificate != null && TelneLor.Server.Common.CertificateValidation.VerifyServerCertificate(new X509Certificate2(certificate));
 
                 var result = ServerPrincipal.Authenticate<CertificateIdentity>(certificateThumbprint, host, port);
                 _logger.InfoFormat("Authentication result: {0}.", result);
