@@ -74,8 +74,8 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Commands
             {
                 if (_openTransaction)
                 {
-                    // Errors from the commit are logged but not rethrown, so SaveState gives the
-                    // caller no sign of a failed commit and the success message is still logged.
+                    // Errors from the commit are logged and rethrown, so the caller learns of a
+                    // failed commit and the success message is not logged.
                     _state.Transaction.Commit();
                 }
 
@@ -85,6 +85,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Commands
             {
                 _log.ErrorFormat(nameof(CreateDatabaseConnectionCommand) + ": " +
                     "Exception caught during method save state. Exception message: {0}, Stack trace: {1}.", ex.Message, ex.StackTrace);
+                throw;
             }
             
             _log.Info(nameof(CreateDatabaseConnectionCommand) + ": " + "Save state method called successfully.");
