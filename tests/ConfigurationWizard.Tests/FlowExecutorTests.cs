@@ -36,11 +36,11 @@ namespace TelneLor.Server.ConfigurationWizard.Tests
         }
 
         [Fact]
-        public void AFailingFirstCommandRollsBackNothing()
+        public void AFailingFirstCommandIsRolledBack()
         {
             Flow(new JournalCommand("A", _journal, fails: true), new JournalCommand("B", _journal)).Execute();
 
-            Assert.Equal(new[] { "execute A" }, _journal);
+            Assert.Equal(new[] { "execute A", "rollback A" }, _journal);
         }
 
         [Fact]

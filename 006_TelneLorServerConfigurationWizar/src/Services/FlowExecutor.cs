@@ -111,6 +111,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
                     if (!command.ExecutionSuccess)
                     {
                         _cancellationRequested = true;
+                        _result = false;
                         lastEx = command.LastException;
                         break;
                     }
@@ -169,7 +170,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
 
         private void RollBackProcessedCommands()
         {
-            if (_currentCommandIndex > 0)
+            if (_commandList.Count > 0)
             {
                 //Runs the rollback method on the processed commands in reverse order.
                 do
