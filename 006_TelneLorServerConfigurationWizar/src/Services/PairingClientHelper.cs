@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 
 using TelneLor.Server.Common;
@@ -92,7 +93,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
                     var pairingServiceUri = GetOtiProxyPairingServiceUri(state);
 
                     ServicePointManager.ServerCertificateValidationCallback
-                        = (sender, certificate, chain, errors) => true;
+                        = (sender, certificate, chain, errors) => IsTrustedPairingCertificate(certificate, errors);
 
                     var pairingPass = CertificateValidation.ComputeCertificatePassword(state.ServerSettings.CertificateThumbprint);
                     using (var proxy = new WcfServiceChannelWrapper<OtiProxyPairingService>(OtiProxyPairingEndPoint, pairingServiceUri, true))
@@ -134,7 +135,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
                     var pairingServiceUri = GetMobileGatewayPairingServiceUri(state);
 
                     ServicePointManager.ServerCertificateValidationCallback
-                        = (sender, certificate, chain, errors) => true;
+                        = (sender, certificate, chain, errors) => IsTrustedPairingCertificate(certificate, errors);
                     using (var proxy = new WcfServiceChannelWrapper<MobileGatewayPairingService>(MobileGatewayPairingEndPoint, pairingServiceUri, true))
                     {
                         var pairingPass = CertificateValidation.ComputeCertificatePassword(state.ServerSettings.CertificateThumbprint);
@@ -160,6 +161,14 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
                 state.ServerSettings.IsGatewayConfiguredRemotely = false;
             }
         }
+
+        internal static bool IsTrustedPairingCertificate(X509Certificate certificate, SslPolicyErrors errors)
+        {
+            // A paired component's certificate is in the machine's Root store, where pairing put it.
+            return errors == SslPolicyErrors.None || (certificate != null &&
+                CertificateValidation.GetCertificateByThumbprint(new X509Certificate2(certificate).Thumbprint, StoreName.Root, StoreLocation.LocalMachine) != null);
+        }
+
         #endregion
     }
 }
