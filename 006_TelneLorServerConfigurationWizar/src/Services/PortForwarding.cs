@@ -73,7 +73,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.Services
                 var pairingServiceUri = PairingClientHelper.GetOtiProxyPairingServiceUri(state);
 
                 ServicePointManager.ServerCertificateValidationCallback
-                    = (sender, certificate, chain, errors) => true;
+                    = (sender, certificate, chain, errors) => PairingClientHelper.IsTrustedPairingCertificate(certificate, errors);
 
                 using (var proxy = new WcfServiceChannelWrapper<IPairingService>(PairingClientHelper.OtiProxyPairingEndPoint, pairingServiceUri, true))
                 {
