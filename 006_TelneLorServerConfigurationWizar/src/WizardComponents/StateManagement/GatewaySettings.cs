@@ -202,6 +202,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.StateManag
         {
             // Signs in again just before saving, since the session from Reload may be gone. If
             // that sign-in fails, the writes fall back to the local database.
+            this._isAuthenticatedViaCslaRemotely = false;
             if (this._centralServerSettings.IsGatewayConfiguredRemotely)
             {
                 this._isAuthenticatedViaCslaRemotely = this.AuthenticateViaCsla();
