@@ -186,10 +186,11 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
                 }
             }
 
-            if (!string.IsNullOrEmpty(_view.WebConnectionBaseUrl))
+            Uri webConnectionBaseUrl;
+            if (!string.IsNullOrEmpty(_view.WebConnectionBaseUrl) && Uri.TryCreate(_view.WebConnectionBaseUrl, UriKind.Absolute, out webConnectionBaseUrl))
             {
-                // An empty URL keeps the previously stored base URL instead of clearing it.
-                ConfigurationWizard.State.ServerSettings.OtiProxySettings.WebConnectionBaseUrl = new Uri(_view.WebConnectionBaseUrl);
+                // An empty or malformed URL keeps the previously stored base URL instead of clearing it.
+                ConfigurationWizard.State.ServerSettings.OtiProxySettings.WebConnectionBaseUrl = webConnectionBaseUrl;
             }
 
             ConfigurationWizard.State.OtiProxyPairingPassword = _view.InternetProxyPairingPassword;
