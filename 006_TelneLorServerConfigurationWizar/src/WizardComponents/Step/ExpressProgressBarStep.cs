@@ -96,21 +96,24 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents.Step
 
         public override void Cancel()
         {
-            // _executor is set only inside Setup, so Cancel, Resume and Pause assume the view has
-            // already called Setup.
-            _executor.Cancel();
+            // _executor is set only inside Setup, so Cancel, Resume and Pause skip it until the view
+            // has called Setup.
+            if (_executor != null)
+                _executor.Cancel();
             base.Cancel();
         }
 
         public override void Resume()
         {
-            _executor.Resume();
+            if (_executor != null)
+                _executor.Resume();
             base.Resume();
         }
 
         public override void Pause()
         {
-            _executor.Pause();
+            if (_executor != null)
+                _executor.Pause();
             base.Pause();
         }
 
