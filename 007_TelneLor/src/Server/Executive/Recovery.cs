@@ -134,7 +134,8 @@ namespace TelneLor.Server.Executive
                 {
                     zip.UnlockComponent("CHILKAT_UNLOCK_CODE");
 
-                    zip.OpenZip(filepath);
+                    if (!zip.OpenZip(filepath))
+                        throw new IOException("Unable to open backup archive. " + zip.LastErrorText);
 
                     if (useEncryption)
                     {
@@ -143,8 +144,10 @@ namespace TelneLor.Server.Executive
                         zip.EncryptPassword = password;
                     }
 
-                    zip.AppendData(metadataFilename, data);
-                    zip.WriteZipAndClose();
+                    if (zip.AppendData(metadataFilename, data) == null)
+                        throw new IOException("Unable to add metadata to backup archive. " + zip.LastErrorText);
+                    if (!zip.WriteZipAndClose())
+                        throw new IOException("Unable to write backup archive. " + zip.LastErrorText);
                 }
 
                 log.Info("BackupFinish completed. Backup successfully completed.");
@@ -167,6 +170,7 @@ namespace TelneLor.Server.Executive
         /// <param name="filepath">Filepath for restore archive.</param>
         public static void RestorePrepare(string password, string filepath)
         {
+            string newFile = null;
             try
             {
                 log.Info("RestorePrepare called. Starting RESTORE.");
@@ -204,7 +208,7 @@ namespace TelneLor.Server.Executive
                         zip.DecryptPassword = password;
                     }
 
-                    string newFile = FindNextAvailableFilename(file + ".old");
+                    newFile = FindNextAvailableFilename(file + ".old");
 
                     log.DebugFormat("Moving old database to {0}", newFile);
                     if (File.Exists(file))
@@ -233,6 +237,7 @@ namespace TelneLor.Server.Executive
                 if (!ApplyCachedSettings())
                 {
                     log.Error("Failed to write server pairng certificate thumbprint and rest settings.");
+                    RollbackDatabase(newFile);
                     EventLogger.Instance.LogWarning("Restore failed.", recoveryEventID);
                     backupFailEvent.Set();
                     return;
@@ -245,6 +250,7 @@ namespace TelneLor.Server.Executive
             catch (Exception ex)
             {
                 log.Error("Restore failed.", ex);
+                RollbackDatabase(newFile);
                 EventLogger.Instance.LogWarning("Restore failed.", recoveryEventID);
                 backupFailEvent.Set();
             }
@@ -362,6 +368,25 @@ namespace TelneLor.Server.Executive
             }
 
             return result;
+        }
+
+        private static void RollbackDatabase(string oldFile)
+        {
+            try
+            {
+                if (oldFile == null || !File.Exists(oldFile))
+                    return;
+
+                log.Debug("Rollback database.");
+                var file = Path.Combine(currentLocation, Database.DBFILENAME);
+                if (File.Exists(file))
+                    File.Delete(file);
+                File.Move(oldFile, file);
+            }
+            catch (Exception ex)
+            {
+                log.Error("Rollback of database failed.", ex);
+            }
         }
 
         private static string FindNextAvailableFilename(string filename)
