@@ -65,7 +65,13 @@ namespace TelneLor.Server.Executive
             try
             {
                 _log.InfoFormat("SettingCache received change notification for Setting '{0}'", e.SettingName);
-                Setting oldSetting = (Setting)GetSetting(e.SettingName);
+                ISetting existing;
+                Setting oldSetting = null;
+                lock (_settings)
+                {
+                    if (_settings.TryGetValue(e.SettingName, out existing))
+                        oldSetting = (Setting)existing.Clone();
+                }
                 Setting newSetting = (Setting)sender;
 
                 lock (_settings)
