@@ -66,7 +66,7 @@ namespace TelneLor.Server.LDAP.Filtering
 			if (directValue != null)
 				return string.Format("({0})", directValue);
 			else
-				return string.Format("({0}{1}{2}{3}{4})", ValueNegation ? "!" : string.Empty, Attribute, (object)MatchingRule ?? string.Empty, Operator, Value);
+				return string.Format(ValueNegation ? "(!({0}{1}{2}{3}))" : "({0}{1}{2}{3})", Attribute, (object)MatchingRule ?? string.Empty, Operator, Value);
 		}
 	}
 
