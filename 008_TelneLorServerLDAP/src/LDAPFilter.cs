@@ -11,10 +11,10 @@ namespace TelneLor.Server.LDAP
 
 		/* Commonly used Filter 
 		 * */
-		public static readonly LDAPFilter Empty = new LDAPFilter();
-		public static readonly LDAPFilter DomainComputers = Empty;
-		public static readonly LDAPFilter DomainUsers = Empty;
-		public static readonly LDAPFilter DomainControllers = new LDAPFilter(new ValueNode("userAccountControl", LogicalOperator.EQUAL, "8192", MatchingRule.BITWISE_AND));
+		public static LDAPFilter Empty { get { return new LDAPFilter(); } }
+		public static LDAPFilter DomainComputers { get { return new LDAPFilter(); } }
+		public static LDAPFilter DomainUsers { get { return new LDAPFilter(); } }
+		public static LDAPFilter DomainControllers { get { return new LDAPFilter(new ValueNode("userAccountControl", LogicalOperator.EQUAL, "8192", MatchingRule.BITWISE_AND)); } }
 
 		private LDAPFilter()
 		{ }
