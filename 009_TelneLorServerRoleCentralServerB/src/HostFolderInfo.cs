@@ -218,7 +218,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         {
                 // Insert and update both just save the underlying HostList; this entry has no
                 // storage of its own.
-                this.FolderContents.Save();
+                this.FolderContents = this.FolderContents.Save();
         }
 
         #endregion
@@ -230,7 +230,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         /// <param name="parent">The HostFolderList parent object.</param>
         private void Child_Update(object parent)
         {
-                this.FolderContents.Save();
+                this.FolderContents = this.FolderContents.Save();
         }
 
         #endregion
