@@ -340,7 +340,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         {
             _log.DebugFormat("FetchImmediateChildren() HostListId '{0}'", HostListId);
 
-            DataPortal.FetchChild<HostList>();
+            Child_Fetch(null);
         }
         #endregion
 
@@ -805,6 +805,12 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                             descendant.ListType = newParent.ListType;
                             // add to descendant list
                             descendants.AddRange(descendant.Subfolders.Select(f => f.FolderContents));
+                        }
+
+                        // A folder cannot be moved into itself or into one of its own subfolders
+                        if (descendants.Any(d => d.HostListId.Equals(newParent.HostListId)))
+                        {
+                            throw new HandledException("A folder cannot be moved into itself or into one of its subfolders.");
                         }
 
                         // Only the moved folder's ParentId changes. Its descendants keep their
