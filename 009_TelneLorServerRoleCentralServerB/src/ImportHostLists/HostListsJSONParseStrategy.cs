@@ -25,9 +25,9 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists
         {
             Logger.Info("HostLists parsing from json file");
 
-            using (FileStream stream = new FileStream(path, FileMode.Open))
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                return ReadFromStream(stream, Encoding.Default);
+                return ReadFromStream(stream, Encoding.UTF8);
             }
         }
 
