@@ -18,9 +18,9 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists
         {
             logger.Info("HostLists parsing from xml file");
 
-            using (FileStream stream = new FileStream(path, FileMode.Open))
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
-                return ReadFromStream(stream, Encoding.Default);
+                return ReadFromStream(stream, Encoding.UTF8);
             }
         }
 
