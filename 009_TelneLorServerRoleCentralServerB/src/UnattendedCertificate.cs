@@ -376,8 +376,12 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
 			bool cloningResult = dal.Create(ID, (int)CertificateType,
 				   ProtectedByDPAPI ? Encrypt(CertificateBytes) : CertificateBytes);
 
-			// A false result from the DAL is logged, and no exception is thrown.
+			// A false result from the DAL is logged, and the insert then fails with an exception.
 			LogDalResult("Inserting new", ID, cloningResult);
+			if (!cloningResult)
+			{
+				throw new InvalidOperationException(string.Format("Inserting UnattendedCertificate with ID [{0}] to database failed.", ID));
+			}
         }
 
         /// <summary>
