@@ -30,10 +30,9 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         private static readonly int certificatePathLengthConstrain = 0;
         private static readonly int serverCertKeySize = 2048;
         /// <summary>
-        /// Per-agent certificates use a smaller key than the root, master and install certificates,
-        /// presumably because many more of them are generated.
+        /// Per-agent certificates use the same key size as the root, master and install certificates.
         /// </summary>
-        private static readonly int uniqueCertKeySize = 1024;
+        private static readonly int uniqueCertKeySize = serverCertKeySize;
         private static readonly string certificateHash = "sha512";
         private static readonly string certificateOrganisation = CommonConstants.CertificateOrganizationName;
 
@@ -321,6 +320,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                 catch (Exception exc)
                 {
                     log.Error("Exception occured during execution of GetOrCreateMasterCertificateRemote.", exc);
+                    throw;
                 }
             }
         }
@@ -355,6 +355,7 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
                 catch (Exception exc)
                 {
                     log.Error("Exception occured during execution of GetOrCreateInstallCertificateRemote.", exc);
+                    throw;
                 }
             }
         }
