@@ -317,20 +317,20 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
         {
             try
             {
-                // These defaults are inserted unchanged when the source entry does not exist,
-                // because GetByIdentity then never calls the callback. Copying a missing id
-                // creates a row with empty strings and protocol 0.
+                // These defaults are only overwritten when the source entry exists; a missing
+                // source is reported instead of being copied.
+                bool found = false;
                 string displayName = string.Empty;
                 string hostName = string.Empty;
                 string ipAddress = string.Empty;
                 int protocol = 0;
                 Guid? unattendedId = null;
 
-                // The read runs through transaction.Connection but does not set the command's
-                // Transaction, so it depends on the provider allowing that.
-                GetByIdentity(transaction.Connection, hostEntryId,
+                // The read runs through transaction.Connection with the command's Transaction set.
+                ReadByIdentity(transaction, hostEntryId,
                               reader =>
                               {
+                                  found = true;
                                   displayName = reader.GetString(reader.GetOrdinal("DisplayName"));
                                   hostName = reader.GetString(reader.GetOrdinal("HostName"));
                                   ipAddress = reader.GetString(reader.GetOrdinal("IpAddress"));
@@ -341,6 +341,11 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
                                                      ? (Guid?) null
                                                      : reader.GetGuid(reader.GetOrdinal("UnattendedId"));
                               });
+
+                if (!found)
+                {
+                    throw new ApplicationException(string.Format("HostEntry with HostId [{0}] does not exist.", hostEntryId));
+                }
 
                 // A fresh Guid keeps the copy from colliding with the source's primary key.
                 Insert(transaction, Guid.NewGuid(), parentId, hostName, displayName, ipAddress, protocol, unattendedId);
@@ -356,6 +361,25 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
         }
 
         #region Helpers
+        private void ReadByIdentity(IDbTransaction transaction, Guid hostEntryId, Action<IDataReader> consumeResults)
+        {
+            string sqlQueryText = string.Format("SELECT * FROM [{0}] WHERE HostId = @HostId", TableName);
+            logger.DebugFormat("SQL query: {0}", sqlQueryText);
+            using (IDbCommand command = Database.CreateCommand(sqlQueryText, transaction.Connection))
+            {
+                command.Transaction = transaction;
+                command.Parameters.Add(Database.CreateParameter("HostId", SqlDbType.UniqueIdentifier, hostEntryId));
+                logger.DebugFormat("SQL parameters: {0}", Database.FormatParameters(command.Parameters));
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    if (reader.Read())
+                    {
+                        consumeResults.Invoke(reader);
+                    }
+                }
+            }
+        }
+
         /// <summary>
         /// Logs the message and the first inner exception, then always throws. Code after a call to
         /// this in a catch block never runs.
