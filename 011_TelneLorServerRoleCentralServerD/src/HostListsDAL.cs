@@ -263,9 +263,8 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
         }
 
         /// <summary>
-        /// Returns Guid.Empty when nothing matches. The query does not filter on ParentId IS NULL,
-        /// so if child folders share the type and owner, whichever row the database returns first
-        /// wins.
+        /// Returns Guid.Empty when nothing matches. The query filters on ParentId IS NULL,
+        /// so child folders that share the type and owner are not returned.
         /// </summary>
         public Guid HostListRootId_Fetch(IDbConnection connection, int listType, Guid owner)
         {
@@ -273,7 +272,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
 
             try
             {
-                string sqlQueryText = "SELECT [ID] FROM [CentralServer_HostLists] WHERE [ListType] = @ListType AND Owner = @Owner";
+                string sqlQueryText = "SELECT [ID] FROM [CentralServer_HostLists] WHERE [ListType] = @ListType AND Owner = @Owner AND [ParentId] IS NULL";
 
                 log.DebugFormat("SQL query: {0}", sqlQueryText);
 
