@@ -65,8 +65,8 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                 if(_cancellationTokenSource.Token.IsCancellationRequested)
                     break;
 
-                // Returning true means an operation was attempted, successful or not, and the list
-                // must be read again before the next choice.
+                // Returning true means an operation was handled and the list must be read again
+                // before the next choice.
                 if (TryDeleteSource(sourceList))
                     continue;
 
@@ -169,10 +169,11 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                 catch (Exception ex)
                 {
                     LogException(ex, "Delete Source");
+                    return false;
                 }
 
-                // Returns true even when deletion threw. A source that keeps failing is therefore
-                // picked again on every pass.
+                // Returns true only when deletion succeeded. A failed deletion lets the other
+                // operations and the wait run before it is tried again.
                 return true;
             }
             

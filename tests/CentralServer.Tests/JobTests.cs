@@ -66,11 +66,12 @@ namespace TelneLor.Server.RoleCentralServer.Tests
             // A relative schedule plans the next run one period (hours) on.
             Assert.Equal(now.AddHours(6), SyncSource.PlanNextSyncDateTime(soon, now));
 
-            // A source marked for deletion or for a manual sync is taken (true) even though the
-            // licence check then refuses the work: the source stays, still marked.
+            // A source marked for a manual sync is taken (true) even though the licence check then
+            // refuses the work. A deletion that the licence check refuses is not (false), so the
+            // loop goes on to its other work and its wait: the source stays, still marked.
             var doomed = AddSource("doomed", now, SyncSource.SyncScheduleType.Relative, SyncSource.SourceActions.MarkForDelete);
             var manual = AddSource("manual", now, SyncSource.SyncScheduleType.Relative, SyncSource.SourceActions.MarkForManualSync);
-            Assert.True(CentralServerFixture.OnOwnThread(() => scheduler.TryDeleteSource(new[] { soon, doomed })));
+            Assert.False(CentralServerFixture.OnOwnThread(() => scheduler.TryDeleteSource(new[] { soon, doomed })));
             Assert.True(CentralServerFixture.OnOwnThread(() => scheduler.TrySyncManually(new[] { soon, manual })));
             Assert.Equal((int)SyncSource.SourceActions.MarkForDelete, Convert.ToInt32(CentralServerFixture.Scalar("SELECT [Action] FROM [CentralServer_SyncSources] WHERE [ID] = @p0", doomed.ID)));
 
