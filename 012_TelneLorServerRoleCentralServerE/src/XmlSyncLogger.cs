@@ -113,9 +113,9 @@ namespace TelneLor.Server.RoleCentralServer.Executive
                 }
             }
 
-            // Set even when the directory or the elements failed, so it does not mean the document
+            // Set only when the elements were built, but it does not mean the document
             // exists.
-            logger.IsInitialized = true;
+            logger.IsInitialized = logger._events != null;
 
             _log.Info("Synchronization Logger created.");
             return logger;
@@ -175,7 +175,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
         /// </summary>
         public void LogUser(UserType userType, LicensedUser user, bool? enabled = default(bool?))
         {
-            _users.Add(
+            _users?.Add(
                 new XElement("user",
                     new XAttribute("type", userType),
                     new XElement("login", user.LoginName),
@@ -185,7 +185,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive
 
         public void LogEvent(EventType eventType, int code, string message)
         {
-            _events.Add(
+            _events?.Add(
                 new XElement("event",
                     new XAttribute("type", eventType),
                     new XElement("code", code),
