@@ -29,6 +29,9 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                     AddImportedSchemas(schema, schemaSet, importsList, ref tnsCount);
                 }
 
+                if (importsList.Count == 0)
+                    continue;
+
                 wsdl.Types.Schemas.Clear();
                 foreach (XmlSchema schema in importsList)
                 {
