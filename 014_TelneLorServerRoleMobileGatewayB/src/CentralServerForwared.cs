@@ -21,12 +21,17 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
     {
         private static readonly ISWLogger log = new SWLogger();
         private static object syncLock = new object();
+        private static int remoteCount;
+        private static string originalDataPortalProxy;
+        private static string originalDataPortalUrlString;
+        private static RemoteCertificateValidationCallback originalValidationDelegate;
 
         #region Impersonation variables
         /// <summary>
         /// These four fields are initialised before the constructor body runs, so they hold the
-        /// caller's context as it was before any change here; Dispose puts exactly these values
-        /// back.
+        /// caller's context as it was before any change here. In the remote path the portal
+        /// settings are replaced by those saved by the first active forwarder, and Dispose puts
+        /// them back once the last active forwarder is disposed.
         /// </summary>
         private IPrincipal currentPrincipal = ApplicationContext.User;
         private string currentDataPortalProxy = ApplicationContext.DataPortalProxy;
@@ -35,6 +40,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
         #endregion
 
         private bool disposed;
+        private bool counted;
 
         [Serializable]
         public class VersionNotSupportedException : Exception
@@ -95,6 +101,18 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
                 // restore them.
                 lock (syncLock)
                 {
+                    if (remoteCount == 0)
+                    {
+                        originalDataPortalProxy = ApplicationContext.DataPortalProxy;
+                        originalDataPortalUrlString = ApplicationContext.DataPortalUrlString;
+                        originalValidationDelegate = ServicePointManager.ServerCertificateValidationCallback;
+                    }
+                    remoteCount++;
+                    counted = true;
+                    currentDataPortalProxy = originalDataPortalProxy;
+                    currentDataPortalUrlString = originalDataPortalUrlString;
+                    currentValidationDelegate = originalValidationDelegate;
+
                     ApplicationContext.DataPortalProxy = "TelneLor.Server.BusinessObjects.SecuredWcfPortalClient, TelneLor.Server.BusinessObjects";
                     ApplicationContext.DataPortalUrlString = uriString;
 
@@ -233,9 +251,17 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
                 {
                     lock (syncLock)
                     {
-                        ServicePointManager.ServerCertificateValidationCallback = currentValidationDelegate;
-                        ApplicationContext.DataPortalProxy = currentDataPortalProxy;
-                        ApplicationContext.DataPortalUrlString = currentDataPortalUrlString;
+                        if (counted)
+                        {
+                            counted = false;
+                            remoteCount--;
+                        }
+                        if (remoteCount == 0)
+                        {
+                            ServicePointManager.ServerCertificateValidationCallback = currentValidationDelegate;
+                            ApplicationContext.DataPortalProxy = currentDataPortalProxy;
+                            ApplicationContext.DataPortalUrlString = currentDataPortalUrlString;
+                        }
                         ApplicationContext.User = currentPrincipal;
                         // Removes the identity placed by the same-machine path; in the remote path
                         // the key is absent.
