@@ -494,6 +494,8 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement
 						deserializedResponses = Deserialize<ProxyMessageResponse>( sourceStream );
 						_log.DebugFormat( "Succesfully readed {0} responses.", deserializedResponses.Count );
 
+						lock ( lockForMessageQueueClearing )
+						{
 						foreach ( var response in deserializedResponses )
 						{
 							MessageWaiter waiter = null;
@@ -531,6 +533,7 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement
 								_log.ErrorFormat( errorText );
 							}
 						}
+						}
 					}
 
 				}
@@ -543,6 +546,8 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement
 				// queued is taken without waiting, so one reply can carry a batch.
 				if ( queue.TryTake( out mw, Timeout ) )
 				{
+					lock ( lockForMessageQueueClearing )
+					{
 					// Waiters go to pendingMessages before sending so the replies in the next poll
 					// can find them; a duplicate id would throw here.
 					pendingMessages.Add( mw.Message.ID, mw );
@@ -553,6 +558,7 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement
 						mw = queue.Take();
 						pendingMessages.Add( mw.Message.ID, mw );
 						messages.Add( mw.Message );
+					}
 					}
 				}
 				_log.DebugFormat( "Prepared {0} messages for transfer.", messages.Count );
