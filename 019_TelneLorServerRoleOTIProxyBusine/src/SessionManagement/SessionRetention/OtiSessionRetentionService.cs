@@ -57,6 +57,8 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.Session
                     return;
                 }
 
+                try
+                {
                 OtiSessionList serverSessionList = OtiSessionList.GetSessionList();
                 IEnumerable<String> sessionIds = _sessionEngine.GetActiveSessionList();
                 // ToDictionary throws on duplicate ids; values are unused, only key lookup
@@ -75,6 +77,12 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.Session
                 // Called even when nothing is stale, so the bulk delete receives an empty list in
                 // that case.
                 OtiSession.DeleteTrafficBulked(sessionsToDelete);
+                }
+                catch (Exception ex)
+                {
+                    _logger.ErrorFormat("Exception caught during OtiSessionRetentionService pass. Exception message: {0}, stack trace: {1}.",
+                        ex.Message, ex.StackTrace);
+                }
 
                 // Waits one interval, or returns early as soon as cancellation is signalled.
                 WaitHandle.WaitAny(new WaitHandle[] { _cancellationTokenSource.Token.WaitHandle }, _executionIntervalInMs);
