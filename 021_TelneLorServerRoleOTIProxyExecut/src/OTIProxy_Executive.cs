@@ -509,12 +509,13 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
 			_signalRServerConfigurationSettingsProvider = new SignalRServerConfigurationSettingsProvider(settingsCache);
 			ServiceProvider.Instance.RegisterService(typeof (IAgentConnectionUrlBuilder), new AgentConnectionUrlBuilder(_signalRServerConfigurationSettingsProvider));
 
-			// The out parameter is assigned by TryReadAppSetting, so the warning below prints the
-			// value left after the call.
+			// The out parameter is assigned by TryReadAppSetting, so the default is assigned again
+			// when the read fails.
 			int signalRServerDefaultMessageBufferSizeKey = 50;
 
 			if (!ConfigurationFileSettingsHelper.TryReadAppSetting(SignalRServer.Server.SignalRServer.SignalRServerDefaultMessageBufferSizeKey, out signalRServerDefaultMessageBufferSizeKey))
 			{
+				signalRServerDefaultMessageBufferSizeKey = 50;
 				_log.Warn(string.Format("Could not load {0} app setting from config file. Default value: {1} is used.", SignalRServer.Server.SignalRServer.SignalRServerDefaultMessageBufferSizeKey, signalRServerDefaultMessageBufferSizeKey));
 			}
 
@@ -542,6 +543,7 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
 			int otiSessionRetentionPeriod = 300000;  // 5 minutes
 			if (!ConfigurationFileSettingsHelper.TryReadAppSetting(OtiSessionRetentionService.OtiRetentionServiceSettingName, out otiSessionRetentionPeriod))
 			{
+				otiSessionRetentionPeriod = 300000;  // 5 minutes
 				_log.Warn(string.Format("Could not load {0} app setting from config file. Default value: {1} is used.", OtiSessionRetentionService.OtiRetentionServiceSettingName, otiSessionRetentionPeriod));
 			}
 			_otiSessionRetentionService = new OtiSessionRetentionService(otiSessionRetentionPeriod, _sessionEngine, _log, cancellationToken);
@@ -553,6 +555,7 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
 			int otiSessionRetentionPeriod = 15000;  // 15 seconds
 			if (!ConfigurationFileSettingsHelper.TryReadAppSetting(OtiSessionTrafficLogger.IntervalFileSettingName, out otiSessionRetentionPeriod))
 			{
+				otiSessionRetentionPeriod = 15000;  // 15 seconds
 				_log.Warn(string.Format("Could not load {0} app setting from config file. Default value: {1} is used.", OtiSessionTrafficLogger.IntervalFileSettingName, otiSessionRetentionPeriod));
 			}
 			_trafficLogger = new OtiSessionTrafficLogger(otiSessionRetentionPeriod, cancellationToken, _log);
