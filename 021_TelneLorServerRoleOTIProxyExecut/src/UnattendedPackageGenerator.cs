@@ -418,7 +418,7 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
                     var exe = FileHelper.UpdatePathToInstalledPath(Path.Combine(Path.GetDirectoryName(mainMsiDb), Path.GetFileNameWithoutExtension(mainMsiDb) + ".exe"));
                     // Passed to ChilkatZipSE through -ea. The transform is named relative to the
                     // extraction folder, where the MST sits beside the MSI.
-                    string extensionArgs = string.Format("TRANSFORMS={0}", Path.GetFileName(mh));
+                    string extensionArgs = string.Format("TRANSFORMS=\\\"{0}\\\"", Path.GetFileName(mh));
                     string setupFile = Path.GetFileName(mainMsiDb);
                     string icon = FileHelper.UpdatePathToInstalledPath(PackageIcoPath);
                     string zipTemplate = FileHelper.UpdatePathToInstalledPath(SelfExtractPath);
@@ -427,16 +427,16 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
                     // MSI.
                     File.WriteAllText(zipTemplate, string.Format(SelfExtractTemplate, exe, tempZip, setupFile, icon));
 
-                    // Arguments are not escaped beyond the quoted config path. A TRANSFORMS value
-                    // that contains spaces relies on the MST file name having none.
-                    using (var process = Process.Start(new ProcessStartInfo(FileHelper.UpdatePathToInstalledPath("ChilkatZipSE.exe"), string.Format("-cfg \"{0}\" -ea {1} -u SFX_UNLOCK_CODE_PLACEHOLDER", zipTemplate, extensionArgs))))
+                    // The config path and the -ea value are quoted, and the TRANSFORMS value keeps
+                    // its own quotes so MST file names with spaces stay whole.
+                    using (var process = Process.Start(new ProcessStartInfo(FileHelper.UpdatePathToInstalledPath("ChilkatZipSE.exe"), string.Format("-cfg \"{0}\" -ea \"{1}\" -u SFX_UNLOCK_CODE_PLACEHOLDER", zipTemplate, extensionArgs))))
                     {
                         process.WaitForExit();
-                        // A nonzero exit code is only logged. The loop still deletes the temp
-                        // files, marks the package as generated and logs success.
+                        // A nonzero exit code is logged and aborts package generation.
                         if (process.ExitCode != 0)
                         {
                             _log.Error("Result from ChilkatZipSE.exe was: " + process.ExitCode);
+                            throw new InvalidOperationException("ChilkatZipSE.exe failed with exit code " + process.ExitCode);
                         }
                     }
 
