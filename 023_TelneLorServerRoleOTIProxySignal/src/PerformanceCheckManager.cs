@@ -71,6 +71,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
             // Reading the interval from the appSettings, but falling back to the default.
             if (!ConfigurationFileSettingsHelper.TryReadAppSetting(CommonConstants.ConfigFile_PerformanceCheckIntervalSettingName, out interval))
             {
+                interval = defaultIntervalInMs;
                 _logger.WarnFormat("Could not load {0} app setting from config file. Original value: {1} is used (zero or less means no performance checking).",
                     _appSettingKey,
                     interval);
