@@ -6,6 +6,7 @@ using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hosting;
 using Microsoft.AspNet.SignalR.Json;
 using System.Collections.Concurrent;
+using System.Text;
 using System.Text.RegularExpressions;
 using TelneLor.Server.Common.Actions;
 using TelneLor.Server.Interfaces;
@@ -247,7 +248,8 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
             }
             else
             {
-                return Connection.Broadcast(bytes);
+                OnReceiveNormally(connectionId, Encoding.UTF8.GetBytes(data), request.QueryString[SessionIdQueryStringKey]);
+                return base.OnReceived(request, connectionId, data);
             }
             return null;
         }
