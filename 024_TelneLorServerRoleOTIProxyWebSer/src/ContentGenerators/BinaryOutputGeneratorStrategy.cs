@@ -35,8 +35,8 @@ namespace TelneLor.Server.RoleOTIProxy.WebServer.Server.ContentGenerators
 
             var allowedDirectories = new[]
                                          {
-                                             Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
-                                             Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory)
+                                             Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "WebServerStaticContent"),
+                                             Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory), "WebServerStaticContent")
                                          };
             var logDirectories = new StringBuilder("Allowed directories: ");
             bool first = false;
@@ -50,15 +50,22 @@ namespace TelneLor.Server.RoleOTIProxy.WebServer.Server.ContentGenerators
                 first = true;
             }
             log.Debug(logDirectories.ToString());
-            string requestedResourceDirectory = Path.GetDirectoryName(resourceName);
+            string requestedResourceDirectory = Path.GetDirectoryName(Path.GetFullPath(resourceName));
 
-            if (allowedDirectories.All(x => !requestedResourceDirectory.Contains(x)))
+            if (allowedDirectories.All(x => !IsSameOrSubDirectory(requestedResourceDirectory, x)))
             {
                 log.Warn(string.Format(@"Requested resource directory `{0}` is out of allowed scope of directories", requestedResourceDirectory), new UnauthorizedAccessException("Remote user requested access to restricted path"));
                 result = false;
             }
             log.Debug("Validation was successfull finished");
             return result;
+        }
+
+        private static bool IsSameOrSubDirectory(string directory, string allowedDirectory)
+        {
+            string baseDir = Path.GetFullPath(allowedDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            return string.Equals(directory, baseDir, StringComparison.OrdinalIgnoreCase)
+                   || directory.StartsWith(baseDir + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
         }
     }
 }
