@@ -223,7 +223,8 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
             switch (e.KeyCode)
             {
                 case Keys.Return:
-                    this.ShowSelectedSessionDetails();
+                    if (this.ultraGridSessions.Selected.Rows.Count > 0)
+                        this.ShowSelectedSessionDetails();
                     break;
 
                 case Keys.Delete:

@@ -211,7 +211,8 @@ namespace TelneLor.Server.AdminConsole.RoleMobileGateway
           this.AddNewGatewayUser();
           break;
         case Keys.Enter:
-          this.EditSelectedUser();
+          if (this.ultraGridUsers.Selected.Rows.Count > 0)
+            this.EditSelectedUser();
           break;
         case Keys.Delete:
           this.DeleteSelectedUsers();
