@@ -512,9 +512,8 @@ namespace TelneLor.Server.Configuration.Tools.Configuration
                 log.Warn(
                     string.Format("Error reading setting [{0}] from the database. Trying to save default value [{1}].",
                         name, defaultValue), ex);
-                // The transaction is not passed here, so this write runs outside any transaction
-                // the caller supplied.
-                SetValue(connection, name, defaultValue != null ? defaultValue.ToString() : null);
+                // The write joins the transaction the caller supplied, as the read did.
+                SetValue(connection, name, defaultValue != null ? defaultValue.ToString() : null, transaction);
                 return defaultValue;
             }
         }
