@@ -84,6 +84,23 @@ namespace TelneLor.Server.Common.Tests
         }
 
         [Fact]
+        public void TransactionManager_AfterCommitThatThrows_TheNextManagerStillCommits()
+        {
+            DatabaseFixture.Execute("DELETE FROM [Probe]");
+            var failing = new CslaTransactionManager(() => { throw new InvalidOperationException("after commit"); });
+            InsertProbe(failing.Connection, failing.Transaction, 1);
+            failing.Commit();
+            Assert.Throws<InvalidOperationException>(() => failing.Dispose());
+
+            using (var manager = new CslaTransactionManager())
+            {
+                InsertProbe(manager.Connection, manager.Transaction, 2);
+                manager.Commit();
+            }
+            Assert.Equal(3L, Convert.ToInt64(DatabaseFixture.Scalar("SELECT SUM([Value]) FROM [Probe]")));
+        }
+
+        [Fact]
         public void CreateParameter_RequiresName()
         {
             Assert.Throws<ArgumentException>(() => Database.CreateParameter("", SqlDbType.Int));
