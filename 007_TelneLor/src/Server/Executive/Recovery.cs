@@ -98,7 +98,8 @@ namespace TelneLor.Server.Executive
                     if (zip.AppendFiles(file, false) == false)
                         throw new FileNotFoundException("Database file was not found.", file);
 
-                    zip.WriteZipAndClose();
+                    if (!zip.WriteZipAndClose())
+                        throw new IOException("Unable to write backup archive. " + zip.LastErrorText);
                 }
 
                 log.Debug("Copying database completed.");
