@@ -43,5 +43,23 @@ namespace TelneLor.Server.Executive.Tests
             // This machine's own host settings outlive the restore.
             Assert.Equal("host-after-backup", ServerFixture.GetSetting(MachineSetting));
         }
+
+        [Fact]
+        public void RestoreFromAnArchiveWithoutTheDatabaseKeepsTheDatabase()
+        {
+            string archive = Path.Combine(fixture.TempFolder, "other.zip");
+            using (var zip = new Chilkat.Zip())
+            {
+                zip.NewZip(archive);
+                zip.AppendData("readme.txt", new byte[] { 1 });
+                Assert.True(zip.WriteZipAndClose());
+            }
+            ServerFixture.SetSetting(Data, "300");
+
+            Recovery.RestorePrepare("backup password", archive);
+
+            Assert.True(File.Exists(ServerFixture.DatabaseFile));
+            Assert.Equal("300", ServerFixture.GetSetting(Data));
+        }
     }
 }
