@@ -108,6 +108,33 @@ namespace TelneLor.Server.RoleCentralServer.Tests
         }
 
         [Fact]
+        public void XmlSyncLogger_whose_directory_cannot_be_made_still_takes_the_run_users_and_events()
+        {
+            var source = AddSource("NoFolder", DateTime.UtcNow, SyncSource.SyncScheduleType.Relative, SyncSource.SourceActions.None);
+            var userId = CentralServerFixture.AddUser("unlogged", "secret", 1);
+            var user = CentralServerFixture.OnOwnThread(() => LicensedUser.GetLicensedUser(userId, string.Empty));
+            // The logs directory (%CENTRALSERVER_TESTS%/Sync) lies below a file, so it cannot be made.
+            string file = Path.Combine(fixture.Folder, "file");
+            File.WriteAllText(file, string.Empty);
+            Environment.SetEnvironmentVariable("CENTRALSERVER_TESTS", file);
+            XmlSyncLogger logger;
+            try
+            {
+                logger = XmlSyncLogger.CreateLogger(source);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CENTRALSERVER_TESTS", fixture.Folder);
+            }
+
+            logger.LogUser(XmlSyncLogger.UserType.Added, user);
+            logger.LogEvent(XmlSyncLogger.EventType.Error, 5, "server down");
+            logger.Close("finished");
+
+            Assert.Equal(1, logger.ErrorCount);
+        }
+
+        [Fact]
         public void Session_manager_clears_the_sessions_of_unlicensed_types_and_its_expiry_pass_ends_at_the_licence()
         {
             var userId = CentralServerFixture.AddUser("sessions", "secret", 0);
