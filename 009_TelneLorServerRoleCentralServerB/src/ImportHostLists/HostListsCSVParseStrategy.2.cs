@@ -16,9 +16,9 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists
         {
             logger.Info("HostLists parsing from csv file");
 
-            using (FileStream stream = new FileStream(path, FileMode.Open))
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
-                return base.ReadFromStream(stream, Encoding.Default);                
+                return base.ReadFromStream(stream, Encoding.UTF8);                
             }
         }
     }

@@ -17,11 +17,11 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists
         public string Execute(string path)
         {
             logger.Info("HostLists parsing from csv file");
-            // File reads use Encoding.Default instead of detecting the encoding, unlike
-            // Execute(byte[]).
-            using (var fr = new FileStream(path, FileMode.Open))
+            // File reads use UTF-8 unless a byte order mark says otherwise, as Execute(byte[])
+            // does.
+            using (var fr = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
-                return ReadFromStream(fr, Encoding.Default);
+                return ReadFromStream(fr, Encoding.UTF8);
             }
         }
 
