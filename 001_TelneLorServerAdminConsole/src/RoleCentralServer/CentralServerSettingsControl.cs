@@ -322,11 +322,10 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             }
             else if (internetProxySettings.Any(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningIpAddress, StringComparison.InvariantCultureIgnoreCase)))
             {
-                // This needs the agent listening port whenever its IP address is present, because
-                // First throws if it is missing.
+                // Reached only when the agent listening port is missing, so the address is shown
+                // alone.
                 displayValue = settingValueType.GetDisplayValue() + " [" +
-                    internetProxySettings.First(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningIpAddress, StringComparison.InvariantCultureIgnoreCase)).Value + ", " +
-                    internetProxySettings.First(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningPort, StringComparison.InvariantCultureIgnoreCase)).Value + "]";
+                    internetProxySettings.First(s => s.Name.Equals(CommonConstants.CentralServer_UnattendedAgentListeningIpAddress, StringComparison.InvariantCultureIgnoreCase)).Value + "]";
             }
             return displayValue;
         }
