@@ -165,10 +165,22 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
             }
             catch(Exception e)
             {
-                // Exceptions are logged and swallowed. This includes the
+                // Exceptions are logged and shown. This includes the
                 // OperationCanceledException from the token check. DialogResult stays None and the
-                // inputs stay disabled.
+                // inputs are enabled again.
                 _log.Error("Exception occured durring importing users from AD into the Central Server.", e);
+                this.Invoke((MethodInvoker)(() =>
+                {
+                    progressForm.Close();
+                    cancel = false;
+                    textGroupName.Enabled = true;
+                    textDefaultPassword.Enabled = true;
+                    buttonCancel.Enabled = true;
+                    buttonImport.Enabled = true;
+                    buttonBrowse.Enabled = true;
+                    ControlBox = true;
+                    Utils.ShowAppErrorMessage(e.Message);
+                }));
             }
         }
 
