@@ -40,6 +40,20 @@ namespace TelneLor.Server.BusinessObjects.Tests
     }
 
     /// <summary>
+    /// A secured command that any signed-in user may run: it tells who ran it on the server.
+    /// </summary>
+    [Serializable]
+    public class WhoRanCommand : SecuredCommandBase<WhoRanCommand>
+    {
+        public string RunBy { get; private set; }
+
+        protected override void DataPortal_Execute()
+        {
+            RunBy = LoginName;
+        }
+    }
+
+    /// <summary>
     /// The data portal over WCF: SecuredWcfPortal hosted on a free loopback port, reached through
     /// LoopbackPortalClient.
     /// </summary>
@@ -137,6 +151,16 @@ namespace TelneLor.Server.BusinessObjects.Tests
             factory.Abort();
             Assert.Equal(typeof(UnauthorizedAccessException).FullName, fault.Detail.Type);
             Assert.Equal("150", TestDatabase.ReadValue(Name));
+        }
+
+        [Fact]
+        public void RunsANonAdministratorsCommand()
+        {
+            TestIdentity.SignIn("operator", false);
+
+            var command = Csla.DataPortal.Execute(new WhoRanCommand());
+
+            Assert.Equal("operator", command.RunBy);
         }
     }
 }
