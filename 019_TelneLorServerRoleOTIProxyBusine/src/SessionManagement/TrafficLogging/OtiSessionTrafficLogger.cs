@@ -133,7 +133,15 @@ namespace TelneLor.Server.RoleOTIProxy.BusinessObjects.SessionManagement.Traffic
                 // Reads the repository without the lock; an empty set skips the update call.
                 if (_sessionsData.Count > 0)
                 {
-                    _updateTrafficFunc(_sessionsData.GetValues());
+                    try
+                    {
+                        _updateTrafficFunc(_sessionsData.GetValues());
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.ErrorFormat("OtiSessionTrafficLogger - Exception caught during traffic update. Exception type:{0}, Exception message:{1}, Exception stack trace: {2}.",
+                            ex.GetType(), ex.Message, ex.StackTrace);
+                    }
                 }
 
                 WaitHandle.WaitAny(new WaitHandle[] {_cancellationTokenSource.Token.WaitHandle}, _loggerInterval);
