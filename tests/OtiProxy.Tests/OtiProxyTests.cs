@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text;
+using System.Threading.Tasks;
 
 using Microsoft.AspNet.SignalR.Client;
 using Microsoft.AspNet.SignalR.Client.Transports;
@@ -63,6 +64,28 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
                 var fromAgent = new byte[3];
                 Assert.Equal(3, consoleStream.Read(fromAgent, 0, 3));
                 Assert.Equal(new byte[] { 9, 8, 7 }, fromAgent);
+            }
+        }
+
+        [Fact]
+        public void AgentTextMessageIsRelayedToTheConsole()
+        {
+            OtiSession session = CreateSession();
+            using (Connection agent = Join(session.SessionId, new BlockingCollection<string>()))
+            using (var console = new TcpClient("127.0.0.1", fixture.TcpPort))
+            {
+                NetworkStream consoleStream = console.GetStream();
+                consoleStream.ReadTimeout = (int)Timeout.TotalMilliseconds;
+                Write(consoleStream, Encoding.ASCII.GetBytes(session.SessionId + "\n"));
+                Assert.Equal(0x43, consoleStream.ReadByte());
+
+                // A text send (not a timestamp ping) on the agent's connection reaches the console as its bytes.
+                Assert.True(agent.Send("hello").Wait(Timeout));
+                var fromAgent = new byte[5];
+                Task<int> read = consoleStream.ReadAsync(fromAgent, 0, 5);
+                Assert.True(read.Wait(Timeout));
+                Assert.Equal(5, read.Result);
+                Assert.Equal(Encoding.UTF8.GetBytes("hello"), fromAgent);
             }
         }
 
