@@ -151,13 +151,13 @@ namespace TelneLor.Server.AdminConsole
 
                             if (progressBar != null)
                             {
-                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: Waiting for progressBar.Visible = true");
+                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: Waiting for progressBar.IsHandleCreated = true");
                                 // mitigation of the situation where we tryied to close form before it appeared
-                                while (!progressBar.Visible)
+                                while (!progressBar.IsHandleCreated)
                                 {
                                     Thread.Sleep(10);
                                 }
-                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: progressBar.Visible set to true");
+                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: progressBar.IsHandleCreated set to true");
                                 progressBar.FormClosing -= ignoreClose;
                                 progressBar.Invoke(new Action(progressBar.Close));
                                 log.Debug("BulkWrapWithProgressBar-BackgroundThread: progressBar was closed.");
