@@ -151,13 +151,13 @@ namespace TelneLor.Server.AdminConsole
 
                             if (progressBar != null)
                             {
-                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: Waiting for progressBar.Visible = true");
+                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: Waiting for progressBar.IsHandleCreated = true");
                                 // mitigation of the situation where we tryied to close form before it appeared
-                                while (!progressBar.Visible)
+                                while (!progressBar.IsHandleCreated)
                                 {
                                     Thread.Sleep(10);
                                 }
-                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: progressBar.Visible set to true");
+                                log.Debug("BulkWrapWithProgressBar-BackgroundThread: progressBar.IsHandleCreated set to true");
                                 progressBar.FormClosing -= ignoreClose;
                                 progressBar.Invoke(new Action(progressBar.Close));
                                 log.Debug("BulkWrapWithProgressBar-BackgroundThread: progressBar was closed.");
@@ -266,20 +266,33 @@ namespace TelneLor.Server.AdminConsole
 
             result = default(TResult);
 
-            Task.Factory.StartNew(() =>
+            var observation = Task.Factory.StartNew(() =>
             {
                 log.Info("ObserverProgressForm is starting observation in a new thread.");
-                result = ticket.WaitForResult();
-                form.Invoke((Action) (() =>
+                try
                 {
-                    form.FormClosing -= form_FormClosing;
-                    form.Close(); 
-                }));
+                    result = ticket.WaitForResult();
+                }
+                finally
+                {
+                    // wait until the dialog's window exists before closing it
+                    while (!form.IsHandleCreated)
+                    {
+                        Thread.Sleep(10);
+                    }
+                    form.Invoke((Action) (() =>
+                    {
+                        form.FormClosing -= form_FormClosing;
+                        form.Close(); 
+                    }));
+                }
             });
 
             form.ShowDialog(owner);
             log.Info("ObserverProgressForm closed.");
 
+            // An exception of the observation reaches the caller here, not a default result.
+            observation.GetAwaiter().GetResult();
             return result;
         }
 

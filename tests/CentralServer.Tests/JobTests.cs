@@ -66,11 +66,12 @@ namespace TelneLor.Server.RoleCentralServer.Tests
             // A relative schedule plans the next run one period (hours) on.
             Assert.Equal(now.AddHours(6), SyncSource.PlanNextSyncDateTime(soon, now));
 
-            // A source marked for deletion or for a manual sync is taken (true) even though the
-            // licence check then refuses the work: the source stays, still marked.
+            // A source marked for a manual sync is taken (true) even though the licence check then
+            // refuses the work. A deletion that the licence check refuses is not (false), so the
+            // loop goes on to its other work and its wait: the source stays, still marked.
             var doomed = AddSource("doomed", now, SyncSource.SyncScheduleType.Relative, SyncSource.SourceActions.MarkForDelete);
             var manual = AddSource("manual", now, SyncSource.SyncScheduleType.Relative, SyncSource.SourceActions.MarkForManualSync);
-            Assert.True(CentralServerFixture.OnOwnThread(() => scheduler.TryDeleteSource(new[] { soon, doomed })));
+            Assert.False(CentralServerFixture.OnOwnThread(() => scheduler.TryDeleteSource(new[] { soon, doomed })));
             Assert.True(CentralServerFixture.OnOwnThread(() => scheduler.TrySyncManually(new[] { soon, manual })));
             Assert.Equal((int)SyncSource.SourceActions.MarkForDelete, Convert.ToInt32(CentralServerFixture.Scalar("SELECT [Action] FROM [CentralServer_SyncSources] WHERE [ID] = @p0", doomed.ID)));
 
@@ -104,6 +105,33 @@ namespace TelneLor.Server.RoleCentralServer.Tests
             Assert.Equal("MRC", root.Element("users").Element("user").Element("license").Value);
             Assert.Equal("23", root.Element("events").Element("event").Element("code").Value);
             Assert.Equal(1, logger.WarnCount);
+        }
+
+        [Fact]
+        public void XmlSyncLogger_whose_directory_cannot_be_made_still_takes_the_run_users_and_events()
+        {
+            var source = AddSource("NoFolder", DateTime.UtcNow, SyncSource.SyncScheduleType.Relative, SyncSource.SourceActions.None);
+            var userId = CentralServerFixture.AddUser("unlogged", "secret", 1);
+            var user = CentralServerFixture.OnOwnThread(() => LicensedUser.GetLicensedUser(userId, string.Empty));
+            // The logs directory (%CENTRALSERVER_TESTS%/Sync) lies below a file, so it cannot be made.
+            string file = Path.Combine(fixture.Folder, "file");
+            File.WriteAllText(file, string.Empty);
+            Environment.SetEnvironmentVariable("CENTRALSERVER_TESTS", file);
+            XmlSyncLogger logger;
+            try
+            {
+                logger = XmlSyncLogger.CreateLogger(source);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CENTRALSERVER_TESTS", fixture.Folder);
+            }
+
+            logger.LogUser(XmlSyncLogger.UserType.Added, user);
+            logger.LogEvent(XmlSyncLogger.EventType.Error, 5, "server down");
+            logger.Close("finished");
+
+            Assert.Equal(1, logger.ErrorCount);
         }
 
         [Fact]

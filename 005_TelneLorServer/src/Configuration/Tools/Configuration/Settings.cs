@@ -57,10 +57,10 @@ namespace TelneLor.Server.Configuration.Tools.Configuration
         public static string GetMrcListeningPort(IDbConnection connection, string defaultValue,
             IDbTransaction transaction = null)
         {
-            // The transaction is not forwarded here, so this read runs outside the caller's
-            // transaction, unlike the Try variant.
+            // The transaction is forwarded here, so this read runs inside the caller's
+            // transaction, like the Try variant.
             return GetValue<string>(connection, TelneLor.Server.Common.CommonConstants.CentralServer_MrcListeningPort,
-                defaultValue);
+                defaultValue, transaction);
         }
 
         public static bool TryGetMrcListeningPort(IDbConnection connection, out string port,
@@ -512,9 +512,8 @@ namespace TelneLor.Server.Configuration.Tools.Configuration
                 log.Warn(
                     string.Format("Error reading setting [{0}] from the database. Trying to save default value [{1}].",
                         name, defaultValue), ex);
-                // The transaction is not passed here, so this write runs outside any transaction
-                // the caller supplied.
-                SetValue(connection, name, defaultValue != null ? defaultValue.ToString() : null);
+                // The write joins the transaction the caller supplied, as the read did.
+                SetValue(connection, name, defaultValue != null ? defaultValue.ToString() : null, transaction);
                 return defaultValue;
             }
         }
