@@ -35,7 +35,7 @@ namespace TelneLor.Server.AdminConsole.Tests
         [Fact]
         public void EverySettingOfTheDatabaseHasItsValueTypeInTheConsole()
         {
-            var schema = File.ReadAllText(TestPaths.SourceFile(Path.Combine("005_TelneLorServer", "src", "Configuration", "Tools", "CreateDatabase.sqlce")));
+            var schema = File.ReadAllText(TestPaths.SourceFile(Path.Combine("TelneLor.Server.Configuration.Tools", "src", "Configuration", "Tools", "CreateDatabase.sqlce")));
             var rows = Regex.Matches(schema, @"INSERT INTO \[Settings\][^;]*?VALUES\s*\(N?'([^']*)',\s*N?'[^']*',\s*N?'([^']*)',\s*N?'([^']*)'");
             Assert.NotEmpty(rows);
 
