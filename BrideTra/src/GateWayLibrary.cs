@@ -33,7 +33,7 @@ namespace BrideTra
 
         /// <summary>
         /// Same guarded allocation as the socket wrapper: the 8-byte block is deleted only if
-        /// building the Logger throws. A null result is still passed to doe.
+        /// building the Logger throws. A null result is still passed to SetLogging.
         /// </summary>
         private unsafe GatewayLibrary()
         {
@@ -45,7 +45,7 @@ namespace BrideTra
                 {
                     if (val2 != null)
                     {
-                        val = Module1.dcd(val2, _log);
+                        val = Module1.LoggerConstruct(val2, _log);
                         flag = true;
                     }
                     else
@@ -62,7 +62,7 @@ namespace BrideTra
                     }
                 }
                 m_pLogger = val;
-                Module1.doe((ILogging*)val);
+                Module1.SetLogging((ILogging*)val);
             }
         }
 
@@ -119,7 +119,7 @@ namespace BrideTra
             }
             finally
             {
-                Module1.dnl(m_pListeningSocket, 0);
+                Module1.SocketClose(m_pListeningSocket, 0);
             }
         }
 

@@ -33,7 +33,7 @@ namespace BrideTra
                 {
                     if (val != null)
                     {
-                        result = Module1.cxr(val);
+                        result = Module1.SocketAborterConstruct(val);
                         flag = true;
                     }
                     else
@@ -51,10 +51,10 @@ namespace BrideTra
                 }
                 // Null when the allocation returned null; CloseClientSocket checks for that.
                 m_pSocketAborter = result;
-                Module1.dmg(m_pSocket, 100);
+                Module1.SocketSetHeartbeatMs(m_pSocket, 100);
                 // The aborter is handed to the socket as its progress object, so the socket and
                 // the aborter are tied together from here on.
-                Module1.dmf(m_pSocket, (CkBaseProgress*)m_pSocketAborter);
+                Module1.SocketSetEventCallbackObject(m_pSocket, (CkBaseProgress*)m_pSocketAborter);
             }
         }
 
@@ -67,7 +67,7 @@ namespace BrideTra
         {
             get
             {
-                return Module1.dme(m_pSocket);
+                return Module1.SocketIsConnected(m_pSocket);
             }
         }
 
@@ -79,7 +79,7 @@ namespace BrideTra
         {
             if (m_pSocketAborter != null)
             {
-                Module1.cxu(m_pSocketAborter);
+                Module1.SocketAborterAbort(m_pSocketAborter);
             }
         }
 
@@ -112,12 +112,12 @@ namespace BrideTra
 
         public bool SendAuthInfoFailed(_AUTH_INFO_FAILED* message)
         {
-            return Module1.cvd(m_pSocket, message, 0);
+            return Module1.SendAuthInfoFailed(m_pSocket, message, 0);
         }
 
         public bool SendSessionFailed(_MSG_GW_SESSION_FAILED* message)
         {
-            return Module1.ddh(m_pSocket, message, 0);
+            return Module1.SendSessionFailed(m_pSocket, message, 0);
         }
     }
 }

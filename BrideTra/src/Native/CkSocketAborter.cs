@@ -1,5 +1,5 @@
 // Stand-in for part of BrideTra's native half (not in the source tree): the progress object through
-// which ManagedSocketWrapper.CloseClientSocket stops a client socket (Module1.cxr, cxu).
+// which ManagedSocketWrapper.CloseClientSocket stops a client socket (Module1.SocketAborterConstruct, SocketAborterAbort).
 namespace BrideTra
 {
     /// <summary>

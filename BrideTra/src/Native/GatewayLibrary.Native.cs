@@ -74,7 +74,7 @@ namespace BrideTra
                     session.AgentThreadComplete.Set();
                     raise_OnClientSocketDisconnected(this, session);
                 }
-                Module1.dnl(taskInfo.ClientSocketWrapper.Socket(), 0);
+                Module1.SocketClose(taskInfo.ClientSocketWrapper.Socket(), 0);
                 taskInfo.Dispose();
             }
             return result;
@@ -136,7 +136,7 @@ namespace BrideTra
 
             if (m_pLogger != null)
             {
-                Module1.doe(null);
+                Module1.SetLogging(null);
                 Module1.LoggerDestroy(m_pLogger);
                 Module1.delete(m_pLogger);
                 m_pLogger = null;

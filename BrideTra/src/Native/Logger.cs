@@ -1,5 +1,5 @@
 // Stand-in for part of BrideTra's native half (not in the source tree): the native logger that
-// GatewayLibrary builds around its managed Log and installs for the native code (Module1.dcd, doe).
+// GatewayLibrary builds around its managed Log and installs for the native code (Module1.LoggerConstruct, SetLogging).
 using System;
 using System.Runtime.InteropServices;
 using ValteMex.Logging;

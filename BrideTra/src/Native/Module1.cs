@@ -11,7 +11,7 @@ namespace BrideTra
 {
     internal static unsafe class Module1
     {
-        /// <summary>The logger the native code writes through (set by doe); null for none.</summary>
+        /// <summary>The logger the native code writes through (set by SetLogging); null for none.</summary>
         private static ILogging* s_logging;
 
         internal static ILogging* Logging
@@ -48,7 +48,7 @@ namespace BrideTra
         }
 
         /// <summary>Logger::Logger(Log): the logger writes to the managed log.</summary>
-        internal static Logger* dcd(Logger* logger, Log log)
+        internal static Logger* LoggerConstruct(Logger* logger, Log log)
         {
             logger->m_logging.m_log = GCHandle.ToIntPtr(GCHandle.Alloc(log));
             return logger;
@@ -65,13 +65,13 @@ namespace BrideTra
         }
 
         /// <summary>Installs the logger the native code writes through.</summary>
-        internal static void doe(ILogging* logging)
+        internal static void SetLogging(ILogging* logging)
         {
             s_logging = logging;
         }
 
         /// <summary>CkSocket::Close(maxWaitMs); false for no socket.</summary>
-        internal static bool dnl(CkSocket* socket, int maxWaitMs)
+        internal static bool SocketClose(CkSocket* socket, int maxWaitMs)
         {
             if (socket == null)
             {
@@ -81,32 +81,32 @@ namespace BrideTra
         }
 
         /// <summary>CkSocketAborter::CkSocketAborter.</summary>
-        internal static CkSocketAborter* cxr(CkSocketAborter* aborter)
+        internal static CkSocketAborter* SocketAborterConstruct(CkSocketAborter* aborter)
         {
             aborter->m_progress.Initialize();
             return aborter;
         }
 
         /// <summary>CkSocketAborter::Abort: stops the socket the aborter was given to.</summary>
-        internal static void cxu(CkSocketAborter* aborter)
+        internal static void SocketAborterAbort(CkSocketAborter* aborter)
         {
             aborter->m_progress.RequestAbort();
         }
 
         /// <summary>CkSocket::put_HeartbeatMs: how often the socket consults its progress object while it waits.</summary>
-        internal static void dmg(CkSocket* socket, int heartbeatMs)
+        internal static void SocketSetHeartbeatMs(CkSocket* socket, int heartbeatMs)
         {
             socket->HeartbeatMs = heartbeatMs;
         }
 
         /// <summary>CkSocket::put_EventCallbackObject.</summary>
-        internal static void dmf(CkSocket* socket, CkBaseProgress* progress)
+        internal static void SocketSetEventCallbackObject(CkSocket* socket, CkBaseProgress* progress)
         {
             socket->EventCallbackObject = progress;
         }
 
         /// <summary>CkSocket::get_IsConnected; false for no socket.</summary>
-        internal static bool dme(CkSocket* socket)
+        internal static bool SocketIsConnected(CkSocket* socket)
         {
             return socket != null && socket->IsConnected;
         }
@@ -114,7 +114,7 @@ namespace BrideTra
         /// <summary>
         /// Sends the refused sign-in message. The last argument is 0 at every call shown.
         /// </summary>
-        internal static bool cvd(CkSocket* socket, _AUTH_INFO_FAILED* message, int reserved)
+        internal static bool SendAuthInfoFailed(CkSocket* socket, _AUTH_INFO_FAILED* message, int reserved)
         {
             if (socket == null || message == null)
             {
@@ -126,7 +126,7 @@ namespace BrideTra
         /// <summary>
         /// Sends the failed session request message. The last argument is 0 at every call shown.
         /// </summary>
-        internal static bool ddh(CkSocket* socket, _MSG_GW_SESSION_FAILED* message, int reserved)
+        internal static bool SendSessionFailed(CkSocket* socket, _MSG_GW_SESSION_FAILED* message, int reserved)
         {
             if (socket == null || message == null)
             {
