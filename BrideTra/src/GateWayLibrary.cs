@@ -202,13 +202,13 @@ namespace BrideTra
         }
 
         /// <summary>
-        /// dow() runs only on the explicit Dispose path.
+        /// ReleaseNative() runs only on the explicit Dispose path.
         /// </summary>
         protected void Dispose(bool disposing)
         {
             if (disposing)
             {
-                dow();
+                ReleaseNative();
             }
         }
 

@@ -85,11 +85,11 @@ namespace BrideTra
 
         private void DisposeManaged()
         {
-            dol();
+            ReleaseNative();
         }
 
         /// <summary>
-        /// Both the explicit and the finalizer paths end in dol().
+        /// Both the explicit and the finalizer paths end in ReleaseNative().
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
@@ -100,7 +100,7 @@ namespace BrideTra
             }
             else
             {
-                dol();
+                ReleaseNative();
             }
         }
 

@@ -22,11 +22,11 @@ namespace BrideTra
 
         private void DisposeManaged()
         {
-            doq();
+            ReleaseNative();
         }
 
         /// <summary>
-        /// Both the explicit and the finalizer paths end in doq().
+        /// Both the explicit and the finalizer paths end in ReleaseNative().
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
@@ -37,7 +37,7 @@ namespace BrideTra
             }
             else
             {
-                doq();
+                ReleaseNative();
             }
         }
 

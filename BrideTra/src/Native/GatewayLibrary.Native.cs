@@ -126,7 +126,7 @@ namespace BrideTra
         /// <summary>
         /// ~GatewayLibrary: frees the listening socket and the native logger.
         /// </summary>
-        private unsafe void dow()
+        private unsafe void ReleaseNative()
         {
             if (m_pListeningSocket != null)
             {

@@ -25,7 +25,7 @@ namespace BrideTra
         /// <summary>
         /// ~ManagedSocketWrapper: frees the socket, then the aborter it pointed at.
         /// </summary>
-        private void dol()
+        private void ReleaseNative()
         {
             if (m_pSocket != null)
             {

@@ -16,7 +16,7 @@ namespace BrideTra
         /// <summary>
         /// ~TaskInfo: frees the engine and the client socket.
         /// </summary>
-        private void doq()
+        private void ReleaseNative()
         {
             if (m_clientToAgentProtocolEngine != null)
             {
