@@ -38,31 +38,31 @@ namespace BrideTra
         private unsafe GatewayLibrary()
         {
             {
-                Logger* val;
-                Logger* val2 = (Logger*)Module1.@new(8u);
-                bool flag = false;
+                Logger* logger;
+                Logger* memory = (Logger*)Module1.@new(8u);
+                bool constructed = false;
                 try
                 {
-                    if (val2 != null)
+                    if (memory != null)
                     {
-                        val = Module1.LoggerConstruct(val2, _log);
-                        flag = true;
+                        logger = Module1.LoggerConstruct(memory, _log);
+                        constructed = true;
                     }
                     else
                     {
-                        val = null;
-                        flag = true;
+                        logger = null;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag)
+                    if (!constructed)
                     {
-                        Module1.delete((void*)val2);
+                        Module1.delete((void*)memory);
                     }
                 }
-                m_pLogger = val;
-                Module1.SetLogging((ILogging*)val);
+                m_pLogger = logger;
+                Module1.SetLogging((ILogging*)logger);
             }
         }
 

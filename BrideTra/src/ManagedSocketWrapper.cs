@@ -26,31 +26,31 @@ namespace BrideTra
                 // The flag guards the 40-byte block: if the call that builds the aborter throws,
                 // the flag stays false and the finally block deletes the raw memory instead of
                 // leaking it.
-                CkSocketAborter* val = (CkSocketAborter*)Module1.@new(40u);
-                bool flag = false;
-                CkSocketAborter* result;
+                CkSocketAborter* memory = (CkSocketAborter*)Module1.@new(40u);
+                bool constructed = false;
+                CkSocketAborter* aborter;
                 try
                 {
-                    if (val != null)
+                    if (memory != null)
                     {
-                        result = Module1.SocketAborterConstruct(val);
-                        flag = true;
+                        aborter = Module1.SocketAborterConstruct(memory);
+                        constructed = true;
                     }
                     else
                     {
-                        result = null;
-                        flag = true;
+                        aborter = null;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag)
+                    if (!constructed)
                     {
-                        Module1.delete((void*)val);
+                        Module1.delete((void*)memory);
                     }
                 }
                 // Null when the allocation returned null; CloseClientSocket checks for that.
-                m_pSocketAborter = result;
+                m_pSocketAborter = aborter;
                 Module1.SocketSetHeartbeatMs(m_pSocket, 100);
                 // The aborter is handed to the socket as its progress object, so the socket and
                 // the aborter are tied together from here on.
