@@ -58,7 +58,7 @@ namespace BrideTra
                 {
                     if (!constructed)
                     {
-                        Module1.delete((void*)memory);
+                        Module1.delete(memory);
                     }
                 }
                 m_pLogger = logger;

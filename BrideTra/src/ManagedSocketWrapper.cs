@@ -46,7 +46,7 @@ namespace BrideTra
                 {
                     if (!constructed)
                     {
-                        Module1.delete((void*)memory);
+                        Module1.delete(memory);
                     }
                 }
                 // Null when the allocation returned null; CloseClientSocket checks for that.
