@@ -102,7 +102,6 @@ namespace BrideTra
 
         public unsafe void ShutdownListeningSocket()
         {
-            Exception e = null;
             try
             {
                 // Nothing shown resets this event, so once set it stays signalled.
@@ -114,8 +113,7 @@ namespace BrideTra
             }
             catch (Exception ex)
             {
-                e = ex;
-                _log.ErrorFormat("GatewayLibrary::ShutdownListeningSocket() errror occured. Error Message:{0}, Stack Trace: {1}.", e.Message, e.StackTrace);
+                _log.ErrorFormat("GatewayLibrary::ShutdownListeningSocket() errror occured. Error Message:{0}, Stack Trace: {1}.", ex.Message, ex.StackTrace);
             }
             finally
             {
