@@ -440,10 +440,10 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
             return true;
         }
 
-        public static void TurnAllGentOffline()
+        public static void TurnAllAgentsOffline()
         {
-            _log.DebugFormat("Central Server: BlockAgent() TurnAllGentOffline");
-            TurnAllGentOfflineCommand.TurnAllGentOffline();
+            _log.DebugFormat("Central Server: BlockAgent() TurnAllAgentsOffline");
+            TurnAllAgentsOfflineCommand.TurnAllAgentsOffline();
         }
 
         public static bool MarkAsDeleted(Guid agentId)
@@ -655,23 +655,23 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects
         }
 
         [Serializable]
-        sealed class TurnAllGentOfflineCommand : SecuredCommandBase<TurnAllGentOfflineCommand>
+        sealed class TurnAllAgentsOfflineCommand : SecuredCommandBase<TurnAllAgentsOfflineCommand>
         {
 
-            public static void TurnAllGentOffline()
+            public static void TurnAllAgentsOffline()
             {
-                DataPortal.Execute(new TurnAllGentOfflineCommand());
+                DataPortal.Execute(new TurnAllAgentsOfflineCommand());
             }
 
 
-            private TurnAllGentOfflineCommand()
+            private TurnAllAgentsOfflineCommand()
             {
             }
 
             protected override void DataPortal_Execute()
 
             {
-                _log.DebugFormat("Executing TurnAllGentOffline");
+                _log.DebugFormat("Executing TurnAllAgentsOffline");
 
                 // Clears only the in-memory online set; no database row is changed.
                 lock (locker)

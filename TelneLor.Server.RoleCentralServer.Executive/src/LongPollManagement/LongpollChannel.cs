@@ -231,7 +231,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive.LongPollManagement
                     }
 
                     // Messages are handled only after the session checks. A restarted proxy
-                    // therefore triggers TurnAllGentOffline before the new session's agent online
+                    // therefore triggers TurnAllAgentsOffline before the new session's agent online
                     // messages are applied.
                     if (response != null && response.Messages != null)
                     {
@@ -338,7 +338,7 @@ namespace TelneLor.Server.RoleCentralServer.Executive.LongPollManagement
             {
                 // Every agent is marked offline, because online state reported through a lost
                 // proxy session can no longer be trusted.
-                UnattendedAgent.TurnAllGentOffline();
+                UnattendedAgent.TurnAllAgentsOffline();
 
                 if (LostConnection != null)
                 {
