@@ -35,7 +35,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
         {
             if (!IsComponentVersionValid(componentVersion))
             {
-                ThrowParingValidationError(
+                ThrowPairingValidationError(
                     string.Format("Invalid component version (expected '{0}' but was '{1}')", CurrentComponentVersion, componentVersion),
                     PairingValidationErrorCode.InvalidComponentVersion, componentVersion, CurrentComponentVersion);
             }
@@ -43,17 +43,17 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
             // Check CentralServer configuration flag and role in case if we are running on the same machine
             if (RoleConfiguration.RoleConfigurationReader.ServerInCentralRole)
             {
-                ThrowParingValidationError("Central Server is running on target machine", PairingValidationErrorCode.CentralServerIsRunningOnTargetMachine);
+                ThrowPairingValidationError("Central Server is running on target machine", PairingValidationErrorCode.CentralServerIsRunningOnTargetMachine);
             }
 
             if (clientCertificate == null)
             {
-                ThrowParingValidationError("Client certificate is not specified", PairingValidationErrorCode.MissingClientCertificate);
+                ThrowPairingValidationError("Client certificate is not specified", PairingValidationErrorCode.MissingClientCertificate);
             }
 
             if (string.IsNullOrEmpty(pairingPassword))
             {
-                ThrowParingValidationError("Pairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
+                ThrowPairingValidationError("Pairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
 
             // Check current certificate thumbprint 
@@ -62,19 +62,19 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
             if (clientCertificate.Thumbprint.Equals(certSetting.Value))
             {
                 // Already paired
-                ThrowParingValidationError("Pairing already established", PairingValidationErrorCode.PairingAlreadyEstablished);
+                ThrowPairingValidationError("Pairing already established", PairingValidationErrorCode.PairingAlreadyEstablished);
             }
 
             if (!string.IsNullOrEmpty(certSetting.Value) && !clientCertificate.Thumbprint.Equals(certSetting.Value))
             {
                 // Already paired with other one
-                ThrowParingValidationError("Pairing with other subject already established", PairingValidationErrorCode.PairingWithOtherSubjectAlreadyEstablished);
+                ThrowPairingValidationError("Pairing with other subject already established", PairingValidationErrorCode.PairingWithOtherSubjectAlreadyEstablished);
             }
 
             // Check validity of pairing password
             if (!IsPairingPasswordValid(pairingPassword))
             {
-                ThrowParingValidationError("Pairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword);
+                ThrowPairingValidationError("Pairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword);
             }
 
             // All checks passed, let's pair...
@@ -93,7 +93,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
             string serverCertThumbprint = null;
             if (string.IsNullOrEmpty(unpairingPassword))
             {
-                ThrowParingValidationError("Unpairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
+                ThrowPairingValidationError("Unpairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
 
             var certSetting = SettingsCache.GetSetting(CommonConstants.MobileGateway_CentralServerCertThumbprint);
@@ -105,7 +105,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
                 string certPassword = CertificateValidation.ComputeCertificatePassword(certSetting.Value);
                 if (!string.Equals(unpairingPassword, certPassword, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    ThrowParingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword);
+                    ThrowPairingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword);
                 }
 
                 // Remove cert from LM store only if OtiProxy is not installed
@@ -140,7 +140,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
 
         #region Private methods
 
-        private void ThrowParingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.General,
+        private void ThrowPairingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.General,
                                                 Version clientVersion = null, Version serviceVersion = null)
         {
             throw new FaultException<PairingValidationError>(
@@ -153,7 +153,7 @@ namespace TelneLor.Server.RoleMobileGateway.Services.Implementation.PairingServi
 
         protected override void ThrowGeneralFaultException(string message)
         {
-            ThrowParingValidationError(message);
+            ThrowPairingValidationError(message);
         }
 
         #region Interface explicit implementations

@@ -36,7 +36,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
         {
             if (!base.IsComponentVersionValid(componentVersion))
             {
-                ThrowParingValidationError(String.Format("Invalid component version (expected '{0}' but was '{1}')", this.CurrentComponentVersion, componentVersion),
+                ThrowPairingValidationError(String.Format("Invalid component version (expected '{0}' but was '{1}')", this.CurrentComponentVersion, componentVersion),
                     PairingValidationErrorCode.InvalidComponentVersion,
                     componentVersion,
                     this.CurrentComponentVersion);
@@ -44,38 +44,38 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
 
             if (RoleConfigurationReader.ServerInCentralRole)
             {
-                ThrowParingValidationError(
+                ThrowPairingValidationError(
                     "Central Server is running on target machine", PairingValidationErrorCode.CentralServerIsRunningOnTargetMachine);
             }
             
             if (clientCertificate == null)
             {
-                ThrowParingValidationError("Client certificate is not specified",
+                ThrowPairingValidationError("Client certificate is not specified",
                     PairingValidationErrorCode.MissingClientCertificate);
             }
 
             if (String.IsNullOrEmpty(pairingPassword))
             {
-                ThrowParingValidationError("Pairing password was not specified",
+                ThrowPairingValidationError("Pairing password was not specified",
                     PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
            
             ISetting clientCertificateThumbprintSetting = base.SettingsCache.GetSetting(CommonConstants.General_ClientCertThumbprint);
             if (clientCertificate.Thumbprint.Equals(clientCertificateThumbprintSetting.Value))
             {
-                ThrowParingValidationError("Pairing already established",
+                ThrowPairingValidationError("Pairing already established",
                     PairingValidationErrorCode.PairingAlreadyEstablished);
             }
 
             if (!String.IsNullOrEmpty(clientCertificateThumbprintSetting.Value) && !clientCertificate.Thumbprint.Equals(clientCertificateThumbprintSetting.Value))
             {
-                ThrowParingValidationError("Pairing with other subject already established",
+                ThrowPairingValidationError("Pairing with other subject already established",
                     PairingValidationErrorCode.PairingWithOtherSubjectAlreadyEstablished);
             }
             
             if (!base.IsPairingPasswordValid(pairingPassword))
             {
-                ThrowParingValidationError("Pairing password is invalid.",
+                ThrowPairingValidationError("Pairing password is invalid.",
                     PairingValidationErrorCode.WrongPairingPassword);
             }
 
@@ -92,7 +92,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
 
             if (String.IsNullOrEmpty(unpairingPassword))
             {
-                ThrowParingValidationError("Unpairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
+                ThrowPairingValidationError("Unpairing password was not specified", PairingValidationErrorCode.PairingPasswordNotSpecified);
             }
 
             ISetting clientCertificateThumbprintSetting = base.SettingsCache.GetSetting(CommonConstants.General_ClientCertThumbprint);
@@ -102,7 +102,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
 
                 if (!String.Equals(unpairingPassword, certPassword, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    ThrowParingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword, null, null);
+                    ThrowPairingValidationError("Unpairing password is invalid.", PairingValidationErrorCode.WrongPairingPassword, null, null);
                 }
 
                 if (!base.IsPairedOtiProxyRunningOnThisMachine())
@@ -126,7 +126,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
             return GetOtiTcpServerPort();
         }
 
-        private void ThrowParingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.General, Version clientVersion = null, Version serviceVersion = null)
+        private void ThrowPairingValidationError(string message, PairingValidationErrorCode code = PairingValidationErrorCode.General, Version clientVersion = null, Version serviceVersion = null)
         {
             throw new FaultException<PairingValidationError>(new PairingValidationError(code, message, clientVersion, serviceVersion, CommonConstants.OtiProxyTypeName),
                 new FaultReason(new FaultReasonText(message, CultureInfo.InvariantCulture)), new FaultCode(code.ToString()));
@@ -134,7 +134,7 @@ namespace TelneLor.Server.RoleOTIProxy.Services.Implementation.PairingService
 
         protected override void ThrowGeneralFaultException(string message)
         {
-            ThrowParingValidationError(message);
+            ThrowPairingValidationError(message);
         }
 
         bool IPairingServiceBase.CheckConnectionWithPassword(string pairingRequestPassword)
