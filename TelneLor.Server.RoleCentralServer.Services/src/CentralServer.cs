@@ -315,12 +315,12 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
             }
             else
             {
-                string[] otherComplogles = sessionList.Where(testee => !ComparisonHelper.ByteArrayEqual(testee.ComputerId, input.ComputerId)).Select(item => item.ComputerName).Distinct().ToArray();
+                string[] otherComputerNames = sessionList.Where(testee => !ComparisonHelper.ByteArrayEqual(testee.ComputerId, input.ComputerId)).Select(item => item.ComputerName).Distinct().ToArray();
 
-                bool alreadyLoggedOn = otherComplogles.Length > 0;
+                bool alreadyLoggedOn = otherComputerNames.Length > 0;
                 if (alreadyLoggedOn)
                 {
-                    var errorMessage = String.Format(Strings.Resources.DWLIBCODE_AS0_4, String.Join(",", otherComplogles));
+                    var errorMessage = String.Format(Strings.Resources.DWLIBCODE_AS0_4, String.Join(",", otherComputerNames));
                     ThrowAuthenticationError(errorMessage, AuthenticationErrorCode.ExistSessionsOnAnotherComputer);
                 }
             }
