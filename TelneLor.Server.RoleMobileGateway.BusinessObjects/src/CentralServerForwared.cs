@@ -135,12 +135,12 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
                         throw new CentralizedNotConfiguredException();
                     }
 
-                    var robotVersion = Assembly.GetExecutingAssembly().GetName().Version;
-                    if (identity.HostVersion != robotVersion)
+                    var gatewayVersion = Assembly.GetExecutingAssembly().GetName().Version;
+                    if (identity.HostVersion != gatewayVersion)
                     {
                         throw new VersionNotSupportedException(string.Format(
                                         "The Mobile Gateway version ({0}) does not match the Central Server version ({1})",
-                                        robotVersion, identity.HostVersion));
+                                        gatewayVersion, identity.HostVersion));
                     }
 
                     ApplicationContext.User = new ServerPrincipal(new ServerIdentity(identity));
