@@ -127,7 +127,7 @@ namespace TelneLor.Server.RoleMobileGateway.BusinessObjects
 
                     // This is set before the fetch so that the TLS handshake of the fetch is
                     // judged by CertificateValidation against this server's chain.
-                    ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)((sender, certificate, chain, sslPolicyErrors) => CertificateValidation.VerifyServerCertificate(chain));
+                    ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => CertificateValidation.VerifyServerCertificate(chain);
                     var identity = DataPortal.Fetch<MobileGatewayIdentity>(currentCert);
 
                     if (identity.ResultCode != AuthenticationResultCode.AccessGranted)
