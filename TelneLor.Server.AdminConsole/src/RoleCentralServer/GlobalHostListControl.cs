@@ -1132,8 +1132,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
                         switch(exportDialog.Source)
                         {
                             case ExportHostsForm.Sources.AllHosts:
-                                var genesisNodeOfTree = dialogTargetNode.RootNode;
-                                exportFolderReference = new HostListFolderUIReference((Guid)genesisNodeOfTree.DataKey, genesisNodeOfTree.Text);
+                                var rootNode = dialogTargetNode.RootNode;
+                                exportFolderReference = new HostListFolderUIReference((Guid)rootNode.DataKey, rootNode.Text);
                                 break;
                             case ExportHostsForm.Sources.SelectedFolder:
                                  var folderNodeOfTree = dialogTargetNode; 
