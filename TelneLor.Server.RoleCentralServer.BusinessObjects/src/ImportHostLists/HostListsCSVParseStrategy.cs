@@ -47,32 +47,32 @@ namespace TelneLor.Server.RoleCentralServer.BusinessObjects.ImportHostLists
                     try
                     {
                         var line = stReader.ReadLine();
-                        var _temp = line.Replace("\"", string.Empty).Split(',');
-                        var _slinie = _temp.SelectMany(x => x.Split('/')).ToList();
+                        var columns = line.Replace("\"", string.Empty).Split(',');
+                        var fields = columns.SelectMany(x => x.Split('/')).ToList();
 
-                        var _HostName = _slinie[0];
-                        var _IPaddress = _slinie.Count > 1 ? _slinie[1] : string.Empty;
-                        var _DisplayName = _slinie.Count > 2 ? _slinie[2] : string.Empty;
-                        if (_DisplayName.Length > HostEntry.MaxDisplayNameLength)
+                        var hostName = fields[0];
+                        var ipAddress = fields.Count > 1 ? fields[1] : string.Empty;
+                        var displayName = fields.Count > 2 ? fields[2] : string.Empty;
+                        if (displayName.Length > HostEntry.MaxDisplayNameLength)
                         {
                             // Trimmed to one less than the maximum, for example a maximum of 64
                             // keeps 63 characters.
-                            _DisplayName = _DisplayName.Substring(0, HostEntry.MaxDisplayNameLength - 1);
+                            displayName = displayName.Substring(0, HostEntry.MaxDisplayNameLength - 1);
                         }
 
                         // Cleared for each row, so the errors logged belong only to the current
                         // row.
                         errors.Clear();
                         //allow : in hostname
-                        if (HostEntry.IsValidForHostNameField(_HostName, errors))
+                        if (HostEntry.IsValidForHostNameField(hostName, errors))
                         {
-                            var newHost = new TelneLor.Server.Common.HostListDto.HostDto() { HostName = _HostName, IpAddress = _IPaddress, DisplayName = _DisplayName };
+                            var newHost = new TelneLor.Server.Common.HostListDto.HostDto() { HostName = hostName, IpAddress = ipAddress, DisplayName = displayName };
                             _hostList.Hosts.Add(newHost);
                         }
                         else
                         {
                             var errorsString = errors.Count > 0 ? String.Join("; ", errors) : string.Empty;
-                            logger.ErrorFormat("CSV Import - skipping host {0} due to invalid host name. {1}", _HostName, errorsString);
+                            logger.ErrorFormat("CSV Import - skipping host {0} due to invalid host name. {1}", hostName, errorsString);
                         }
                     }
                     catch (Exception)
