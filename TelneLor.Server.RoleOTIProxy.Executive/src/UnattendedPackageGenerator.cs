@@ -396,7 +396,7 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
                 foreach (var mainMsiDb in Directory.EnumerateFiles(FileHelper.UpdatePathToInstalledPath(AgentsMSIPath), "*.msi"))
                 {
                     // Open Transform from original msi
-                    var mh = FileHelper.UpdatePathToInstalledPath(MstPath + TransformFilePrefix + Path.GetFileNameWithoutExtension(mainMsiDb) + ".mst");
+                    var mstFilePath = FileHelper.UpdatePathToInstalledPath(MstPath + TransformFilePrefix + Path.GetFileNameWithoutExtension(mainMsiDb) + ".mst");
 
                     // make a copy of original msi with mst inside
                     var tempZip = FileHelper.UpdatePathToInstalledPath(TempZipPath);
@@ -409,7 +409,7 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
                         var isUnlocked = zip.UnlockComponent("ZIP_UNLOCK_CODE_PLACEHOLDER");
                         zip.NewZip(tempZip);
                         zip.AppendData(Path.GetFileName(mainMsiDb), File.ReadAllBytes(mainMsiDb));
-                        zip.AppendData(Path.GetFileName(mh), File.ReadAllBytes(mh));
+                        zip.AppendData(Path.GetFileName(mstFilePath), File.ReadAllBytes(mstFilePath));
                         zip.WriteZip();
                         zip.CloseZip();
                     } // end zip package
@@ -418,7 +418,7 @@ namespace TelneLor.Server.RoleOTIProxy.Executive
                     var exe = FileHelper.UpdatePathToInstalledPath(Path.Combine(Path.GetDirectoryName(mainMsiDb), Path.GetFileNameWithoutExtension(mainMsiDb) + ".exe"));
                     // Passed to ChilkatZipSE through -ea. The transform is named relative to the
                     // extraction folder, where the MST sits beside the MSI.
-                    string extensionArgs = string.Format("TRANSFORMS=\\\"{0}\\\"", Path.GetFileName(mh));
+                    string extensionArgs = string.Format("TRANSFORMS=\\\"{0}\\\"", Path.GetFileName(mstFilePath));
                     string setupFile = Path.GetFileName(mainMsiDb);
                     string icon = FileHelper.UpdatePathToInstalledPath(PackageIcoPath);
                     string zipTemplate = FileHelper.UpdatePathToInstalledPath(SelfExtractPath);
