@@ -152,10 +152,10 @@ namespace TelneLor.Server.Common
 		{
 			// The registry's default value, if it parses as a bool, overrides any Disabled set in
 			// code.
-			bool? flag = IsDisabled(string.Empty);
-			if (flag.HasValue)
+			bool? registryDisabled = IsDisabled(string.Empty);
+			if (registryDisabled.HasValue)
 			{
-				Disabled = flag.Value;
+				Disabled = registryDisabled.Value;
 			}
 			if (initialized || Disabled)
 			{
@@ -298,17 +298,17 @@ namespace TelneLor.Server.Common
 
 		public static bool? IsDisabled(string tag)
 		{
-			string text = "Software\\ValteMex\\Orion\\PerformanceCounters\\";
-			using (RegistryKey val = Registry.LocalMachine.OpenSubKey(text))
+			string keyPath = "Software\\ValteMex\\Orion\\PerformanceCounters\\";
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath))
 			{
-				if (val != null)
+				if (key != null)
 				{
 					try
 					{
 						bool result;
 						// Only a string value "true" or "false" (any case) counts. A missing
 						// value, a value of another type or a read error gives null.
-						if (bool.TryParse(val.GetValue(tag, null) as string, out result))
+						if (bool.TryParse(key.GetValue(tag, null) as string, out result))
 						{
 							return result;
 						}
@@ -323,10 +323,10 @@ namespace TelneLor.Server.Common
 
 		public static bool IsDisabled(string tag, bool defaultValue)
 		{
-			bool? flag = IsDisabled(tag);
-			if (flag.HasValue)
+			bool? registryDisabled = IsDisabled(tag);
+			if (registryDisabled.HasValue)
 			{
-				return flag.Value;
+				return registryDisabled.Value;
 			}
 			return defaultValue;
 		}
@@ -351,8 +351,8 @@ namespace TelneLor.Server.Common
 					// was given.
 					EnsurePerformanceCountersRegistered(categoryName, definitions, !string.IsNullOrEmpty(InstanceName));
 					counters = new Dictionary<string, PerformanceCounter>();
-					PerformanceCounter[] array = CreateInstancePerformanceCounters(categoryName, definitions, instanceName, lifeTime);
-					foreach (PerformanceCounter performanceCounter in array)
+					PerformanceCounter[] createdCounters = CreateInstancePerformanceCounters(categoryName, definitions, instanceName, lifeTime);
+					foreach (PerformanceCounter performanceCounter in createdCounters)
 					{
 						// A duplicate counter name throws here. It is logged below and initialized
 						// stays false.
@@ -412,16 +412,16 @@ namespace TelneLor.Server.Common
 					// here rather than on first use.
 					long rawValue = performanceCounter.RawValue;
 				}
-				catch (InvalidOperationException ex2)
+				catch (InvalidOperationException readError)
 				{
-					log.Warn("Error reading counter", ex2);
+					log.Warn("Error reading counter", readError);
 					performanceCounter = null;
 					throw;
 				}
 			}
-			catch (Exception ex3)
+			catch (Exception createError)
 			{
-				log.Warn("Error creating counter", ex3);
+				log.Warn("Error creating counter", createError);
 				// ReadOnly is false here, so a partly created instance is removed before the error
 				// is rethrown.
 				if (performanceCounter != null && !performanceCounter.ReadOnly)
@@ -430,9 +430,9 @@ namespace TelneLor.Server.Common
 					{
 						performanceCounter.RemoveInstance();
 					}
-					catch (Exception ex4)
+					catch (Exception removeError)
 					{
-						log.Warn("RemoveInstance failed", ex4);
+						log.Warn("RemoveInstance failed", removeError);
 					}
 				}
 				performanceCounter = null;
@@ -443,7 +443,7 @@ namespace TelneLor.Server.Common
 
 		internal static PerformanceCounter[] CreateInstancePerformanceCounters(string category, CounterCreationDataCollection counterDefs, string instanceName, PerformanceCounterInstanceLifetime lifeTime)
 		{
-			PerformanceCounter[] array = new PerformanceCounter[counterDefs.Count];
+			PerformanceCounter[] createdCounters = new PerformanceCounter[counterDefs.Count];
 			for (int i = 0; i < counterDefs.Count; i++)
 			{
 				PerformanceCounter performanceCounter = GetPerformanceCounter(category, counterDefs[i].CounterName, instanceName, lifeTime);
@@ -451,9 +451,9 @@ namespace TelneLor.Server.Common
 				{
 					break;
 				}
-				array[i] = performanceCounter;
+				createdCounters[i] = performanceCounter;
 			}
-			return array;
+			return createdCounters;
 		}
 
 		internal static void EnsurePerformanceCountersRegistered(string categoryName, CounterCreationDataCollection perfCounterDefs)
@@ -465,15 +465,15 @@ namespace TelneLor.Server.Common
 		{
 			try
 			{
-				bool flag = false;
+				bool mustRegister = false;
 				PerformanceCounterCategory performanceCounterCategory = null;
 				PerformanceCounterCategory[] categories = PerformanceCounterCategory.GetCategories();
-				foreach (PerformanceCounterCategory performanceCounterCategory2 in categories)
+				foreach (PerformanceCounterCategory candidateCategory in categories)
 				{
 					// Exact, case-sensitive match of the name.
-					if (performanceCounterCategory2.CategoryName == categoryName)
+					if (candidateCategory.CategoryName == categoryName)
 					{
-						performanceCounterCategory = performanceCounterCategory2;
+						performanceCounterCategory = candidateCategory;
 						break;
 					}
 				}
@@ -485,13 +485,13 @@ namespace TelneLor.Server.Common
 						{
 							if (!PerformanceCounterCategory.CounterExists(perfCounterDef.CounterName, categoryName))
 							{
-								flag = true;
+								mustRegister = true;
 								break;
 							}
 						}
 						catch (InvalidOperationException)
 						{
-							flag = true;
+							mustRegister = true;
 							break;
 						}
 					}
@@ -499,18 +499,18 @@ namespace TelneLor.Server.Common
 					// recreated, like one missing a counter.
 					if (performanceCounterCategory.CategoryType != (instanceBased ? PerformanceCounterCategoryType.MultiInstance : PerformanceCounterCategoryType.SingleInstance))
 					{
-						flag = true;
+						mustRegister = true;
 					}
-					if (flag)
+					if (mustRegister)
 					{
 						PerformanceCounterCategory.Delete(categoryName);
 					}
 				}
 				else
 				{
-					flag = true;
+					mustRegister = true;
 				}
-				if (flag)
+				if (mustRegister)
 				{
 					log.Debug("Registering performance counters");
 					// With no definitions, nothing is created.
