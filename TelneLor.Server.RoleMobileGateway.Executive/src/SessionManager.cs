@@ -189,12 +189,11 @@ namespace TelneLor.Server.RoleMobileGateway.Executive
                 var serviceRunning = true;
                 while (serviceRunning)
                 {
-                    int waitret, eventIndex;
+                    int eventIndex;
 
                     // Returns 0 when shutdown is signalled, or WaitTimeout after one minute with
                     // no signal.
-                    waitret = WaitHandle.WaitAny(_waitevents, OneMinute, false);
-                    eventIndex = waitret;
+                    eventIndex = WaitHandle.WaitAny(_waitevents, OneMinute, false);
 
                     switch (eventIndex)
                     {
