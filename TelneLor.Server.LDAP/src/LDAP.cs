@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TwoWay = System.Collections.Generic.IEnumerable<System.Tuple<string, System.Type, object>>;
 using System.Linq;
 using System.DirectoryServices.Protocols;
 using System.Security.Principal;

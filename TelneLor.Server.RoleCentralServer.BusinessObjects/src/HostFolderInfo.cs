@@ -1,7 +1,6 @@
 using System;
 using TelneLor.Server.BusinessObjects;
 using Csla;
-using Path1=Csla.Data;
 using TelneLor.Server.Interfaces;
 using TelneLor.Server.RoleCentralServer.Common;
 using TelneLor.Server.Common; //for SWLogger

@@ -6,7 +6,6 @@ using TelneLor.Server.Interfaces;
 using TelneLor.Server.Common;
 using Csla.Security;
 using System.Reflection;
-using CSLA = Csla;
 using DWSRes = TelneLor.Server.Strings.Resources;
 
 
