@@ -11,8 +11,8 @@ namespace TelneLor.Server.LDAP
     public class LDAPSource : ILDAPSource
     {
         private static readonly ISWLogger _log = new SWLogger();
-        private static readonly ushort defaultPort = (ushort)389;
-        private static readonly ushort defaultSecurePort = (ushort)636;
+        private static readonly ushort defaultPort = 389;
+        private static readonly ushort defaultSecurePort = 636;
 
         public string Name { get; set; }
 
