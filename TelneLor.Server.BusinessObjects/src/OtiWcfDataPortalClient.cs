@@ -19,7 +19,7 @@ namespace TelneLor.Server.BusinessObjects
 {
     public class OtiWcfDataPortalClient : WcfProxy
     {
-        private const int MaxQuotas = 2147483647;
+        private const int MaxQuotas = int.MaxValue;
 
         /// <summary>
         /// Returns the channel factory to use for communicating

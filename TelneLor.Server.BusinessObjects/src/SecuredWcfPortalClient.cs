@@ -19,7 +19,7 @@ namespace TelneLor.Server.BusinessObjects
     public class SecuredWcfPortalClient : WcfProxy, IDataPortalServer
     {
         private static readonly ISWLogger log = new SWLogger();
-        private const int MaxQuotas = 2147483647;
+        private const int MaxQuotas = int.MaxValue;
 
         private static object syncLock = new object();
 

@@ -10,7 +10,7 @@ namespace TelneLor.Server.AdminConsole.RoleOtiProxy.Settings
 		{
 			MinValue = 0;
 			// Equals int.MaxValue, so only the lower bound of 0 actually narrows the range.
-			MaxValue = 2147483647;
+			MaxValue = int.MaxValue;
 		}
 
 		public override void InitializeNumericEditor(UltraNumericEditor numericEditor)
