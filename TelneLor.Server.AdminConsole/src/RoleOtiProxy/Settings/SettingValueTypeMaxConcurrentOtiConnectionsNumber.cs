@@ -9,7 +9,7 @@ namespace TelneLor.Server.AdminConsole.RoleOtiProxy.Settings
 			: base(setting)
 		{
 			MinValue = 0;
-			// Equals int.MaxValue, so only the lower bound of 0 actually narrows the range.
+			// Only the lower bound of 0 actually narrows the range.
 			MaxValue = int.MaxValue;
 		}
 
