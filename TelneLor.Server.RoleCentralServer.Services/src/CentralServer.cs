@@ -370,8 +370,8 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
                     LicenseInfo = CreateClientLicenseInfo(licenseType),
                     ProvisionedSettings = new ProvisionedSettings()
                     {
-                        TicketRefreshIntervalInMinutes = (int)_authenticationTicketRefreshIntervalInMinutes,
-                        TicketRefreshAttempts = (int)_authenticationTicketRefreshAttempts
+                        TicketRefreshIntervalInMinutes = _authenticationTicketRefreshIntervalInMinutes,
+                        TicketRefreshAttempts = _authenticationTicketRefreshAttempts
                     },
                     GlobalHostListRootId = globalHostListRootId,
                     PersonalHostListRootId = personalHostListRootId,

@@ -28,7 +28,7 @@ namespace TelneLor.Server.RoleOTIProxy.SignalRServer.Server
         /// <param name="logger">Logger instance to use.</param>
         public PerformanceCheckManager(string appSettingKey, CancellationToken cancellationToken, ISWLogger logger)
             : this(appSettingKey,
-                (IConfigurationFileWatcher)new ConfigurationFileWatcher(new List<string>() { "appSettings" }, cancellationToken),
+                new ConfigurationFileWatcher(new List<string>() { "appSettings" }, cancellationToken),
                 cancellationToken,
                 logger)
         {

@@ -14,7 +14,7 @@ namespace TelneLor.Server.AdminConsole.NotificationBanners
     /// <remarks>Access through <see cref="GetBanner()"/>. Call <see cref="UserControl.Dispose()"/> to destroy the object when done.</remarks>
     public class AutoApproveNoticeBar : UserControl
     {
-        static readonly ISWLogger _log = (ISWLogger)new SWLogger();
+        static readonly ISWLogger _log = new SWLogger();
 
         /// <summary>
         /// Left null when no handler is assigned; a link click then does nothing.

@@ -305,7 +305,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 		/// </summary>
 		private bool StopSynchronization()
 		{
-			var selectedIds = this.ultraGridAdSyncSources.Selected.Rows.Cast<UltraGridRow>().Select(row => ((SyncSourceRow)(object)(row.ListObject)).Id);
+			var selectedIds = this.ultraGridAdSyncSources.Selected.Rows.Cast<UltraGridRow>().Select(row => ((SyncSourceRow)row.ListObject).Id);
 			foreach (var selectedId in selectedIds)
 			{
 				try
@@ -345,7 +345,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 				// Throws when no license is available. The catch shows the error, and the rest of
 				// the method still runs on the old rows.
 				RoleHelper.GetLicenseOrThrowException();
-				rememberedSelectedSources.AddRange(this.ultraGridAdSyncSources.Selected.Rows.Cast<UltraGridRow>().Select(row => ((SyncSourceRow)(object)(row.ListObject)).Id));
+				rememberedSelectedSources.AddRange(this.ultraGridAdSyncSources.Selected.Rows.Cast<UltraGridRow>().Select(row => ((SyncSourceRow)row.ListObject).Id));
 
 				SyncSourceList scList = SyncSourceList.GetSyncSources();
 				Log.DebugFormat("Received {0} Active Directory Synchronization Sources from Central server.", scList.Count);
@@ -363,7 +363,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 			if (rememberedSelectedSources.Any())
 			{
 				this.ultraGridAdSyncSources.Selected.Rows.AddRange(this.ultraGridAdSyncSources.Rows.All.Cast<UltraGridRow>()
-					.Where(row => rememberedSelectedSources.Contains(((SyncSourceRow)(object)(row.ListObject)).Id)).ToArray());
+					.Where(row => rememberedSelectedSources.Contains(((SyncSourceRow)row.ListObject).Id)).ToArray());
 			}
 
 			if (this.ultraGridAdSyncSources.Selected.Rows.Count > 0)
@@ -472,7 +472,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 
 			foreach (UltraGridRow row in this.ultraGridAdSyncSources.Selected.Rows.All as object[])
 			{
-				SyncSource.SourceActions action = ((SyncSourceRow)(object)(row.ListObject)).Action;
+				SyncSource.SourceActions action = ((SyncSourceRow)row.ListObject).Action;
 				if (action.HasFlag(SyncSource.SourceActions.MarkForDelete))
 					isAllSelectedHasNoneAction = false;
 				if (action.HasFlag(SyncSource.SourceActions.Synchronizing))
@@ -481,8 +481,8 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
 					isAnyManual = true;
 			}
 
-			var editable = this.ultraGridAdSyncSources.Selected.Rows.Cast<UltraGridRow>().Any(row => ((SyncSourceRow)(object)(row.ListObject)).Action == SyncSource.SourceActions.None);
-			var anyEditable = this.ultraGridAdSyncSources.Rows.Cast<UltraGridRow>().Any(row => ((SyncSourceRow)(object)(row.ListObject)).Action == SyncSource.SourceActions.None);
+			var editable = this.ultraGridAdSyncSources.Selected.Rows.Cast<UltraGridRow>().Any(row => ((SyncSourceRow)row.ListObject).Action == SyncSource.SourceActions.None);
+			var anyEditable = this.ultraGridAdSyncSources.Rows.Cast<UltraGridRow>().Any(row => ((SyncSourceRow)row.ListObject).Action == SyncSource.SourceActions.None);
 
 			this.buttonEditSyncSource.Enabled = isOnlyOneSelected && isAllSelectedHasNoneAction;
 			this.buttonDeleteSyncSource.Enabled = isAnySelected && isAllSelectedHasNoneAction && !isAnyInProgress;

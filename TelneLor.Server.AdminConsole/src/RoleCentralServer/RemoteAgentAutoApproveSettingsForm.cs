@@ -18,7 +18,7 @@ namespace TelneLor.Server.AdminConsole.RoleCentralServer
     /// </summary>
     public class RemoteAgentAutoApproveSettingsForm : Form
     {
-        static readonly ISWLogger log = (ISWLogger)new SWLogger();
+        static readonly ISWLogger log = new SWLogger();
         /// <summary>
         /// Each option set holds one item, so index 0 selects it and -1 clears it. Together, the
         /// two sets act as one radio pair.

@@ -89,7 +89,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             {
                 // panelContent is only searched one level deep, so UltraLabels nested inside child
                 // panels (the credentials panels, connectionStatus) are not converted.
-                foreach (var lbl in panelContent.Controls.Cast<Control>().Where(x => (object)x is UltraLabel))
+                foreach (var lbl in panelContent.Controls.Cast<Control>().Where(x => x is UltraLabel))
                     SubstituteCharactersByUtf((UltraLabel)lbl);
             }
         }

@@ -197,7 +197,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents
             // identifies this page as the last one in Express mode.
             var to_none = new KeyValuePair<Type, Func<ConfigurationWizardState, ConfigurationWizardUIStep>>(thisStepType, (ConfigurationWizardState state) =>
             {
-                return (ConfigurationWizardUIStep)null;
+                return null;
             });
 
             var to_finalstep = new KeyValuePair<Type, Func<ConfigurationWizardState, ConfigurationWizardUIStep>>(thisStepType, (ConfigurationWizardState state) =>
@@ -228,7 +228,7 @@ namespace TelneLor.Server.ConfigurationWizard.Common.WizardComponents
             // identifies this page as the last one in Advanced mode.
             var to_none = new KeyValuePair<Type, Func<ConfigurationWizardState, ConfigurationWizardUIStep>>(thisStepType, (ConfigurationWizardState state) =>
             {
-                return (ConfigurationWizardUIStep)null;
+                return null;
             });
 
             var to_comp = new KeyValuePair<Type, Func<ConfigurationWizardState, ConfigurationWizardUIStep>>(thisStepType, (ConfigurationWizardState state) =>
