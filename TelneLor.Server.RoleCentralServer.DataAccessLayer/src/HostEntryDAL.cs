@@ -26,6 +26,11 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
         /// </summary>
         public void GetByIdentity(IDbConnection connection, Guid hostEntryId, Action<IDataReader> consumeResults)
         {
+            GetByIdentity(connection, null, hostEntryId, consumeResults);
+        }
+
+        private void GetByIdentity(IDbConnection connection, IDbTransaction transaction, Guid hostEntryId, Action<IDataReader> consumeResults)
+        {
             try
             {
                 const string query = "SELECT * " +
@@ -38,6 +43,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
 
                 using (IDbCommand command = Database.CreateCommand(sqlQueryText, connection))
                 {
+                    command.Transaction = transaction;
                     command.Parameters.Add(Database.CreateParameter("HostId", SqlDbType.UniqueIdentifier, hostEntryId));
                     logger.DebugFormat("SQL parameters: {0}", Database.FormatParameters(command.Parameters));
                     using (IDataReader reader = command.ExecuteReader())
@@ -327,7 +333,7 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
                 Guid? unattendedId = null;
 
                 // The read runs through transaction.Connection with the command's Transaction set.
-                ReadByIdentity(transaction, hostEntryId,
+                GetByIdentity(transaction.Connection, transaction, hostEntryId,
                               reader =>
                               {
                                   found = true;
@@ -361,25 +367,6 @@ namespace TelneLor.Server.RoleCentralServer.DataAccessLayer
         }
 
         #region Helpers
-        private void ReadByIdentity(IDbTransaction transaction, Guid hostEntryId, Action<IDataReader> consumeResults)
-        {
-            string sqlQueryText = string.Format("SELECT * FROM [{0}] WHERE HostId = @HostId", TableName);
-            logger.DebugFormat("SQL query: {0}", sqlQueryText);
-            using (IDbCommand command = Database.CreateCommand(sqlQueryText, transaction.Connection))
-            {
-                command.Transaction = transaction;
-                command.Parameters.Add(Database.CreateParameter("HostId", SqlDbType.UniqueIdentifier, hostEntryId));
-                logger.DebugFormat("SQL parameters: {0}", Database.FormatParameters(command.Parameters));
-                using (IDataReader reader = command.ExecuteReader())
-                {
-                    if (reader.Read())
-                    {
-                        consumeResults.Invoke(reader);
-                    }
-                }
-            }
-        }
-
         /// <summary>
         /// Logs the message and the first inner exception, then always throws. Code after a call to
         /// this in a catch block never runs.
