@@ -131,7 +131,7 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
         }
 
         [Fact]
-        public void DownloadServerFillsThePageTemplateAndRefusesAMissingFile()
+        public void DownloadServerFillsThePageTemplateAndRefusesAMissingFileAndAPageOutsideItsFolder()
         {
             OtiSession session = CreateSession();
 
@@ -143,6 +143,11 @@ namespace TelneLor.Server.RoleOTIProxy.Tests
 
             // The processor answers a request for a file that is not there with Bad Request.
             Assert.Equal(HttpStatusCode.BadRequest, Request(fixture.BaseUrl + "/dwnl/missing.png", null).Item1);
+
+            // A page outside the served folder is refused.
+            string outside = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".htm");
+            File.WriteAllText(outside, "outside");
+            Assert.Equal(HttpStatusCode.Forbidden, Request(fixture.BaseUrl + "/dwnl/" + outside, null).Item1);
         }
 
         [Fact]

@@ -82,6 +82,12 @@ namespace TelneLor.Server.RoleOTIProxy.WebServer.Server.ContentGenerators
                 }
                
             }
+            // Only templates inside the served folder are read.
+            var contentRoot = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "WebServerStaticContent") + Path.DirectorySeparatorChar;
+            if (!Path.GetFullPath(resourceName.Replace('\\', Path.DirectorySeparatorChar)).StartsWith(contentRoot, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new UnauthorizedAccessException("Remote user requested access to restricted path");
+            }
             log.DebugFormat("HttpServer - accessing template resource with name - {0}", resourceName);
             var content = HtmlTemplateRepository.GetFullContent(resourceName);
 
