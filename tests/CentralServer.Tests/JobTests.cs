@@ -13,6 +13,7 @@ using TelneLor.Server.RoleCentralServer.BusinessObjects;
 using TelneLor.Server.RoleCentralServer.DataAccessLayer;
 using TelneLor.Server.RoleCentralServer.DataAccessLayer.LicensedSession;
 using TelneLor.Server.RoleCentralServer.Executive;
+using TelneLor.Server.RoleCentralServer.Executive.LongPollManagement;
 using TelneLor.Server.RoleOTIProxy.BusinessObjects.LongPollManagement;
 using Xunit;
 
@@ -182,6 +183,33 @@ namespace TelneLor.Server.RoleCentralServer.Tests
 
             CentralServerFixture.OnOwnThread(ServiceProvider.Instance.GetService<ADUsersCleanUpManager>().ForceOne);
             Assert.Equal(1, Convert.ToInt32(CentralServerFixture.Scalar("SELECT COUNT(*) FROM [CentralServer_LicensedUsers] WHERE [ID] = @p0 AND [MarkedAsDeleted] = 1", goneUser)));
+        }
+
+        [Fact]
+        public void LongPollChannel_stopped_during_a_poll_raises_InitialConnect_again_on_its_next_start()
+        {
+            var channel = Private<LongPollChannel>(fixture.Role, "longPoll");
+            Assert.True(SpinWait.SpinUntil(() => Private<bool>(channel, "firstConnection"), TimeSpan.FromSeconds(30)));
+            // The first connection's InitialConnect is raised; the next poll waits at the proxy end.
+            Thread.Sleep(1000);
+            int connects = 0;
+            Action counted = () => Interlocked.Increment(ref connects);
+            LongPollChannel.InitialConnect += counted;
+            try
+            {
+                // The waiting poll returns, with no message, before the loop ends.
+                channel.Stop();
+                Thread.Sleep(1000);
+                int connectsWhileStopping = connects;
+                channel.Start();
+
+                Assert.Equal(0, connectsWhileStopping);
+                Assert.True(SpinWait.SpinUntil(() => connects == 1, TimeSpan.FromSeconds(15)));
+            }
+            finally
+            {
+                LongPollChannel.InitialConnect -= counted;
+            }
         }
 
         [Fact]

@@ -282,14 +282,14 @@ namespace TelneLor.Server.RoleCentralServer.Executive.LongPollManagement
         public void Stop()
         {
             this.stopLoop = true;
-            // Resetting this lets the next Start raise InitialConnect again. The reset happens
-            // before the wait, so the running loop could still see the old value during its last
-            // pass.
-            this.firstConnection = false;
             if (this.loopTask != null)
             {
                 this.loopTask.Wait();
             }
+
+            // Resetting this lets the next Start raise InitialConnect again. The reset happens
+            // after the wait, so the loop's last pass cannot raise InitialConnect during the stop.
+            this.firstConnection = false;
 
             this.log.Info("LongPoll channel was stopped.");
         }
