@@ -140,6 +140,7 @@ namespace TelneLor.Server.Configuration.ConfigurationWizard.Steps
             panelContent.Controls.Add(adminConsoleCredentialsPanel);
             panelContent.Controls.Add(mrcCredentialsPanel);
             panelContent.Controls.Add(defaultAccountsLabel);
+            panelContent.Controls.Add(configurationSummaryLabel);
             resources.ApplyResources(panelContent, "panelContent");
             panelContent.Controls.SetChildIndex(defaultAccountsLabel, 0);
             panelContent.Controls.SetChildIndex(mrcCredentialsPanel, 0);
