@@ -476,14 +476,20 @@ namespace TelneLor.Server.RoleCentralServer.Services.Implementation
         /// <param name="ticket">Central server ticket</param>
         public void TerminateOtiSession(string sessionId, byte[] ticket)
         {
+            LicensedSession licSession = null;
             WrapExceptions("RefreshAuthenticationTicket", delegate ()
             {
-                LicensedSession licSession = ValidateInputTicket(ticket);
+                licSession = ValidateInputTicket(ticket);
                 licSession.RefreshLicensedSession();
             });
 
             try
             {
+                // Only the user the session was created for may stop it.
+                if (RoleOTIProxy.BusinessObjects.SessionManagement.OtiSession.Fetch(sessionId).UserId != licSession.UserId)
+                {
+                    ThrowAuthenticationError(Strings.Resources.RoleCentralServer_TerminateOtiSession_SessionOfAnotherUser);
+                }
                 RoleOTIProxy.BusinessObjects.SessionManagement.OtiSession.StopSession(sessionId, true);
             }
             catch (Exception ex)

@@ -1637,6 +1637,12 @@ namespace TelneLor.Server.Strings {
             }
         }
         
+        public static string RoleCentralServer_TerminateOtiSession_SessionOfAnotherUser {
+            get {
+                return ResourceManager.GetString("RoleCentralServer_TerminateOtiSession_SessionOfAnotherUser", resourceCulture);
+            }
+        }
+        
         public static string RoleCentralServer_ValidateTicket_AuthTicketIsImproperlyInitialized {
             get {
                 return ResourceManager.GetString("RoleCentralServer_ValidateTicket_AuthTicketIsImproperlyInitialized", resourceCulture);
