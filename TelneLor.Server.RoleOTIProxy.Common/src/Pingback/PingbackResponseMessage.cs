@@ -1,14 +1,14 @@
 namespace TelneLor.Server.RoleOTIProxy.Common.Pingback
 {
 	/// <summary>
-	/// Reply to a pingback request; a new instance reports Success unless another code is given.
+	/// Reply to a pingback request; a new instance reports Unknown unless another code is given.
 	/// </summary>
 	public class PingbackResponseMessage
 	{
 		private PingbackStatusCode _statusCode;
 
 		public PingbackResponseMessage()
-			: this(PingbackStatusCode.Success)
+			: this(PingbackStatusCode.Unknown)
 		{
 		}
 
