@@ -42,6 +42,8 @@ namespace TelneLor.Server.RoleOTIProxy.WebServer.Server.ContentGenerators
                               QueryString = WebUtility.HtmlEncode(extendedQueryString),
                             };
 
+            var resourceDir = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "WebServerStaticContent");
+
             // we are here checking for query string to contain either valid Session Id or Deploment link key 
             // for serving Download Agent page or else serve error page.
             if (resourceName.Contains(@"advancedDownload.html"))
@@ -72,7 +74,6 @@ namespace TelneLor.Server.RoleOTIProxy.WebServer.Server.ContentGenerators
                 {
                     log.Debug("Session ID or Deploment link key was not present or invalid. Displaying error page.");
                     // set page for error page
-                    var resourceDir = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "WebServerStaticContent");
                     var resource = new BasicHttpRequestProcessor.ResourceInfo
                         {
                             LocalResourceName = @"OBVITODownloadErrorPage.html",
@@ -83,8 +84,7 @@ namespace TelneLor.Server.RoleOTIProxy.WebServer.Server.ContentGenerators
                
             }
             // Only templates inside the served folder are read.
-            var contentRoot = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "WebServerStaticContent") + Path.DirectorySeparatorChar;
-            if (!Path.GetFullPath(resourceName.Replace('\\', Path.DirectorySeparatorChar)).StartsWith(contentRoot, StringComparison.OrdinalIgnoreCase))
+            if (!Path.GetFullPath(resourceName).StartsWith(resourceDir + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
             {
                 throw new UnauthorizedAccessException("Remote user requested access to restricted path");
             }
